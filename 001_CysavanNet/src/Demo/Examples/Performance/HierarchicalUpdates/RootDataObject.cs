@@ -1,0 +1,17 @@
+namespace Cysavan.Net.Demo.Examples.Performance.HierarchicalUpdates
+{
+    public class RootDataObject
+    {
+        private readonly string name;
+        public RootDataObject(string name)
+        {
+            this.name = name;
+        }
+
+
+        public string Name
+        {
+            get { return name; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.CompilerServices;
+
+namespace Cysavan.Net.Threading
+{
+	[CompilerGenerated]
+	internal class NamespaceDoc
+	{
+	}
+}

@@ -1,0 +1,14 @@
+namespace Cysavan.Wpf.Exceptions
+{
+    /// <summary>
+    /// Names the operations that accessors and collections refuse.
+    /// </summary>
+    enum NotSupportedExceptionType
+    {
+        CanNotSubscribeInEventHandler,
+        AccessorNotSupportId,
+        AccessorNotSupportIndexId,
+        ReadOnlyAccessor,
+        CollectionOfIList,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Cysavan.Wpf.Internal
+{
+	/// <summary>
+	/// Takes no arguments and returns nothing; it only signals that a change happened.
+	/// </summary>
+	internal delegate void ParentNotifierDelegate();
+}

@@ -1,0 +1,12 @@
+namespace Cysavan.Wpf.Grid.Demo.Examples.DataBinding.ConditionalHierarchicalBinding
+{
+    /// <summary>
+    /// Names are used as shown, so they stay untranslated.
+    /// </summary>
+    public enum Way // NOT_LOCALIZABLE
+
+    {
+        Buy,
+        Sell
+    }
+}

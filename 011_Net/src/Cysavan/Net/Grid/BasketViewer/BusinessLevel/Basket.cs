@@ -1,0 +1,49 @@
+using System.ComponentModel;
+using Cysavan.Net.Data;
+
+namespace Cysavan.Net.Grid.BasketViewer.BusinessLevel {
+	class Basket {
+		readonly ThreadSafeBindingList<InstrumentClass> _instrumentClasses = new ThreadSafeBindingList<InstrumentClass> ();
+		/// <summary>
+		/// A null value means the cached total is stale.
+		/// </summary>
+		decimal? _basketValue;
+
+		public ThreadSafeBindingList<InstrumentClass> InstrumentClasses {
+			get {
+				return _instrumentClasses;
+			}
+		}
+		public decimal BasketValue {
+			get {
+				if (!_basketValue.HasValue) {
+					_basketValue = 0;
+					foreach (var instrumentClass in _instrumentClasses) {
+						_basketValue += instrumentClass.MarketValue;
+					}
+				}
+				return _basketValue.Value;
+			}
+		}
+
+		public void AddIndustryType(InstrumentClass instrumentClass) {
+			// A null class is ignored.
+			if (instrumentClass != null) {
+				_instrumentClasses.Add (instrumentClass);
+				instrumentClass.PropertyChanged += OnIndustryTypePropertyChanged;
+				_basketValue = null;
+			}
+		}
+		/// <summary>
+		/// Only the cache is reset and nothing is raised, so percentages stay stale on screen until
+		/// their cells are invalidated.
+		/// </summary>
+		void OnIndustryTypePropertyChanged(object sender, PropertyChangedEventArgs e) {
+			switch (e.PropertyName) {
+				case "MarketValue":
+					_basketValue = null;
+					break;
+			}
+		}
+	}
+}

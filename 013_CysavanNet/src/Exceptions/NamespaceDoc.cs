@@ -1,0 +1,6 @@
+namespace Cysavan.Net.Exceptions
+{
+    internal class NamespaceDoc
+    {
+    }
+}

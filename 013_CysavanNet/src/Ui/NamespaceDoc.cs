@@ -1,0 +1,6 @@
+namespace Cysavan.Net.Ui
+{
+    internal class NamespaceDoc
+    {
+    }
+}
