@@ -54,6 +54,18 @@ namespace Cysavan.Net {
             }
         }
         
+        internal static string AppearanceToStringAppendedFormat {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 62066), resourceCulture);
+            }
+        }
+        
+        internal static string AppearanceToStringFormat {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 62875), resourceCulture);
+            }
+        }
+        
         internal static System.Drawing.Bitmap arrow_down {
             get {
                 object obj = ResourceManager.GetObject(BabelEncrypt.DecryptString("", 58788), resourceCulture);
@@ -145,6 +157,30 @@ namespace Cysavan.Net {
             }
         }
         
+        internal static string DecimalFormatConvertTo {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 62554), resourceCulture);
+            }
+        }
+        
+        internal static string DecimalFormatConvertTo2 {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 59314), resourceCulture);
+            }
+        }
+        
+        internal static string DispatcherPost {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 61050), resourceCulture);
+            }
+        }
+        
+        internal static string DispatcherSend {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 57900), resourceCulture);
+            }
+        }
+        
         internal static System.Drawing.Bitmap document_down {
             get {
                 object obj = ResourceManager.GetObject(BabelEncrypt.DecryptString("", 62819), resourceCulture);
@@ -159,10 +195,28 @@ namespace Cysavan.Net {
             }
         }
         
+        internal static string DoubleFormatConvertTo {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 59646), resourceCulture);
+            }
+        }
+        
+        internal static string DoubleFormatConvertTo2 {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 60156), resourceCulture);
+            }
+        }
+        
         internal static System.Drawing.Bitmap find_again {
             get {
                 object obj = ResourceManager.GetObject(BabelEncrypt.DecryptString("", 63241), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static string HexFormatConvertTo {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 57433), resourceCulture);
             }
         }
         
@@ -254,6 +308,12 @@ namespace Cysavan.Net {
             get {
                 object obj = ResourceManager.GetObject(BabelEncrypt.DecryptString("", 61318), resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static string ImageSettingsToStringFormat {
+            get {
+                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 60012), resourceCulture);
             }
         }
         

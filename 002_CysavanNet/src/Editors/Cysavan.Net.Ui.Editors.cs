@@ -57,7 +57,7 @@ namespace Cysavan.Net.Editors
 				textBounds.Width -= scrollBarWidth;
 				// The text width is reduced by the strip before layout so the text never runs
 				// under the buttons.
-				textBounds = PaintHelper.MeasureHeaderCaptionTextBounds(e.ImageSettings, e.Image, textBounds);
+				textBounds = PaintHelper.MeasureHeaderCaptionTextBounds(e.ImageSettings, e.Image, textBounds, e.Grid._impl.IsRightToLeft);
 				e.PaintText(e.Text, textBounds);
 				
 				if (scrollBarWidth > 0) {

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using Convertible = Cysavan.Net.Ui.ColumnCollection;
+using Convertible = Cysavan.Net.Ui.Header.ColumnCollection;
 using System.ComponentModel.Design.Serialization;
 
 namespace Cysavan.Net.Design

@@ -42,7 +42,7 @@ namespace Cysavan.Net.Diagnostics
         }
         public IDataField UnderlyingField
         {
-            get { return field; }
+            get { return this.field; }
         }
         public bool PopulatedWithChildren
         {
@@ -53,7 +53,7 @@ namespace Cysavan.Net.Diagnostics
         {
             get
             {
-                object value = field.Value;
+                object value = this.field.Value;
 
                 return CanNavigate && value is ICollection && ((ICollection)value).Count > 0;
             }
@@ -62,7 +62,7 @@ namespace Cysavan.Net.Diagnostics
         {
             get
             {
-                object value = field.Value;
+                object value = this.field.Value;
                 bool result = value != null && !value.GetType().IsPrimitive && !value.GetType().IsValueType && !(value is string) && !(value is StringBuilder);
                 if (value is ICollection)
                     result = ((ICollection)value).Count > 0;
@@ -70,7 +70,7 @@ namespace Cysavan.Net.Diagnostics
                 if (result)
                     result = !value.GetType().Namespace.Contains("Cysavan.Net.Ui.");
 
-                if (field is CompositeField)
+                if (this.field is CompositeField)
                     result = true;
 
                 return result;
@@ -78,7 +78,7 @@ namespace Cysavan.Net.Diagnostics
         }
         public object Value
         {
-            get { return field.Value; }
+            get { return this.field.Value; }
         }
         System.Collections.IEnumerator IEnumerable.GetEnumerator()
         {

@@ -86,7 +86,7 @@ namespace Cysavan.Net.Editors
                                 if (gridService != null && gridService.AllowNavigation)
                                 {
                                     edSvc.CloseDropDown();
-                                    gridService.StopEditReason = e.Shift ? StopEditReason.Shift_Tab : StopEditReason.Tab;
+                                    gridService.StopEditReason = e.Shift ? StopEditReason.ShiftTab : StopEditReason.Tab;
                                 }
                                 break;
                         }

@@ -325,7 +325,7 @@ namespace Cysavan.Net.Filters
         // 
         button1.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         button1.Location = new Point(131, 1);
-        button1.BackgroundImage = Cysavan.Net.Filters.Resources.icon_delete;
+        button1.BackgroundImage = Cysavan.Net.Resources.icon_delete;
         button1.BackgroundImageLayout = ImageLayout.Center;
         button1.Name = BabelEncrypt.DecryptString("",63484);
         button1.Size = new Size(24, 23);
@@ -336,7 +336,7 @@ namespace Cysavan.Net.Filters
         // btnOk
         // 
         btnOk.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-        btnOk.BackgroundImage = Cysavan.Net.Filters.Resources.document_ok;
+        btnOk.BackgroundImage = Cysavan.Net.Resources.document_ok;
         btnOk.BackgroundImageLayout = ImageLayout.Center;
         btnOk.Location = new Point(105, 1);
         btnOk.Name = BabelEncrypt.DecryptString("",61852);

@@ -265,7 +265,7 @@ namespace Cysavan.Net.Filters
                 // btnCancel
                 // 
                 btnCancel.Anchor = ((AnchorStyles) ((AnchorStyles.Top | AnchorStyles.Right)));
-                btnCancel.BackgroundImage = global::Cysavan.Net.Properties.Resources.icon_delete;
+                btnCancel.BackgroundImage = global::Cysavan.Net.Resources.icon_delete;
                 btnCancel.BackgroundImageLayout = ImageLayout.Center;
                 btnCancel.Location = new System.Drawing.Point(138, 3);
                 btnCancel.Name = "btnCancel";
@@ -278,7 +278,7 @@ namespace Cysavan.Net.Filters
                 // btnOk
                 // 
                 btnOk.Anchor = ((AnchorStyles) ((AnchorStyles.Top | AnchorStyles.Right)));
-                btnOk.BackgroundImage = global::Cysavan.Net.Properties.Resources.document_ok;
+                btnOk.BackgroundImage = global::Cysavan.Net.Resources.document_ok;
                 btnOk.BackgroundImageLayout = ImageLayout.Center;
                 btnOk.Location = new System.Drawing.Point(112, 3);
                 btnOk.Name = "btnOk";

@@ -412,7 +412,7 @@ namespace Cysavan.Net.Filters
           // btnApply
           // 
           this.btnApply.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-          this.btnApply.BackgroundImage = Cysavan.Net.Filters.Resources.document_ok;
+          this.btnApply.BackgroundImage = Cysavan.Net.Resources.document_ok;
           this.btnApply.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
           this.btnApply.Location = new System.Drawing.Point(165, 3);
           this.btnApply.Name = "btnApply";
@@ -425,7 +425,7 @@ namespace Cysavan.Net.Filters
           // btnClose
           // 
           this.btnClose.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-          this.btnClose.BackgroundImage = Cysavan.Net.Filters.Resources.icon_delete;
+          this.btnClose.BackgroundImage = Cysavan.Net.Resources.icon_delete;
           this.btnClose.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
           this.btnClose.Location = new System.Drawing.Point(191, 3);
           this.btnClose.Name = "btnClose";
@@ -437,7 +437,7 @@ namespace Cysavan.Net.Filters
           // 
           // btnRemove
           // 
-          this.btnRemove.BackgroundImage = Cysavan.Net.Filters.Resources.icon_filter_delete;
+          this.btnRemove.BackgroundImage = Cysavan.Net.Resources.icon_filter_delete;
           this.btnRemove.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
           this.btnRemove.Location = new System.Drawing.Point(57, 3);
           this.btnRemove.Name = "btnRemove";
@@ -449,7 +449,7 @@ namespace Cysavan.Net.Filters
           // 
           // btnToggle
           // 
-          this.btnToggle.BackgroundImage = Cysavan.Net.Filters.Resources.recycle_preferences;
+          this.btnToggle.BackgroundImage = Cysavan.Net.Resources.recycle_preferences;
           this.btnToggle.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
           this.btnToggle.Location = new System.Drawing.Point(30, 3);
           this.btnToggle.Name = "btnToggle";
@@ -461,7 +461,7 @@ namespace Cysavan.Net.Filters
           // 
           // btnAdd
           // 
-          this.btnAdd.BackgroundImage = Cysavan.Net.Filters.Resources.icon_filter_add;
+          this.btnAdd.BackgroundImage = Cysavan.Net.Resources.icon_filter_add;
           this.btnAdd.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Center;
           this.btnAdd.Location = new System.Drawing.Point(3, 3);
           this.btnAdd.Name = "btnAdd";
@@ -537,7 +537,7 @@ namespace Cysavan.Net.Filters
 
       private void btnToggle_Click(object sender, EventArgs e)
       {
-        foreach (Row row in (grid.Selection.Count > 0) ? grid.Selection : grid.Rows)
+        foreach (Row row in (grid.Selection.Count > 0) ? (IEnumerable<Row>)grid.Selection : grid.Rows)
         {
           bool b = object.Equals(false, row[columnCheckBox].Value);
           row[columnCheckBox].Value = b;
@@ -560,7 +560,7 @@ namespace Cysavan.Net.Filters
 
       private void btnRemove_Click(object sender, EventArgs e)
       {
-        foreach (Row row in (grid.Selection.Count > 0) ? grid.Selection : grid.Rows)
+        foreach (Row row in (grid.Selection.Count > 0) ? (IEnumerable<Row>)grid.Selection : grid.Rows)
         {
           row[columnCheckBox].Value = false;
           object obj = row[columnName].Value;
@@ -581,7 +581,7 @@ namespace Cysavan.Net.Filters
 
       private void btnAdd_Click(object sender, EventArgs e)
       {
-        foreach (Row row in (grid.Selection.Count > 0) ? grid.Selection : grid.Rows)
+        foreach (Row row in (grid.Selection.Count > 0) ? (IEnumerable<Row>)grid.Selection : grid.Rows)
         {
           row[columnCheckBox].Value = true;
           object obj = row[columnName].Value;

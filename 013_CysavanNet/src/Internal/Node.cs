@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Threading;
 using Cysavan.Net.Data;
 using Cysavan.Net.Exceptions;
-using Cysavan.Net.Resources;
 using Cysavan.Net.Threading;
 using Cysavan.Net.Ui;
 using Column = Cysavan.Net.Ui.Column;
@@ -2041,7 +2040,7 @@ namespace Cysavan.Net.Internal
 
 			if (sort != null)
 			{
-				return _children.Compare(x, y, new NodeContainer.CompareData(sort, context.CustomSort));
+				return _children.Compare(x, y, new NodeContainer.NodeRowComparer(sort, context.CustomSort));
 			}
 			
 			return _children.FastCompare(x, y);

@@ -6,7 +6,7 @@ using System.Threading;
 
 namespace Cysavan.Net.Internal
 {
-    internal sealed class NodeContainer : IEnumerable
+    internal sealed class NodeContainer : IEnumerable<Node>
     {
         private readonly ArrayList _container = new ArrayList();
         private int _version;
@@ -43,9 +43,15 @@ namespace Cysavan.Net.Internal
             }
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<Node> GetEnumerator()
         {
-            return _container.GetEnumerator();
+            foreach (Node node in _container)
+                yield return node;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         public void Insert(int @where, Node item, bool sort)

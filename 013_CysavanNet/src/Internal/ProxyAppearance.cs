@@ -38,7 +38,7 @@ internal sealed class ProxyAppearance : Appearance {
   /// </summary>
   /// <param name="baseAppearance">Parent appearance.</param>
   /// <param name="callBack">Call Back.</param>
-  internal ProxyAppearance(Appearance baseAppearance, CallBack callBack) : this(baseAppearance, callBack, 0) {
+  internal ProxyAppearance(Appearance baseAppearance, CallBack callBack = null) : this(baseAppearance, callBack, 0) {
   }
 
   /// <summary>

@@ -12,7 +12,7 @@ internal sealed class ProxyImageSettings : ImageSettings {
   /// <summary>
   /// Constructs <see cref="Cysavan.Net.Internal.ProxyImageSettings"/>
   /// </summary>
-  public ProxyImageSettings(ImageSettings baseSettings, CallBack callBack) {
+  public ProxyImageSettings(ImageSettings baseSettings, CallBack callBack = null) {
     if (baseSettings == null) throw new ArgumentNullException("baseSettings");
     _callBack = callBack;
     _baseSettings = baseSettings;

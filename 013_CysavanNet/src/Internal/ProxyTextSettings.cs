@@ -12,7 +12,7 @@ internal sealed class ProxyTextSettings : TextSettings {
   /// <summary>
   /// Constructs <see cref="Cysavan.Net.Internal.ProxyTextSettings"/>
   /// </summary>
-  public ProxyTextSettings(TextSettings baseSettings, CallBack callBack) {
+  public ProxyTextSettings(TextSettings baseSettings, CallBack callBack = null) {
     if (baseSettings == null) throw new ArgumentNullException("baseSettings");
     _callBack = callBack;
     _baseSettings = baseSettings;

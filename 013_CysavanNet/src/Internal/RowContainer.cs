@@ -152,7 +152,7 @@ namespace Cysavan.Net.Internal {
 			public DisplacedRowComparer(Node node, PrivateContext context, int direction) {
 				IList<SortInfo> sortInfo = context.GetSort(node);
 				_customSort = context.CustomSort;
-				_comparer = new NodeContainer.NodeComparer(sortInfo, _customSort);
+				_comparer = new NodeContainer.NodeRowComparer(sortInfo, _customSort);
 				_direction = direction;
 				_node = node;
 				_headerCollection = context;
@@ -176,7 +176,7 @@ namespace Cysavan.Net.Internal {
 							if (sortInfo == null) {
 								return node1.RowIndex < node2.RowIndex ? -1 : +1;
 							}
-							comparer = new NodeContainer.NodeComparer(sortInfo, _customSort);
+							comparer = new NodeContainer.NodeRowComparer(sortInfo, _customSort);
 						}
 						result = node1.Parent.NodeContainer.Compare(node1, node2, comparer);
 					}

@@ -4,6 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 using Cysavan.Net.Ui;
+using Appearance = Cysavan.Net.Ui.Appearance;
 
 namespace Cysavan.Net.Theming
 {

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 
 using Cysavan.Net.Ui;
+using Appearance = Cysavan.Net.Ui.Appearance;
 
 
 namespace Cysavan.Net.Theming

@@ -4,6 +4,7 @@ namespace Cysavan.Net.Theming {
   using System.Drawing.Drawing2D;
   using System.Windows.Forms;
   using Cysavan.Net.Ui;
+  using Appearance = Cysavan.Net.Ui.Appearance;
 
   /// <summary>
   /// <para>RoundButtonRenderer class is a theme renderer for <see cref="RoundButton"/> controls.</para>

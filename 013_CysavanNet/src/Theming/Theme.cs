@@ -14,6 +14,7 @@ using System.ComponentModel.Design.Serialization;
 
 using ForeColors = System.Drawing.Color;
 using Cysavan.Net.Ui;
+using Appearance = Cysavan.Net.Ui.Appearance;
 
 namespace Cysavan.Net.Theming
 {

@@ -21,8 +21,8 @@ namespace Cysavan.Net.Threading
    {
       #region Fields (8) 
 
-      private static readonly int _idPost = SafeNativeMethods.RegisterWindowMessage( Properties.Resources.DispatcherPost );
-      private static readonly int _idSend = SafeNativeMethods.RegisterWindowMessage( Properties.Resources.DispatcherSend );
+      private static readonly int _idPost = SafeNativeMethods.RegisterWindowMessage( Resources.DispatcherPost );
+      private static readonly int _idSend = SafeNativeMethods.RegisterWindowMessage( Resources.DispatcherSend );
 
       private readonly IntPtr _handle;
 

@@ -56,10 +56,10 @@ namespace Cysavan.Net.TypeConverters
 
             if (proxy != null)
             {
-               description = string.Format( Properties.Resources.AppearanceToStringAppendedFormat, proxy.GetFlag() );
+               description = string.Format( Resources.AppearanceToStringAppendedFormat, proxy.GetFlag() );
             }
              
-            return string.Format( Properties.Resources.AppearanceToStringFormat + description,
+            return string.Format( Resources.AppearanceToStringFormat + description,
                                    cc.ConvertToString(context, culture, appearance.ForeColor),
                                    cc.ConvertToString(context, culture, appearance.BackColor),
                                   bc.ConvertToString(context, culture, appearance.GradientEnabled),

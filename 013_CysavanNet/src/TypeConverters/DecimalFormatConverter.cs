@@ -77,11 +77,11 @@ namespace Cysavan.Net.TypeConverters
          if (value != null && value.GetType() == typeof(DecimalFormat) && destinationType == typeof(string))
          {
             DecimalFormat valueToConvert = (DecimalFormat)value;
-            return string.Format( culture, Properties.Resources.DecimalFormatConvertTo,
+            return string.Format( culture, Resources.DecimalFormatConvertTo,
                valueToConvert.Precision,
                valueToConvert.ShortForm,
                valueToConvert.ShowZero,
-					valueToConvert.FormatProvider != null ? string.Format( Properties.Resources.DecimalFormatConvertTo2, valueToConvert.FormatProvider ) : string.Empty );
+					valueToConvert.FormatProvider != null ? string.Format( Resources.DecimalFormatConvertTo2, valueToConvert.FormatProvider ) : string.Empty );
          }
 
          return base.ConvertTo(context, culture, value, destinationType);

@@ -77,11 +77,11 @@ namespace Cysavan.Net.TypeConverters
          if (value != null && value.GetType() == typeof(DoubleFormat) && destinationType == typeof(string))
          {
             DoubleFormat valueToConvert = (DoubleFormat)value;
-            return string.Format( culture, Properties.Resources.DoubleFormatConvertTo,
+            return string.Format( culture, Resources.DoubleFormatConvertTo,
                valueToConvert.Precision,
                valueToConvert.ShortForm,
                valueToConvert.ShowZero,
-					valueToConvert.FormatProvider != null ? string.Format( Properties.Resources.DoubleFormatConvertTo2, valueToConvert.FormatProvider ) : string.Empty );
+					valueToConvert.FormatProvider != null ? string.Format( Resources.DoubleFormatConvertTo2, valueToConvert.FormatProvider ) : string.Empty );
          }
 
          return base.ConvertTo(context, culture, value, destinationType);

@@ -70,7 +70,7 @@ namespace Cysavan.Net.TypeConverters
          if (value != null && value.GetType() == typeof(HexFormat) && destinationType == typeof(string))
          {
             HexFormat valueToConvert = (HexFormat)value;
-             return string.Format( culture, Properties.Resources.HexFormatConvertTo, valueToConvert.ShowPrefix, valueToConvert.ShowZero );
+             return string.Format( culture, Resources.HexFormatConvertTo, valueToConvert.ShowPrefix, valueToConvert.ShowZero );
          }
 
          return base.ConvertTo(context, culture, value, destinationType);

@@ -57,7 +57,7 @@ namespace Cysavan.Net.TypeConverters
          {
             ImageSettings settings = (ImageSettings)value;
 
-            return string.Format( Properties.Resources.ImageSettingsToStringFormat,
+            return string.Format( Resources.ImageSettingsToStringFormat,
                                   pc.ConvertToString(context, culture, settings.Padding),
                                   ( settings.Alignment != 0 ) ? cc.ConvertToString(context, culture, settings.Alignment) : string.Empty,
                                   ic.ConvertToString( context, culture, settings.Stretch ) );

@@ -8,6 +8,7 @@ using Cysavan.Net.Formats;
 using Cysavan.Net.Internal;
 using Cysavan.Net.Internal.Formats;
 using Cysavan.Net.Threading;
+using StringFormat = System.Drawing.StringFormat;
 
 
 namespace Cysavan.Net.Ui {

@@ -10,12 +10,8 @@ using System.Windows.Forms;
 using System.Drawing.Printing;
 using Cysavan.Net.Theming;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Internal.Tools;
 using Cysavan.Net.Data;
-using Cysavan.Net.Export;
 using Cysavan.Net.Internal.Licensing;
-using Cysavan.Net.Internal.EditingTools;
-using Cysavan.Net.EventArguments;
 
 namespace Cysavan.Net.Ui
 {
@@ -429,8 +425,8 @@ namespace Cysavan.Net.Ui
                     paintPart, PaintGroupPanel, PaintColumnPanel);
 
                 // A handler can set Handled to take over the painting completely.
-                if (_grid.paintHeader != null)
-                    _grid.paintHeader(_grid, args);
+                if (_grid.kn != null)
+                    _grid.kn(_grid, args);
 
                 if (!args.Handled)
                     args.PaintAll();

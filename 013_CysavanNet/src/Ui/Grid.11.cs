@@ -12,21 +12,13 @@ using System.Timers;
 using System.Collections;
 using System.Security.Cryptography;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Internal.Interop;
-using Cysavan.Net.Internal.Printing;
 using Cysavan.Net.Internal.Licensing;
 using Cysavan.Net.Threading;
-using Cysavan.Net.Internal.Win32;
-using Cysavan.Net.Internal.RowNavigation;
 using System.Drawing.Imaging;
-using Cysavan.Net.Tools;
 using System.Windows.Forms.Design;
 
 using Cysavan.Net.Theming;
-using Cysavan.Net.Internal.Helpers;
-using Cysavan.Net.Window.List;
 
-using Cysavan.Net.Tools.Clone;
 using System.Diagnostics.CodeAnalysis;
 using Cysavan.Net.Data;
 namespace Cysavan.Net.Ui
@@ -535,7 +527,7 @@ namespace Cysavan.Net.Ui
 			/// </summary>
 			public void FireScrollEvent(ScrollOrientation orientation, int sbCode, int oldPos, int newPos)
 			{
-				if (_grid.im != null)
+				if (_grid.Scroll != null)
 				{
 					ScrollEventType evt = ScrollEventType.EndScroll;
 					switch (sbCode & 0xffff)
@@ -568,7 +560,7 @@ namespace Cysavan.Net.Ui
 							evt = ScrollEventType.EndScroll;
 							break;
 					}
-					_grid.im.Invoke(_grid, new ScrollEventArgs(evt, oldPos, newPos, orientation));
+					_grid.Scroll.Invoke(_grid, new ScrollEventArgs(evt, oldPos, newPos, orientation));
 				}
 			}
 

@@ -175,7 +175,7 @@ namespace Cysavan.Net.Ui {
 			private Color _editorHotFrameColor;
 			private Color _lassoSelectionColor;
 			private ProxyAppearance _editor;
-			private readonly ProxyAppearance.Callback _callback;
+			private readonly ProxyAppearance.CallBack _callback;
 
 			/// <summary>
 			/// Initiates a new instance of the ThemeAppearance class.
@@ -278,7 +278,7 @@ namespace Cysavan.Net.Ui {
 			/// <param name="lassoSelectionColor">Lasso selection color.</param>
 			/// <param name="editor">The appearance of currently active editor.</param>
 			/// <param name="callback">Notification delegate.</param>
-			internal ThemeAppearance(Appearance columnNormal, Appearance columnHover, Appearance columnPressed, Appearance groupPanel, Appearance rowSelectorNormal, Appearance rowSelectorHover, Appearance rowSelectorPressed, Appearance evenRow, Appearance oddRow, Appearance groupRow, Color selectionColor, Color focusedRowColor, Color backColor, Image currentRowImage, Image addRowImage, Color addRowColor, Color editorHotFrameColor, Color lassoSelectionColor, Appearance editor, ProxyAppearance.Callback callback) {
+			internal ThemeAppearance(Appearance columnNormal, Appearance columnHover, Appearance columnPressed, Appearance groupPanel, Appearance rowSelectorNormal, Appearance rowSelectorHover, Appearance rowSelectorPressed, Appearance evenRow, Appearance oddRow, Appearance groupRow, Color selectionColor, Color focusedRowColor, Color backColor, Image currentRowImage, Image addRowImage, Color addRowColor, Color editorHotFrameColor, Color lassoSelectionColor, Appearance editor, ProxyAppearance.CallBack callback) {
 				if (columnPressed == null) {
 					throw new ArgumentNullException("columnPressed");
 				}

@@ -8,14 +8,8 @@ using Cysavan.Net;
 using Cysavan.Net.Data;
 using Cysavan.Net.Editors;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Internal.Controls;
-using Cysavan.Net.Internal.Data;
-using Cysavan.Net.Internal.Editors;
 using Cysavan.Net.Internal.Licensing;
-using Cysavan.Net.Internal.Utils;
-using Cysavan.Net.Utils;
 using Cysavan.Net.Ui;
-using Cysavan.Net.Internal.Scroll;
 
 namespace Cysavan.Net.Ui
 {

@@ -7,20 +7,30 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Internal.DataSource;
-using Cysavan.Net.Internal.Layout;
 using Cysavan.Net.Ui;
-using Cysavan.Net.Internal.Scrollbar;
 using Cysavan.Net.Editors;
 using System.Linq;
 using Cysavan.Net.Theming;
-using Cysavan.Net.Internal.DataSource.Unbounded;
-using Cysavan.Net.Internal.Animation;
 using Cysavan.Net.Internal.Licensing;
 namespace Cysavan.Net.Ui
 {
     public partial class Grid : Control, ISupportInitialize
     {
+        private EventHandler<ValidateCellEventArgs> kj;
+        private EventHandler<EventArgs> kk;
+        private EventHandler<PrintGridPageEventArgs> kl;
+        private EventHandler<PaintBackgroundEventArgs> km;
+        private EventHandler<PaintHeaderEventArgs> kn;
+        private EventHandler<PaintRectangleEventArgs> ko;
+        private EventHandler<PaintColumnCaptionEventArgs> kp;
+        private EventHandler<PaintMergedColumnEventArgs> kq;
+        private EventHandler<PaintGroupPanelEventArgs> kr;
+        private EventHandler<PaintColumnPanelEventArgs> ks;
+        private EventHandler<PaintCellEventArgs> kt;
+        private EventHandler<PaintRowEventArgs> ku;
+        private EventHandler<PaintGroupRowEventArgs> kv;
+        private EventHandler<PaintHierarchyEventArgs> kw;
+
         /// <summary>
         /// Gets the hit test information.
         /// </summary>

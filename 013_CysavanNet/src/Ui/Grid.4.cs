@@ -689,17 +689,17 @@ namespace Cysavan.Net.Ui
 			{
 				var i = new ImageSettings();
 				i.Alignment = ContentAlignment.MiddleLeft;
-				_groupRowImageSettings = new ProxyImageSettings(i, new ProxyImageSettings.bp(gridImpl.FireAppearanceChanged));
-				_groupRowTextSettings = new ProxyTextSettings(new TextSettings(), new ProxyTextSettings.bq(gridImpl.FireAppearanceChanged));
-				_groupRowAppearance = new ProxyAppearance((Appearance)new GroupRowAppearanceSelector(gridImpl), new ProxyAppearance.bo(gridImpl.FireAppearanceChanged));
+				_groupRowImageSettings = new ProxyImageSettings(i, new ProxyImageSettings.CallBack(gridImpl.FireAppearanceChanged));
+				_groupRowTextSettings = new ProxyTextSettings(new TextSettings(), new ProxyTextSettings.CallBack(gridImpl.FireAppearanceChanged));
+				_groupRowAppearance = new ProxyAppearance((Appearance)new GroupRowAppearanceSelector(gridImpl), new ProxyAppearance.CallBack(gridImpl.FireAppearanceChanged));
 				_groupRowAppearance.Update();
-				_evenAppearance = new ProxyAppearance((Appearance)new RowAppearanceSelector(gridImpl, true), new ProxyAppearance.bo(gridImpl.FireAppearanceChanged));
+				_evenAppearance = new ProxyAppearance((Appearance)new RowAppearanceSelector(gridImpl, true), new ProxyAppearance.CallBack(gridImpl.FireAppearanceChanged));
 				_evenAppearance.Update();
-				_oddAppearance = new ProxyAppearance((Appearance)new RowAppearanceSelector(gridImpl, false), new ProxyAppearance.bo(gridImpl.FireAppearanceChanged));
+				_oddAppearance = new ProxyAppearance((Appearance)new RowAppearanceSelector(gridImpl, false), new ProxyAppearance.CallBack(gridImpl.FireAppearanceChanged));
 				_oddAppearance.Update();
-				_groupPanelAppearance = new ProxyAppearance((Appearance)new GroupPanelAppearanceSelector(gridImpl), new ProxyAppearance.bo(gridImpl.FireAppearanceHeaderChanged));
+				_groupPanelAppearance = new ProxyAppearance((Appearance)new GroupPanelAppearanceSelector(gridImpl), new ProxyAppearance.CallBack(gridImpl.FireAppearanceHeaderChanged));
 				_groupPanelAppearance.Update();
-				_columnPanelAppearance = new ProxyAppearance((Appearance)new ColumnPanelAppearanceSelector(gridImpl), new ProxyAppearance.bo(gridImpl.FireAppearanceHeaderChanged));
+				_columnPanelAppearance = new ProxyAppearance((Appearance)new ColumnPanelAppearanceSelector(gridImpl), new ProxyAppearance.CallBack(gridImpl.FireAppearanceHeaderChanged));
 				_columnPanelAppearance.Update();
 				_gridImpl = gridImpl;
 			}

@@ -13,10 +13,7 @@ namespace Cysavan.Net.Ui
 	using System.Xml.Serialization;
 	using Design;
 	using Exceptions;
-	using Internal.DataMember;
 	using Internal.Licensing;
-	using Internal.RowTemplate;
-	using Internal.Utilities;
 	using Threading;
 	using TypeConverters;
 

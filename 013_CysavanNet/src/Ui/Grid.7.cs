@@ -11,33 +11,10 @@ using System.Collections.Generic;
 using System.Threading;
 
 using Cysavan.Net.Editors;
-using Cysavan.Net.Editors.Button;
-using Cysavan.Net.Editors.CheckBox;
-using Cysavan.Net.Editors.ComboBox;
-using Cysavan.Net.Editors.CurrencyEditor;
-using Cysavan.Net.Editors.DateTimePicker;
-using Cysavan.Net.Editors.Html;
-using Cysavan.Net.Editors.ImageSelector;
-using Cysavan.Net.Editors.MaskedEdit;
-using Cysavan.Net.Editors.NumericUpDown;
-using Cysavan.Net.Editors.Slider;
-using Cysavan.Net.Editors.Text;
-using Cysavan.Net.Editors.TimeSpan;
-using Cysavan.Net.Editors.Reflection;
-using Cysavan.Net.Internal.Base;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Internal.Drawing01;
 using Cysavan.Net.Internal.EditInPlace;
-using Cysavan.Net.Internal.FilterEditors;
 using Cysavan.Net.Internal.Licensing;
-using Cysavan.Net.Internal.Render;
-using Cysavan.Net.Internal.Renderer;
-using Cysavan.Net.Internal.SummaryEditors;
-using Cysavan.Net.Layout;
-using Cysavan.Net.Internal.EventArguments;
-using Cysavan.Net.Internal.Render.Win;
 
-using MulticolumnCombobox;
 
 namespace Cysavan.Net.Ui
 {

@@ -5,10 +5,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Cysavan.Net.Design;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Ui.Collections;
-using Cysavan.Net.Ui.EditInPlace;
-using Cysavan.Net.Ui.ValueLists;
-using Cysavan.Net.Internal.Serialization;
 using System.Xml.Schema;
 using Cysavan.Net.Internal.Licensing;
 

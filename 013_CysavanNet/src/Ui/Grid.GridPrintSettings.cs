@@ -5,14 +5,8 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Cysavan.Net.Design;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Ui.Collections;
-using Cysavan.Net.Ui.EditInPlace;
-using Cysavan.Net.Ui.ValueLists;
-using Cysavan.Net.Internal.Serialization;
 using System.Xml.Schema;
 using Cysavan.Net.Internal.Licensing;
-using Cysavan.Net.Design.Ui;
-using Cysavan.Net.Design.UITypeEditors;
 
 namespace Cysavan.Net.Ui
 {

@@ -8,7 +8,7 @@ namespace Cysavan.Net.Ui
     using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     using Cysavan.Net.Internal.Licensing;
-    using Cysavan.Net.Internal.PrivateContext;
+    using static Cysavan.Net.Internal.PrivateContext;
     using Cysavan.Net.Threading;
     using Cysavan.Net.TypeConverters;
     using Timer = System.Windows.Forms.Timer;
@@ -554,7 +554,7 @@ namespace Cysavan.Net.Ui
                     }
                     serializationInfos.Sort(delegate(SerializationIndexInfo info1, SerializationIndexInfo info2)
                     {
-                        return Comparer<int>.Default.Compare(info1.Level, info2.Level);
+                        return Comparer<int>.Default.Compare(info1.Id, info2.Id);
                     });
 
                     foreach (SerializationIndexInfo info in serializationInfos)

@@ -397,9 +397,9 @@ namespace Cysavan.Net.Ui
 					new PaintHeaderHandler(headerArgs => PrintGroupPanel(headerArgs, pageBounds)),
 					new PaintHeaderHandler(headerArgs => PrintColumnPanel(headerArgs, columnsToPrint, printRowSelector)));
 
-				if (_grid._paintHeaderEvent != null)
+				if (_grid.kn != null)
 				{
-					_grid._paintHeaderEvent.Invoke(_grid, args);
+					_grid.kn.Invoke(_grid, args);
 				}
 				if (!args.Handled)
 				{
@@ -434,7 +434,7 @@ namespace Cysavan.Net.Ui
 
 				Appearance appearance = e.Header._impl.GetFinalGroupPanelAppearance();
 				PaintGroupPanelEventArgs args = new PaintGroupPanelEventArgs(_grid, e.Header, e.ParentRow,
-					new Cysavan.Net.Internal.ProxyAppearance(appearance, (Cysavan.Net.Internal.ProxyAppearance.ChangeCallback)null),
+					new Cysavan.Net.Internal.ProxyAppearance(appearance, (Cysavan.Net.Internal.ProxyAppearance.CallBack)null),
 					new TextSettings(Preferences.Grid.GroupPanelTextSettings),
 					e.Header.Appearance.GroupPanelTextAlignment,
 					Preferences.Grid.GroupPanelText,
@@ -509,7 +509,7 @@ namespace Cysavan.Net.Ui
 				}
 
 				PaintColumnPanelEventArgs args = new PaintColumnPanelEventArgs(_grid, e.Header, e.ParentRow,
-					new Cysavan.Net.Internal.ProxyAppearance(appearance, (Cysavan.Net.Internal.ProxyAppearance.ChangeCallback)null),
+					new Cysavan.Net.Internal.ProxyAppearance(appearance, (Cysavan.Net.Internal.ProxyAppearance.CallBack)null),
 					indentBounds, panelBounds, default(Rectangle), clip, e.Graphics, _grid._impl.Render, parts,
 					new PaintColumnCaptionsHandler(panelArgs => PrintColumnCaptions(panelArgs, columnsToPrint)));
 				_grid.OnPaintColumnPanel(args);
@@ -561,7 +561,7 @@ namespace Cysavan.Net.Ui
 							}
 
 							PaintColumnCaptionEventArgs captionArgs = new PaintColumnCaptionEventArgs(_grid, args.Header, column,
-								new Cysavan.Net.Internal.ProxyAppearance(appearance, (Cysavan.Net.Internal.ProxyAppearance.ChangeCallback)null),
+								new Cysavan.Net.Internal.ProxyAppearance(appearance, (Cysavan.Net.Internal.ProxyAppearance.CallBack)null),
 								new Cysavan.Net.Internal.ProxyTextSettings(column.Appearance.CaptionTextSettings, null),
 								column.Appearance.CaptionTextAlignment,
 								new Cysavan.Net.Internal.ProxyImageSettings(column.Appearance.CaptionImageSettings, null),
@@ -622,8 +622,8 @@ namespace Cysavan.Net.Ui
 
 				Appearance selectorAppearance = Cysavan.Net.Internal.Helper.GetRowSelectorAppearance(_grid, row.RowSelectorBounds);
 				PaintGroupRowEventArgs args = new PaintGroupRowEventArgs(_grid, row, _grid._impl.Render.DefaultFont,
-					new Cysavan.Net.Internal.ProxyAppearance(row.Appearance, (Cysavan.Net.Internal.ProxyAppearance.ChangeCallback)null),
-					new Cysavan.Net.Internal.ProxyAppearance(selectorAppearance, (Cysavan.Net.Internal.ProxyAppearance.ChangeCallback)null),
+					new Cysavan.Net.Internal.ProxyAppearance(row.Appearance, (Cysavan.Net.Internal.ProxyAppearance.CallBack)null),
+					new Cysavan.Net.Internal.ProxyAppearance(selectorAppearance, (Cysavan.Net.Internal.ProxyAppearance.CallBack)null),
 					rowBounds, clipBounds, pageBounds, graphics, _grid._impl.Render, parts,
 					_grid.Appearance.GroupRowsImageSettings, _grid.Appearance.GroupRowsTextSettings, _grid.Appearance.GroupRowsTextAlignment,
 					null, text.ToString(), false, groupColumn, accessor != null ? accessor.GroupValue : null);

@@ -14,7 +14,6 @@ using Cysavan.Net.Design;
 using Cysavan.Net.Exceptions;
 using Cysavan.Net.Internal;
 using Cysavan.Net.TypeConverters;
-using Cysavan.Net.UiHelper;
 
 namespace Cysavan.Net.Ui
 {
@@ -2600,8 +2599,8 @@ namespace Cysavan.Net.Ui
           {
             newSort.Add(new SortInfo(column.Id, column.Index,
                                      SortDirection.Ascending.Equals(column.SortDirection)
-                                       ? QSortDirection.Ascending
-                                       : QSortDirection.Descending));
+                                       ? SortDirection.Ascending
+                                       : SortDirection.Descending));
           }
         }
         _sort = newSort;

@@ -9,7 +9,6 @@ namespace Cysavan.Net.Ui
     using Cysavan.Net.Data;
     using Cysavan.Net.Exceptions;
     using Cysavan.Net.Internal;
-    using Header = Cysavan.Net.Header;
     using ToolTip = System.Windows.Forms.ToolTip;
 
     // ReSharper disable InconsistentNaming

@@ -27,7 +27,7 @@ namespace Cysavan.Net.Ui
 		/// <returns>A horizontal <see cref="StringAlignment"/> value</returns>
 		public static StringAlignment ContentToStringAlignment(ContentAlignment? alignment, bool rtl)
 		{
-			if (alignment == null || alignment == ContentAlignment.NotSet)
+			if (alignment == null)
 			{
 				return StringAlignment.Center;
 			}
@@ -61,7 +61,7 @@ namespace Cysavan.Net.Ui
 		/// <returns>A vertical <see cref="StringAlignment"/> value</returns>
 		public static StringAlignment ContentToStringLineAlignment(ContentAlignment? alignment)
 		{
-			if (alignment == null || alignment == ContentAlignment.NotSet)
+			if (alignment == null)
 			{
 				return StringAlignment.Center;
 			}

@@ -1077,7 +1077,7 @@ namespace Cysavan.Net.Ui
             {
             }
 
-            internal ButtonAppearance(Appearance normal, Appearance pressedOrChecked, ProxyAppearance.VoidD callback)
+            internal ButtonAppearance(Appearance normal, Appearance pressedOrChecked, ProxyAppearance.CallBack callback)
             {
                 if (pressedOrChecked == null)
                 {

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Cysavan.Net.Data;
 using Cysavan.Net.Exceptions;
 using Cysavan.Net.Internal;
-using Cysavan.Net.Ui.Controls;
 
 namespace Cysavan.Net.Ui
 {

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using Cysavan.Net.Internal;
+using Cysavan.Net.Internal.EditInPlace;
 using System.Windows.Forms;
 
 namespace Cysavan.Net.Ui

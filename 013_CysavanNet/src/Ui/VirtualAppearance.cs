@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using Cysavan.Net.Internal;
 
 #pragma warning disable 1591
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using Cysavan.Net.Ui;
-using Cysavan.Net.Ui.Editors;
 using System.Drawing.Drawing2D;
 
 namespace Cysavan.Net.Internal.EditInPlace
@@ -239,7 +238,7 @@ namespace Cysavan.Net.Internal.EditInPlace
             // btnDown
             // 
             btnDown.Anchor = System.Windows.Forms.AnchorStyles.Top;
-            btnDown.Image = global::Cysavan.Net.Internal.EditInPlace.Resources.arrow_down;
+            btnDown.Image = global::Cysavan.Net.Resources.arrow_down;
             btnDown.Location = new System.Drawing.Point(0, 149);
             btnDown.Name = "btnDown";
             btnDown.Size = new System.Drawing.Size(24, 23);
@@ -251,7 +250,7 @@ namespace Cysavan.Net.Internal.EditInPlace
             // btnUp
             // 
             btnUp.Anchor = System.Windows.Forms.AnchorStyles.Top;
-            btnUp.Image = global::Cysavan.Net.Internal.EditInPlace.Resources.arrow_up;
+            btnUp.Image = global::Cysavan.Net.Resources.arrow_up;
             btnUp.Location = new System.Drawing.Point(0, 120);
             btnUp.Name = "btnUp";
             btnUp.Size = new System.Drawing.Size(24, 23);
@@ -263,7 +262,7 @@ namespace Cysavan.Net.Internal.EditInPlace
             // btnLeft
             // 
             btnLeft.Anchor = System.Windows.Forms.AnchorStyles.Top;
-            btnLeft.Image = global::Cysavan.Net.Internal.EditInPlace.Resources.arrow_left;
+            btnLeft.Image = global::Cysavan.Net.Resources.arrow_left;
             btnLeft.Location = new System.Drawing.Point(0, 65);
             btnLeft.Name = "btnLeft";
             btnLeft.Size = new System.Drawing.Size(24, 23);
@@ -275,7 +274,7 @@ namespace Cysavan.Net.Internal.EditInPlace
             // btnRight
             // 
             btnRight.Anchor = System.Windows.Forms.AnchorStyles.Top;
-            btnRight.Image = global::Cysavan.Net.Internal.EditInPlace.Resources.arrow_right;
+            btnRight.Image = global::Cysavan.Net.Resources.arrow_right;
             btnRight.Location = new System.Drawing.Point(0, 36);
             btnRight.Name = "btnRight";
             btnRight.Size = new System.Drawing.Size(24, 23);
@@ -491,7 +490,7 @@ namespace Cysavan.Net.Internal.EditInPlace
             gridRight.Headers[0].Visible = false;
         }
 
-        public static void ShowConfugurator(Header header)
+        public static void ShowConfigurator(Header header)
         {
             ColumnConfiguratorForm form;
 

@@ -8,6 +8,7 @@ using System;
 using Cysavan.Net.Ui;
 using Cysavan.Net.Data;
 using Cysavan.Net.Editors;
+using Appearance = Cysavan.Net.Ui.Appearance;
 
 using Cysavan.Net.Exceptions;
 

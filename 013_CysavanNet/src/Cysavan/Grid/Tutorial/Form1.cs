@@ -17,12 +17,11 @@ namespace Cysavan.Grid.Tutorial {
 		private System.ComponentModel.Container components = null;
 
 		public Form1() {
+			table = GetEmployees();
 			//
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-
-			table = GetEmployees();
 		}
 
 		/// <summary>
