@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Cysavan.Wpf.Helpers;
 
 namespace Cysavan.Wpf.Controls
 {

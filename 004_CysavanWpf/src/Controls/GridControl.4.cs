@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Cysavan.Wpf.Controls.Primitives;
 using Cysavan.Wpf.Internal;
+using Cysavan.Wpf.Internal.Converters;
 using Cysavan.Wpf.Internal.Licenseing;
 
 namespace Cysavan.Wpf.Controls
@@ -19,95 +20,11 @@ namespace Cysavan.Wpf.Controls
 	public partial class GridControl : Control
 	{
 		/// <summary>
-		/// Registers every dependency property the control exposes. Each field must be assigned
-		/// before the first GridControl is created, since the instance constructor and the change
-		/// callbacks rely on them. The property names come from ao.ke and are not spelled out here.
+		/// The dependency properties are registered once, by their field initializers in
+		/// GridControl.cs. This constructor only overrides the metadata inherited from Control.
 		/// </summary>
 		static GridControl()
 		{
-			AppearanceAlternatingRowBackgroundProperty = DependencyProperty.Register(ao.ke(30476), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceAlternatingRowBackgroundValue));
-			AppearanceAlternatingRowForegroundProperty = DependencyProperty.Register(ao.ke(30561), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceAlternatingRowForegroundValue));
-			AppearanceRowBackgroundProperty = DependencyProperty.Register(ao.ke(30534), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceRowBackgroundValue));
-			AppearanceRowForegroundProperty = DependencyProperty.Register(ao.ke(30638), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceRowForegroundValue));
-			AppearanceGroupRowBackgroundProperty = DependencyProperty.Register(ao.ke(30646), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceGroupRowBackgroundValue));
-			AppearanceGroupRowForegroundProperty = DependencyProperty.Register(ao.ke(30609), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceGroupRowForegroundValue));
-			AppearanceFocusBackgroundProperty = DependencyProperty.Register(ao.ke(30716), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceFocusBackgroundValue));
-			AppearanceFocusBorderProperty = DependencyProperty.Register(ao.ke(30682), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceFocusBorderValue));
-			AppearanceFocusBorderThicknessProperty = DependencyProperty.Register(ao.ke(30252), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0.4), OnChangeAppearanceFocusBorderThicknessValue));
-			AppearanceSelectionBackgroundProperty = DependencyProperty.Register(ao.ke(30221), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceSelectionBackgroundValue));
-			AppearanceSelectionBorderProperty = DependencyProperty.Register(ao.ke(30319), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceSelectionBorderValue));
-			AppearanceSelectionBorderThicknessProperty = DependencyProperty.Register(ao.ke(30325), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0.8), OnChangeAppearanceSelectionBorderThicknessValue));
-			AppearanceLassoBackgroundProperty = DependencyProperty.Register(ao.ke(30378), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceLassoBackgroundValue));
-			AppearanceLassoBorderProperty = DependencyProperty.Register(ao.ke(30384), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceLassoBorderValue));
-			AppearanceLassoBorderThicknessProperty = DependencyProperty.Register(ao.ke(30362), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0.8), OnChangeAppearanceLassoBorderThicknessValue));
-			AppearanceCellBlinkBackgroundProperty = DependencyProperty.Register(ao.ke(30459), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(Brushes.LightCoral, OnChangeAppearanceCellBlinkingValue));
-			AppearanceColumnBackgroundProperty = DependencyProperty.Register(ao.ke(30405), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnBackgroundValue));
-			AppearanceColumnForegroundProperty = DependencyProperty.Register(ao.ke(28962), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnForegroundValue));
-			AppearanceColumnBorderProperty = DependencyProperty.Register(ao.ke(28943), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnBorderValue));
-			AppearanceColumnBorderThicknessProperty = DependencyProperty.Register(ao.ke(28944), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0.8), OnChangeAppearanceColumnBorderThicknessValue));
-			AppearanceColumnCornerRadiusProperty = DependencyProperty.Register(ao.ke(29040), typeof (CornerRadius), typeof (GridControl), new FrameworkPropertyMetadata(new CornerRadius(0.8), OnChangeAppearanceColumnCornerRadiusValue));
-			AppearanceColumnSortBorderProperty = DependencyProperty.Register(ao.ke(29011), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnSortBorderValue));
-			AppearanceColumnSortProperty = DependencyProperty.Register(ao.ke(29112), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnSortValue));
-			AppearanceColumnFilterBorderProperty = DependencyProperty.Register(ao.ke(29059), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnFilterBorderValue));
-			AppearanceColumnActiveFilterProperty = DependencyProperty.Register(ao.ke(29166), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnActiveFilterValue));
-			AppearanceColumnInactiveFilterProperty = DependencyProperty.Register(ao.ke(29129), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceColumnInactiveFilterValue));
-			AppearanceHeaderColumnPanelBackgroundProperty = DependencyProperty.Register(ao.ke(28714), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderColumnPanelBackgroundValue));
-			AppearanceHeaderColumnPanelBorderProperty = DependencyProperty.Register(ao.ke(28684), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderColumnPanelBorderValue));
-			AppearanceHeaderColumnPanelBorderThicknessProperty = DependencyProperty.Register(ao.ke(28770), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0), OnChangeAppearanceHeaderColumnPanelBorderThicknessValue));
-			AppearanceHeaderGroupPanelForegroundProperty = DependencyProperty.Register(ao.ke(28767), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderGroupPanelForegroundValue));
-			AppearanceHeaderGroupPanelBackgroundProperty = DependencyProperty.Register(ao.ke(28850), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderGroupPanelBackgroundValue));
-			AppearanceHeaderGroupPanelBorderProperty = DependencyProperty.Register(ao.ke(28821), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderGroupPanelBorderValue));
-			AppearanceHeaderGroupPanelBorderThicknessProperty = DependencyProperty.Register(ao.ke(28916), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0), OnChangeAppearanceHeaderGroupPanelBorderThicknessValue));
-			AppearanceRowSelectorForegroundProperty = DependencyProperty.Register(ao.ke(29474), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceRowSelectorForegroundValue));
-			AppearanceRowSelectorBackgroundProperty = DependencyProperty.Register(ao.ke(29442), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceRowSelectorBackgroundValue));
-			AppearanceRowSelectorBorderProperty = DependencyProperty.Register(ao.ke(29538), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceRowSelectorBorderValue));
-			AppearanceRowSelectorBorderThicknessProperty = DependencyProperty.Register(ao.ke(29518), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0), OnChangeAppearanceRowSelectorBorderThicknessValue));
-			AppearanceHeaderSelectorForegroundProperty = DependencyProperty.Register(ao.ke(29601), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderSelectorForegroundValue));
-			AppearanceHeaderSelectorBackgroundProperty = DependencyProperty.Register(ao.ke(29574), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderSelectorBackgroundValue));
-			AppearanceHeaderSelectorBorderProperty = DependencyProperty.Register(ao.ke(29691), typeof (Brush), typeof (GridControl), new FrameworkPropertyMetadata(null, OnChangeAppearanceHeaderSelectorBorderValue));
-			AppearanceHeaderSelectorBorderThicknessProperty = DependencyProperty.Register(ao.ke(29636), typeof (Thickness), typeof (GridControl), new FrameworkPropertyMetadata(new Thickness(0), OnChangeAppearanceHeaderSelectorBorderThicknessValue));
-			SettingsExpansionButtonEnabledProperty = DependencyProperty.Register(ao.ke(29244), typeof (bool), typeof (GridControl), new FrameworkPropertyMetadata(true, OnSettingsExpansionButtonEnabledChanged));
-			SettingsExpansionButtonWidthProperty = DependencyProperty.Register(ao.ke(29213), typeof (double), typeof (GridControl), new FrameworkPropertyMetadata(11.0, OnSettingsExpansionButtonWidthChanged));
-			// The default settings object in this metadata is a single instance shared by every
-			// GridControl that has no value of its own. Changing that default object in place
-			// would therefore affect all such grids; assigning a new object avoids that.
-			SettingsFocusProperty = DependencyProperty.Register(ao.ke(29304), typeof (GridControlFocusSettings), typeof (GridControl), new PropertyMetadata(new GridControlFocusSettings(), OnFocusSettingsChanged, OnCoerceFocusSettings));
-			SettingsNavigationProperty = DependencyProperty.Register(ao.ke(29258), typeof (GridControlNavigationSettings), typeof (GridControl), new PropertyMetadata(new GridControlNavigationSettings(), OnNavigationChanged, OnCoerceNavigation));
-			// Read-only properties are registered through a key. Only code holding the key can set
-			// the value, and the public DependencyProperty is taken from that key on the next
-			// line.
-			DataSettingsAllowEditPropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(29279), typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultAllowEdit));
-			DataSettingsAllowEditProperty = DataSettingsAllowEditPropertyKey.DependencyProperty;
-			DataSettingsAllowNewPropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(29345), typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultAllowNew));
-			DataSettingsAllowNewProperty = DataSettingsAllowNewPropertyKey.DependencyProperty;
-			DataSettingsAllowRemovePropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(29364), typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultAllowRemove));
-			DataSettingsAllowRemoveProperty = DataSettingsAllowRemovePropertyKey.DependencyProperty;
-			DataSettingsDeclarativeHierarchyPropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(29340), typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultDeclarativeHierarchy));
-			DataSettingsDeclarativeHierarchyProperty = DataSettingsDeclarativeHierarchyPropertyKey.DependencyProperty;
-			// ItemsSource is typed as object, so any source is accepted at registration time, and
-			// OnItemsSourceChanged is left to deal with whatever arrives.
-			ItemsSourceProperty = DependencyProperty.Register(ao.ke(29427), typeof (object), typeof (GridControl), new PropertyMetadata(OnItemsSourceChanged));
-			SettingsDataBindingProperty = DependencyProperty.Register(ao.ke(29391), typeof (GridControlDataBindingSettings), typeof (GridControl), new PropertyMetadata(new GridControlDataBindingSettings(), OnDataSettingsChanged, OnCoerceDataSettings));
-			RowSelectorVisiblePropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(29395), typeof (bool), typeof (GridControl), new PropertyMetadata(false));
-			RowSelectorVisibleProperty = RowSelectorVisiblePropertyKey.DependencyProperty;
-			RowSelectorResizablePropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(32032), typeof (bool), typeof (GridControl), new PropertyMetadata(false));
-			RowSelectorResizableProperty = RowSelectorResizablePropertyKey.DependencyProperty;
-			RowSelectorWidthPropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(32011), typeof (double), typeof (GridControl), new PropertyMetadata(20.0));
-			RowSelectorWidthProperty = RowSelectorWidthPropertyKey.DependencyProperty;
-			SettingsRowSelectorProperty = DependencyProperty.Register(ao.ke(32026), typeof (GridControlRowSelectorSettings), typeof (GridControl), new PropertyMetadata(new GridControlRowSelectorSettings(), OnRowSelectorChanged, OnCoerceGridRowSelector));
-			SettingsSelectionProperty = DependencyProperty.Register(ao.ke(32110), typeof (GridControlSelectionSettings), typeof (GridControl), new PropertyMetadata(new GridControlSelectionSettings(), OnSelectionSettingsChanged, OnCoerceSelectionSettings));
-			SettingsBlinkingProperty = DependencyProperty.Register(ao.ke(32124), typeof (GridControlBlinkingSettings), typeof (GridControl), new PropertyMetadata(new GridControlBlinkingSettings(), OnBlinkingChanged, CoerceGridControlBlinking));
-			DragAndDropEnabledPropertyKey = DependencyProperty.RegisterReadOnly(ao.ke(32067), typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDragAndDropSettings.DefaultEnabled));
-			DragAndDropEnabledProperty = DragAndDropEnabledPropertyKey.DependencyProperty;
-			SettingsDragAndDropProperty = DependencyProperty.Register(ao.ke(32080), typeof (GridControlDragAndDropSettings), typeof (GridControl), new PropertyMetadata(new GridControlDragAndDropSettings(), OnDragAndDropSettingsChanged, OnCoerceDragAndDropSettings));
-			SettingsDefaultsProperty = DependencyProperty.Register(ao.ke(32164), typeof (GridControlDefaults), typeof (GridControl), new PropertyMetadata(new GridControlDefaults(), OnDefaultsChanged, OnCoerceDefaults));
-			TemplateExpansionButtonExpandProperty = DependencyProperty.Register(ao.ke(32139), typeof (ControlTemplate), typeof (GridControl), new FrameworkPropertyMetadata(null, OnTemplateExpansionButtonExpandChanged));
-			TemplateExpansionButtonCollapseProperty = DependencyProperty.Register(ao.ke(32149), typeof (ControlTemplate), typeof (GridControl), new FrameworkPropertyMetadata(null, OnTemplateExpansionButtonCollapseChanged));
-			TemplateRowSelectorProperty = DependencyProperty.Register(ao.ke(32245), typeof (DataTemplate), typeof (GridControl), new PropertyMetadata(null, OnRowSelectorTemplateChanged));
-			TemplateCellProperty = DependencyProperty.Register(ao.ke(32217), typeof (DataTemplate), typeof (GridControl), new PropertyMetadata(null, OnCellTemplateChanged));
-			TemplateEditingCellProperty = DependencyProperty.Register(ao.ke(32212), typeof (DataTemplate), typeof (GridControl), new PropertyMetadata(null, OnCellEditingTemplateChanged));
-			TemplateGroupRowProperty = DependencyProperty.Register(ao.ke(31800), typeof (DataTemplate), typeof (GridControl), new PropertyMetadata(null, OnGroupRowTemplateChanged));
-			TemplateColumnProperty = DependencyProperty.Register(ao.ke(31759), typeof (DataTemplate), typeof (GridControl), new PropertyMetadata(null, OnColumnTemplateChanged));
 			Type ownerType = typeof (GridControl);
 			// Points the default style key at GridControl so the theme style for this type is
 			// picked up instead of the style for Control.
@@ -183,6 +100,23 @@ namespace Cysavan.Wpf.Controls
 
 			_initialized = true;
 
+			// Each grid works on its own clone of the default settings objects (see the coerce
+			// callbacks), so changing a setting in place affects this grid only and reaches it
+			// through the settings' change notifications.
+			CoerceValue(SettingsFocusProperty);
+			CoerceValue(SettingsNavigationProperty);
+			CoerceValue(SettingsDataBindingProperty);
+			CoerceValue(SettingsRowSelectorProperty);
+			CoerceValue(SettingsSelectionProperty);
+			CoerceValue(SettingsBlinkingProperty);
+			CoerceValue(SettingsDragAndDropProperty);
+			CoerceValue(SettingsDefaultsProperty);
+
+			// Cells and group rows show their text until a style or the application sets templates
+			// of its own: a current value gives way to any style value.
+			SetCurrentValue(TemplateCellProperty, CreateTextTemplate(new Binding { Converter = new CellTextConverter() }));
+			SetCurrentValue(TemplateGroupRowProperty, CreateTextTemplate(new Binding("GroupValue")));
+
 			// This is a second listener on Background, alongside the static metadata callback.
 			// Both of them only invalidate measure. The descriptor holds a handler for this
 			// instance.
@@ -193,9 +127,34 @@ namespace Cysavan.Wpf.Controls
 			PopulateInDesignMode();
 		}
 
+		/// <summary>
+		/// A template with one vertically centred, trimmed text block bound as given.
+		/// </summary>
+		private static DataTemplate CreateTextTemplate(BindingBase binding)
+		{
+			var text = new FrameworkElementFactory(typeof (TextBlock));
+			text.SetBinding(TextBlock.TextProperty, binding);
+			// Follows the content alignment of the cell or group row that shows it.
+			text.SetBinding(FrameworkElement.HorizontalAlignmentProperty, new Binding("HorizontalContentAlignment") { RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor, typeof (Control), 1) });
+			text.SetValue(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center);
+			text.SetValue(FrameworkElement.MarginProperty, new Thickness(2, 0, 2, 0));
+			text.SetValue(TextBlock.TextTrimmingProperty, TextTrimming.CharacterEllipsis);
+			var template = new DataTemplate { VisualTree = text };
+			template.Seal();
+			return template;
+		}
+
 		private void OnBackgroundChanged(object sender, EventArgs e)
 		{
 			InvalidateMeasure();
+		}
+
+		/// <summary>
+		/// Lets the row expanders ask the ExpansionButtonState handlers which button a row shows.
+		/// </summary>
+		internal ExpansionButtonState GetExpansionButtonState(Row row, ExpansionButtonState state)
+		{
+			return OnExpansionButtonState(row, state);
 		}
 
 

@@ -10,8 +10,6 @@ namespace Cysavan.Wpf.Controls {
 	using Data;
 	using Utils;
 	using Internal;
-	using Utils.Engines;
-	using Visuals;
 
 	public partial class GridControl : Control {
 		#region Methods

@@ -11,18 +11,10 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
-using Cysavan.Wpf.Commands;
 using Cysavan.Wpf.Controls.Primitives;
-using Cysavan.Wpf.Docking;
 using Cysavan.Wpf.Filters;
-using Cysavan.Wpf.Filters.Templates;
-using Cysavan.Wpf.Grouping;
 using Cysavan.Wpf.Internal;
-using Cysavan.Wpf.Internal.Grid;
 using Cysavan.Wpf.Internal.Licenseing;
-using Cysavan.Wpf.Printing;
-using Cysavan.Wpf.Printing.Controls;
-using Cysavan.Wpf.Sorting;
 using VisualTreeHelper = Cysavan.Wpf.Internal.VisualTreeHelper<System.Windows.Controls.Control>;
 
 #endregion

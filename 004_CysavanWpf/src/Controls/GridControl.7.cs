@@ -268,6 +268,7 @@ namespace Cysavan.Wpf.Controls
                 // Focus is moved to no row (-1) before the rows are cleared, so the focused row is
                 // never one that has already been removed.
                 _context.SetNewFocusedRow( -1, false );
+                _context.Grid.Selection.Clear();
                 _context.Rows.Clear();
 
                 if( removingRows != null && _context.Grid.RowRemoved != null )

@@ -11,9 +11,6 @@ using Cysavan.Wpf.Internal.Licenseing;
 
 namespace Cysavan.Wpf.Controls
 {
-    [LicenseProvider(typeof (CysavanComponentLicenseProvider))]
-    [LicenseTypes("WpfGrid", "WpfSuite")]
-    [LicenseLocations("WpfSuite")]
     public partial class GridControl : Control
     {
         #region Appearance properties
@@ -727,39 +724,43 @@ namespace Cysavan.Wpf.Controls
                 OnChangeAppearanceRowSelectorBackgroundValue));
 
         /// <summary>
-        /// This property and the ones after it in the region register no change callback. Setting
-        /// them does not invalidate rows or headers here, so a new value shows only when that part
-        /// is next drawn for some other reason.
+        /// This property and the ones after it in the region use the change callbacks of the
+        /// selector appearance (GridControl.2.cs), which also notify Internal.Appearances.
         /// </summary>
         public static readonly DependencyProperty AppearanceRowSelectorBorderProperty = DependencyProperty.Register(
-            "AppearanceRowSelectorBorder", typeof (Brush), typeof (GridControl));
+            "AppearanceRowSelectorBorder", typeof (Brush), typeof (GridControl),
+            new PropertyMetadata(null, OnChangeAppearanceRowSelectorBorderValue));
 
         /// <summary>
-        /// Registered without metadata, so the default is the zero Thickness (0, 0, 0, 0).
+        /// The default is the zero Thickness (0, 0, 0, 0).
         /// </summary>
         public static readonly DependencyProperty AppearanceRowSelectorBorderThicknessProperty =
-            DependencyProperty.Register("AppearanceRowSelectorBorderThickness", typeof (Thickness), typeof (GridControl));
+            DependencyProperty.Register("AppearanceRowSelectorBorderThickness", typeof (Thickness), typeof (GridControl),
+                new PropertyMetadata(new Thickness(), OnChangeAppearanceRowSelectorBorderThicknessValue));
 
         public static readonly DependencyProperty AppearanceHeaderSelectorForegroundProperty =
             DependencyProperty.Register("AppearanceHeaderSelectorForeground", typeof (Brush), typeof (GridControl),
-                new PropertyMetadata(new SolidColorBrush(Color.FromArgb(255, 0, 0, 0))));
+                new PropertyMetadata(new SolidColorBrush(Color.FromArgb(255, 0, 0, 0)),
+                    OnChangeAppearanceHeaderSelectorForegroundValue));
 
         public static readonly DependencyProperty AppearanceHeaderSelectorBackgroundProperty =
             DependencyProperty.Register("AppearanceHeaderSelectorBackground", typeof (Brush), typeof (GridControl),
                 new PropertyMetadata(
-                    new SolidColorBrush(Color.FromArgb(255, 0xBD, 0xCF, 0xE7))));
+                    new SolidColorBrush(Color.FromArgb(255, 0xBD, 0xCF, 0xE7)),
+                    OnChangeAppearanceHeaderSelectorBackgroundValue));
 
         public static readonly DependencyProperty AppearanceHeaderSelectorBorderProperty = DependencyProperty.Register(
             "AppearanceHeaderSelectorBorder", typeof (Brush), typeof (GridControl),
             new PropertyMetadata(
-                new SolidColorBrush(Color.FromArgb(255, 0x5F, 0x8D, 0xBC))));
+                new SolidColorBrush(Color.FromArgb(255, 0x5F, 0x8D, 0xBC)),
+                OnChangeAppearanceHeaderSelectorBorderValue));
 
         /// <summary>
         /// Like the column header panel border, the default draws only a bottom line of width 1.
         /// </summary>
         public static readonly DependencyProperty AppearanceHeaderSelectorBorderThicknessProperty =
             DependencyProperty.Register("AppearanceHeaderSelectorBorderThickness", typeof (Thickness), typeof (GridControl),
-                new PropertyMetadata(new Thickness(0d, 0d, 0d, 1d)));
+                new PropertyMetadata(new Thickness(0d, 0d, 0d, 1d), OnChangeAppearanceHeaderSelectorBorderThicknessValue));
 
         #endregion
 
@@ -770,7 +771,7 @@ namespace Cysavan.Wpf.Controls
         /// </summary>
         public static readonly DependencyProperty SettingsExpansionButtonEnabledProperty = DependencyProperty.Register(
             "SettingsExpansionButtonEnabled", typeof (bool), typeof (GridControl),
-            new PropertyMetadata(true, OnChangeSettingsExpansionButtonEnabledValue));
+            new PropertyMetadata(true, OnSettingsExpansionButtonEnabledChanged));
 
         /// <summary>
         /// The default width is 16 device-independent units. The literal is written as a double
@@ -778,23 +779,24 @@ namespace Cysavan.Wpf.Controls
         /// </summary>
         public static readonly DependencyProperty SettingsExpansionButtonWidthProperty = DependencyProperty.Register(
             "SettingsExpansionButtonWidth", typeof (double), typeof (GridControl),
-            new PropertyMetadata(16d, OnChangeSettingsExpansionButtonWidthValue));
+            new PropertyMetadata(16d, OnSettingsExpansionButtonWidthChanged));
 
         /// <summary>
-        /// The default is null. A coerce callback runs on every set and re-evaluation, so the value
-        /// stored for SettingsFocus can differ from the value that was assigned.
+        /// The default is one settings object shared by every grid that has no value of its own.
+        /// A coerce callback runs on every set and re-evaluation, so the value stored for
+        /// SettingsFocus can differ from the value that was assigned.
         /// </summary>
         public static readonly DependencyProperty SettingsFocusProperty = DependencyProperty.Register("SettingsFocus",
-            typeof (FocusSettings), typeof (GridControl),
-            new PropertyMetadata(null, OnChangeSettingsFocusValue, OnCoerceSettingsFocusValue));
+            typeof (GridControlFocusSettings), typeof (GridControl),
+            new PropertyMetadata(new GridControlFocusSettings(), OnFocusSettingsChanged, OnCoerceFocusSettings));
 
         /// <summary>
-        /// Null by default and coerced like SettingsFocus, so reading the property may return the
+        /// Shared default and coerced like SettingsFocus, so reading the property may return the
         /// coerced value and not the one that was set.
         /// </summary>
         public static readonly DependencyProperty SettingsNavigationProperty = DependencyProperty.Register(
-            "SettingsNavigation", typeof (NavigationSettings), typeof (GridControl),
-            new PropertyMetadata(null, OnChangeSettingsNavigationValue, OnCoerceSettingsNavigationValue));
+            "SettingsNavigation", typeof (GridControlNavigationSettings), typeof (GridControl),
+            new PropertyMetadata(new GridControlNavigationSettings(), OnNavigationChanged, OnCoerceNavigation));
 
         /// <summary>
         /// This is a read-only dependency property. Only code holding this private key can set the
@@ -802,7 +804,7 @@ namespace Cysavan.Wpf.Controls
         /// reading and binding.
         /// </summary>
         private static readonly DependencyPropertyKey DataSettingsAllowEditPropertyKey = DependencyProperty.RegisterReadOnly(
-            "DataSettingsAllowEdit", typeof (bool), typeof (GridControl), new PropertyMetadata());
+            "DataSettingsAllowEdit", typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultAllowEdit));
 
         /// <summary>
         /// This field is internal, so code outside the assembly cannot read the value through the
@@ -811,42 +813,47 @@ namespace Cysavan.Wpf.Controls
         internal static readonly DependencyProperty DataSettingsAllowEditProperty = DataSettingsAllowEditPropertyKey.DependencyProperty;
 
         /// <summary>
-        /// Read-only in the same way as DataSettingsAllowEdit; the value defaults to false.
+        /// Read-only in the same way as DataSettingsAllowEdit; the default comes from
+        /// GridControlDataBindingSettings.
         /// </summary>
         private static readonly DependencyPropertyKey DataSettingsAllowNewPropertyKey =
-            DependencyProperty.RegisterReadOnly("DataSettingsAllowNew", typeof (bool), typeof (GridControl), new PropertyMetadata());
+            DependencyProperty.RegisterReadOnly("DataSettingsAllowNew", typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultAllowNew));
 
         internal static readonly DependencyProperty DataSettingsAllowNewProperty = DataSettingsAllowNewPropertyKey.DependencyProperty;
 
         /// <summary>
-        /// Read-only in the same way as DataSettingsAllowEdit; the value defaults to false.
+        /// Read-only in the same way as DataSettingsAllowEdit; the default comes from
+        /// GridControlDataBindingSettings.
         /// </summary>
         private static readonly DependencyPropertyKey DataSettingsAllowRemovePropertyKey = DependencyProperty.RegisterReadOnly(
-            "DataSettingsAllowRemove", typeof (bool), typeof (GridControl), new PropertyMetadata());
+            "DataSettingsAllowRemove", typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultAllowRemove));
 
         internal static readonly DependencyProperty DataSettingsAllowRemoveProperty = DataSettingsAllowRemovePropertyKey.DependencyProperty;
 
         /// <summary>
-        /// Read-only in the same way as DataSettingsAllowEdit; the value defaults to false.
+        /// Read-only in the same way as DataSettingsAllowEdit; the default comes from
+        /// GridControlDataBindingSettings.
         /// </summary>
         private static readonly DependencyPropertyKey DataSettingsDeclarativeHierarchyPropertyKey = DependencyProperty.RegisterReadOnly(
-            "DataSettingsDeclarativeHierarchy", typeof (bool), typeof (GridControl), new PropertyMetadata());
+            "DataSettingsDeclarativeHierarchy", typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDataBindingSettings.DefaultDeclarativeHierarchy));
 
         internal static readonly DependencyProperty DataSettingsDeclarativeHierarchyProperty = DataSettingsDeclarativeHierarchyPropertyKey.DependencyProperty;
 
         /// <summary>
         /// The metadata carries only a change callback, so the default is null, and the callback
-        /// runs only when the value actually changes. Assigning the same collection again does not
-        /// raise it.
+        /// runs only when the value actually changes. Assigning the same source again does not
+        /// raise it. The type is object, so any source (a list, a list source, a single object)
+        /// is accepted and OnItemsSourceChanged deals with whatever arrives.
         /// </summary>
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource",
-            typeof (IEnumerable), typeof (GridControl), new PropertyMetadata(OnChangeItemsSourceValue));
+            typeof (object), typeof (GridControl), new PropertyMetadata(OnItemsSourceChanged));
 
         /// <summary>
-        /// The metadata carries only a callback, so the default is null.
+        /// The default is a shared settings object; assigned values are cloned by the coerce
+        /// callback.
         /// </summary>
-        public static readonly DependencyProperty SettingsDataBindingProperty = DependencyProperty.Register("SettingsDataBinding", typeof(DataBindingSettings),
-                                                                                                            typeof (GridControl), new PropertyMetadata(OnSettingsDataBindingValue));
+        public static readonly DependencyProperty SettingsDataBindingProperty = DependencyProperty.Register("SettingsDataBinding", typeof(GridControlDataBindingSettings),
+                                                                                                            typeof (GridControl), new PropertyMetadata(new GridControlDataBindingSettings(), OnDataSettingsChanged, OnCoerceDataSettings));
 
         /// <summary>
         /// Readonly, so this can be assigned only during construction and stays the same object for
@@ -864,64 +871,71 @@ namespace Cysavan.Wpf.Controls
         internal static readonly DependencyProperty RowSelectorVisibleProperty = RowSelectorVisiblePropertyKey.DependencyProperty;
 
         /// <summary>
-        /// Read-only, but unlike RowSelectorVisible it has a change callback. Setting it through
-        /// the key runs that callback whenever the value changes.
+        /// Read-only and without a callback, like RowSelectorVisible. It defaults to false and can
+        /// be set only through the private key.
         /// </summary>
         private static readonly DependencyPropertyKey RowSelectorResizablePropertyKey = DependencyProperty.RegisterReadOnly(
-            "RowSelectorResizable", typeof (bool), typeof (GridControl), new PropertyMetadata(OnChangeRowSelectorResizableValue));
+            "RowSelectorResizable", typeof (bool), typeof (GridControl), new PropertyMetadata(false));
 
         internal static readonly DependencyProperty RowSelectorResizableProperty =
             RowSelectorResizablePropertyKey.DependencyProperty;
 
         /// <summary>
-        /// Read-only with a change callback. As a double it defaults to 0 until it is set through
-        /// the key.
+        /// Read-only and without a callback. It defaults to the default selector width of
+        /// GridControlRowSelectorSettings until it is set through the key.
         /// </summary>
         private static readonly DependencyPropertyKey RowSelectorWidthPropertyKey = DependencyProperty.RegisterReadOnly(
-            "RowSelectorWidth", typeof (double), typeof (GridControl), new PropertyMetadata(OnChangeRowSelectorWidthValue));
+            "RowSelectorWidth", typeof (double), typeof (GridControl), new PropertyMetadata(GridControlRowSelectorSettings.DefaultWidth));
 
         internal static readonly DependencyProperty RowSelectorWidthProperty =
             RowSelectorWidthPropertyKey.DependencyProperty;
 
         /// <summary>
-        /// The settings object defaults to null; the callback runs only when the reference changes.
+        /// The settings object defaults to a shared instance; the callback runs only when the
+        /// reference changes.
         /// </summary>
         public static readonly DependencyProperty SettingsRowSelectorProperty = DependencyProperty.Register("SettingsRowSelector",
-            typeof (RowSelectorSettings), typeof (GridControl), new PropertyMetadata(OnSettingsRowSelectorValue));
+            typeof (GridControlRowSelectorSettings), typeof (GridControl),
+            new PropertyMetadata(new GridControlRowSelectorSettings(), OnRowSelectorChanged, OnCoerceGridRowSelector));
 
         /// <summary>
-        /// Defaults to null. Only a change to a different instance runs the callback.
+        /// Defaults to a shared instance. Only a change to a different instance runs the callback.
         /// </summary>
         public static readonly DependencyProperty SettingsSelectionProperty = DependencyProperty.Register("SettingsSelection",
-            typeof (SelectionSettings), typeof (GridControl), new PropertyMetadata(OnChangeSettingsSelectionValue));
+            typeof (GridControlSelectionSettings), typeof (GridControl),
+            new PropertyMetadata(new GridControlSelectionSettings(), OnChangeSettingsSelectionValue, OnCoerceSelectionSettings));
 
         /// <summary>
-        /// There is no change callback, so assigning new blinking settings does not trigger
-        /// anything from this registration. The default is null.
+        /// Defaults to a shared instance; assigned values are cloned by the coerce callback.
         /// </summary>
         public static readonly DependencyProperty SettingsBlinkingProperty = DependencyProperty.Register("SettingsBlinking",
-            typeof (BlinkingSettings), typeof (GridControl), new PropertyMetadata());
+            typeof (GridControlBlinkingSettings), typeof (GridControl),
+            new PropertyMetadata(new GridControlBlinkingSettings(), OnChangeSettingsBlinkingValue, OnCoerceSettingsBlinkingValue));
 
         /// <summary>
-        /// Read-only and without a callback. It defaults to false and can be set only through the
-        /// private key.
+        /// Read-only and without a callback. It defaults to GridControlDragAndDropSettings.DefaultEnabled
+        /// and can be set only through the private key.
         /// </summary>
         private static readonly DependencyPropertyKey DragAndDropEnabledPropertyKey = DependencyProperty.RegisterReadOnly(
-            "DragAndDropEnabled", typeof (bool), typeof (GridControl), new PropertyMetadata());
+            "DragAndDropEnabled", typeof (bool), typeof (GridControl), new PropertyMetadata(GridControlDragAndDropSettings.DefaultEnabled));
 
         internal static readonly DependencyProperty DragAndDropEnabledProperty = DragAndDropEnabledPropertyKey.DependencyProperty;
 
         /// <summary>
-        /// Defaults to null; the callback runs only when a different settings instance is assigned.
+        /// Defaults to a shared instance; the callback runs only when a different settings instance
+        /// is assigned.
         /// </summary>
         public static readonly DependencyProperty SettingsDragAndDropProperty = DependencyProperty.Register("SettingsDragAndDrop",
-            typeof (DragAndDropSettings), typeof (GridControl), new PropertyMetadata(OnSettingsDragAndDropValue));
+            typeof (GridControlDragAndDropSettings), typeof (GridControl),
+            new PropertyMetadata(new GridControlDragAndDropSettings(), OnSettingsDragAndDropValue, OnCoerceSettingsDragAndDropValue));
 
         /// <summary>
-        /// Defaults to null; the callback runs only when a different settings instance is assigned.
+        /// Defaults to a shared instance; the callback runs only when a different settings instance
+        /// is assigned.
         /// </summary>
         public static readonly DependencyProperty SettingsDefaultsProperty = DependencyProperty.Register("SettingsDefaults",
-            typeof (DefaultsSettings), typeof (GridControl), new PropertyMetadata(OnChangeSettingsDefaultsValue));
+            typeof (GridControlDefaults), typeof (GridControl),
+            new PropertyMetadata(new GridControlDefaults(), OnChangeSettingsDefaultsValue, OnCoerceSettingsDefaultsValue));
 
         #endregion
 
@@ -956,6 +970,258 @@ namespace Cysavan.Wpf.Controls
 
         public static readonly DependencyProperty TemplateColumnProperty = DependencyProperty.Register("TemplateColumn",
             typeof (DataTemplate), typeof (GridControl), new PropertyMetadata(OnChangeTemplateColumnValue));
+
+        #endregion
+
+        #region Behavior and template property wrappers
+
+        /// <summary>
+        /// The selection highlight depends on these settings, so a new settings object, or a
+        /// change in the current one, redraws the rows.
+        /// </summary>
+        private static void OnChangeSettingsSelectionValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            var old = (GridControlSelectionSettings) e.OldValue;
+            var value = (GridControlSelectionSettings) e.NewValue;
+            if (old != null)
+                old.PropertyChanged -= grid.OnSelectionSettingsChanged;
+            if (value != null)
+            {
+                value.PropertyChanged += grid.OnSelectionSettingsChanged;
+                grid._impl.InvalidateRows();
+            }
+        }
+
+        private void OnSelectionSettingsChanged(object sender, PropertyChangedEventArgs e)
+        {
+            _impl.InvalidateRows();
+        }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content), Category("GridCotrol settings")]
+        public GridControlBlinkingSettings SettingsBlinking
+        {
+            get { return (GridControlBlinkingSettings) GetValue(SettingsBlinkingProperty); }
+            set { SetValue(SettingsBlinkingProperty, value); }
+        }
+
+        /// <summary>
+        /// Each grid stores its own clone, like the other settings objects.
+        /// </summary>
+        private static object OnCoerceSettingsBlinkingValue(DependencyObject d, object baseValue)
+        {
+            var value = (GridControlBlinkingSettings) baseValue;
+            return value.Clone();
+        }
+
+        /// <summary>
+        /// Blinking settings are read when a blink starts; the rows are redrawn so cells that
+        /// still blink pick up the new settings.
+        /// </summary>
+        private static void OnChangeSettingsBlinkingValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.InvalidateRows();
+        }
+
+        internal bool DragAndDropEnabled
+        {
+            get { return (bool) GetValue(DragAndDropEnabledProperty); }
+            private set { SetValue(DragAndDropEnabledPropertyKey, value); }
+        }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content), Category("GridCotrol settings")]
+        public GridControlDragAndDropSettings SettingsDragAndDrop
+        {
+            get { return (GridControlDragAndDropSettings) GetValue(SettingsDragAndDropProperty); }
+            set { SetValue(SettingsDragAndDropProperty, value); }
+        }
+
+        private static object OnCoerceSettingsDragAndDropValue(DependencyObject d, object baseValue)
+        {
+            var value = (GridControlDragAndDropSettings) baseValue;
+            return value.Clone();
+        }
+
+        /// <summary>
+        /// The read-only DragAndDropEnabled flag follows the Enabled value of the settings object.
+        /// </summary>
+        private static void OnSettingsDragAndDropValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            var old = (GridControlDragAndDropSettings) e.OldValue;
+            var value = (GridControlDragAndDropSettings) e.NewValue;
+            if (old != null)
+                old.PropertyChanged -= grid.OnDragAndDropSettingsChanged;
+            if (value != null)
+            {
+                value.PropertyChanged += grid.OnDragAndDropSettingsChanged;
+                grid.DragAndDropEnabled = value.Enabled;
+            }
+        }
+
+        private void OnDragAndDropSettingsChanged(object sender, PropertyChangedEventArgs e)
+        {
+            var x = (GridControlDragAndDropSettings) sender;
+            if (e == GridControlDragAndDropSettings.EnabledEventArgs)
+                DragAndDropEnabled = x.Enabled;
+        }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content), Category("GridCotrol settings")]
+        public GridControlDefaults SettingsDefaults
+        {
+            get { return (GridControlDefaults) GetValue(SettingsDefaultsProperty); }
+            set { SetValue(SettingsDefaultsProperty, value); }
+        }
+
+        private static object OnCoerceSettingsDefaultsValue(DependencyObject d, object baseValue)
+        {
+            var value = (GridControlDefaults) baseValue;
+            return value.Clone();
+        }
+
+        /// <summary>
+        /// Column widths are checked against the defaults when they are set; the headers are
+        /// redrawn when the defaults change.
+        /// </summary>
+        private static void OnChangeSettingsDefaultsValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            var old = (GridControlDefaults) e.OldValue;
+            var value = (GridControlDefaults) e.NewValue;
+            if (old != null)
+                old.PropertyChanged -= grid.OnDefaultsChanged;
+            if (value != null)
+            {
+                value.PropertyChanged += grid.OnDefaultsChanged;
+                grid._impl.InvalidateHeaders();
+            }
+        }
+
+        private void OnDefaultsChanged(object sender, PropertyChangedEventArgs e)
+        {
+            _impl.InvalidateHeaders();
+        }
+
+        /// <summary>
+        /// Template of the expansion button of a collapsed row; null draws the built-in button.
+        /// </summary>
+        [Category("GridControl templates")]
+        public ControlTemplate TemplateExpansionButtonExpand
+        {
+            get { return (ControlTemplate) GetValue(TemplateExpansionButtonExpandProperty); }
+            set { SetValue(TemplateExpansionButtonExpandProperty, value); }
+        }
+
+        private static void OnChangeTemplateExpansionButtonExpandValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.Templates.RaiseRowExpanderStyleChanged(grid);
+            grid._impl.InvalidateRows();
+        }
+
+        /// <summary>
+        /// Template of the expansion button of an expanded row; null draws the built-in button.
+        /// </summary>
+        [Category("GridControl templates")]
+        public ControlTemplate TemplateExpansionButtonCollapse
+        {
+            get { return (ControlTemplate) GetValue(TemplateExpansionButtonCollapseProperty); }
+            set { SetValue(TemplateExpansionButtonCollapseProperty, value); }
+        }
+
+        private static void OnChangeTemplateExpansionButtonCollapseValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.Templates.RaiseRowExpanderStyleChanged(grid);
+            grid._impl.InvalidateRows();
+        }
+
+        /// <summary>
+        /// Template of the row selectors; its data context is the row.
+        /// </summary>
+        [Category("GridControl templates")]
+        public DataTemplate TemplateRowSelector
+        {
+            get { return (DataTemplate) GetValue(TemplateRowSelectorProperty); }
+            set { SetValue(TemplateRowSelectorProperty, value); }
+        }
+
+        private static void OnChangeTemplateRowSelectorValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.Templates.RaiseRowSelectorTemplateChanged(grid);
+            grid._impl.InvalidateRows();
+        }
+
+        /// <summary>
+        /// Template of the cells whose column has no template of its own; its data context is the
+        /// cell.
+        /// </summary>
+        [Category("GridControl templates")]
+        public DataTemplate TemplateCell
+        {
+            get { return (DataTemplate) GetValue(TemplateCellProperty); }
+            set { SetValue(TemplateCellProperty, value); }
+        }
+
+        private static void OnChangeTemplateCellValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.Templates.RaiseCellTemplateChanged(grid);
+            grid._impl.InvalidateRows();
+        }
+
+        internal DataTemplate TemplateEditingCell
+        {
+            get { return (DataTemplate) GetValue(TemplateEditingCellProperty); }
+            set { SetValue(TemplateEditingCellProperty, value); }
+        }
+
+        private static void OnChangeTemplateEditingCellValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.Templates.RaiseCellEditingTemplateChanged(grid);
+            grid._impl.InvalidateRows();
+        }
+
+        /// <summary>
+        /// Template of the group rows; its data context is the group row.
+        /// </summary>
+        [Category("GridControl templates")]
+        public DataTemplate TemplateGroupRow
+        {
+            get { return (DataTemplate) GetValue(TemplateGroupRowProperty); }
+            set { SetValue(TemplateGroupRowProperty, value); }
+        }
+
+        /// <summary>
+        /// Group rows listen to Internal.Templates, so they swap their template at once.
+        /// </summary>
+        private static void OnChangeTemplateGroupRowValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.Templates.RaiseGroupRowTemplateChanged(grid);
+            grid._impl.InvalidateRows();
+        }
+
+        /// <summary>
+        /// Template of the column headers whose column has no template of its own; its data
+        /// context is the column.
+        /// </summary>
+        [Category("GridControl templates")]
+        public DataTemplate TemplateColumn
+        {
+            get { return (DataTemplate) GetValue(TemplateColumnProperty); }
+            set { SetValue(TemplateColumnProperty, value); }
+        }
+
+        private static void OnChangeTemplateColumnValue(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            var grid = (GridControl) d;
+            grid._impl.Templates.RaiseTemplateColumnChanged(grid);
+            grid._impl.InvalidateHeaders();
+        }
 
         #endregion
 

@@ -137,8 +137,9 @@ namespace Cysavan.Net.PerfDemo
         {
             if(cbFilterRows.Checked)
             {
-                // Only rows with at least one value above 800000 stay visible. New rows are all
-                // zeros, so they stay hidden until an update pushes a value past the limit.
+                // Returning true hides a row, so rows with at least one value above 800000 are
+                // hidden. New rows are all zeros, so they stay visible until an update pushes a
+                // value past the limit.
                 grid.Filter = new Ui.Filter(row =>
                     {
                         var obj = (TestClass) row.DataObject;

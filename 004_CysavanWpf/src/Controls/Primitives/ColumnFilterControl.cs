@@ -35,7 +35,7 @@ namespace Cysavan.Wpf.Controls.Primitives
 
         protected override void OnRender(global::System.Windows.Media.DrawingContext drawingContext)
         {
-            global::Cysavan.Wpf.Controls.Primitives.Column column = this.CurrentColumn;
+            global::Cysavan.Wpf.Controls.Column column = this.CurrentColumn;
             if (column != null)
             {
                 if (this.ActualWidth > 10.0)
@@ -63,12 +63,12 @@ namespace Cysavan.Wpf.Controls.Primitives
             }
         }
 
-        public global::Cysavan.Wpf.Controls.Primitives.Column CurrentColumn
+        public global::Cysavan.Wpf.Controls.Column CurrentColumn
         {
             get
             {
                 global::Cysavan.Wpf.Controls.Primitives.ColumnControl columnControl = global::Cysavan.Wpf.Internal.VisualTreeHelper<global::Cysavan.Wpf.Controls.Primitives.ColumnControl>.GetParent(this, 100);
-                global::Cysavan.Wpf.Controls.Primitives.Column column = columnControl != null ? columnControl.Column : null;
+                global::Cysavan.Wpf.Controls.Column column = columnControl != null ? columnControl.Column : null;
                 return column;
             }
         }

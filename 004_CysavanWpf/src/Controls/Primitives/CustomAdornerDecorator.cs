@@ -1,6 +1,7 @@
 using System.Windows.Documents;
 using System.Windows.Controls;
 using System.ComponentModel;
+using Cysavan.Wpf.Internal;
 
 namespace Cysavan.Wpf.Controls.Primitives
 {

@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Automation.Peers;
+using Cysavan.Wpf.Internal;
 
 namespace Cysavan.Wpf.Controls.Primitives
 {

@@ -11,8 +11,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Cysavan.Wpf.Internal;
 using Cysavan.Wpf.Internal.Licenseing;
-using Cysavan.Wpf.Internal.MouseCommands;
-using Cysavan.Wpf.Internal.Virtualization;
 using Thickness = System.Windows.Thickness;
 
 namespace Cysavan.Wpf.Controls.Primitives

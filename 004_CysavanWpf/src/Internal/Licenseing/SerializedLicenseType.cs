@@ -11,6 +11,7 @@ namespace Cysavan.Wpf.Internal.Licenseing
         TE = 3,
         VL = 4,
         IL = 5,
-        SL = 6
+        SL = 6,
+        Invalid = 7
     }
 }

@@ -461,7 +461,7 @@ namespace Cysavan.Net.Grid.Benchmark.DataUpdating
 			this.lbVisibleBoundsUpdateRate = new System.Windows.Forms.Label();
 			this.lbUpdateRate = new System.Windows.Forms.Label();
 			this.btnStart = new System.Windows.Forms.Button();
-			this.grid = new Cysavan.Net.Grid.Benchmark.DataUpdating.LoadBalancingGrid();
+			this.grid = new Cysavan.Net.Grid.Benchmark.LoadBalancingGrid();
 			System.Windows.Forms.Panel panel = new Panel();
 			panel.SuspendLayout();
 			gbFeatures.SuspendLayout();
