@@ -41,7 +41,7 @@ namespace Cysavan.Net.Data
             {
                 try
                 {
-                    var field = typeof(BindingList<T>).GetField("_raiseItemChangedEvents", BindingFlags.NonPublic | BindingFlags.Instance);
+                    var field = typeof(BindingList<T>).GetField("raiseItemChangedEvents", BindingFlags.NonPublic | BindingFlags.Instance);
                     if (field != null) field.SetValue(_list, false);
                 }
                 catch { }
