@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Forms;
 
 namespace Cysavan.Net.Diagnostics
@@ -10,7 +9,6 @@ namespace Cysavan.Net.Diagnostics
     {
         #region Fields
 
-        private bool _inspecting;
         private Inspector inspector;
 
         #endregion Fields
@@ -35,20 +33,7 @@ namespace Cysavan.Net.Diagnostics
         /// <param name="dataObject">The object to inspect</param>
         public void Inspect(object dataObject)
         {
-            this._inspecting = true;
             this.inspector.Inspect(dataObject);
-        }
-
-        /// <summary>
-        /// Opened with nothing to inspect, the window inspects the window that owns it.
-        /// </summary>
-        protected override void OnLoad(EventArgs e)
-        {
-            base.OnLoad(e);
-            if (!this._inspecting && this.Owner is Form)
-            {
-                this.Inspect(this.Owner);
-            }
         }
 
         private void InitializeComponent()

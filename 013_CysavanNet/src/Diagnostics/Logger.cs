@@ -33,18 +33,6 @@ namespace Cysavan.Net.Diagnostics
             Log(new LogMessage(Severity.Info, message, null));
         }
 
-        /// <summary>
-        /// Clears all logged messages
-        /// </summary>
-        public static void Clear()
-        {
-            EventHandler handler = ClearMessages;
-            if (handler != null)
-            {
-                handler(null, EventArgs.Empty);
-            }
-        }
-
         private static void Log(LogMessage message)
         {
             EventHandler<LogMessageEventArgs> handler = NewMessage;
