@@ -474,7 +474,7 @@ namespace Cysavan.Net.Filters
         {
             if (_text != null)
                 writer.WriteAttributeString("Text", _text);
-            writer.WriteAttributeString("Condition", String.Format(CultureInfo.InvariantCulture, "{0:S}", _condition));
+            writer.WriteAttributeString("Condition", String.Format(CultureInfo.InvariantCulture, "{0:G}", _condition));
         }
 
         #endregion

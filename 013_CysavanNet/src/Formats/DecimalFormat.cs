@@ -107,7 +107,7 @@ namespace Cysavan.Net.Formats
         private void BuildFormat()
         {
             var builder = new StringBuilder();
-            builder.Append("0");
+            builder.Append("{0:0");
             if(_precision > 0)
             {
                 builder.Append(".");
@@ -203,7 +203,7 @@ namespace Cysavan.Net.Formats
                     multiplier = Billion;
                     trimmed = trimmed.Replace("B", "");
                 }
-                trimmed = trimmed.Replace("-", "");
+                trimmed = trimmed.Replace(" ", "");
                 trimmed.Trim();
                 if(trimmed.Length == 0)
                 {

@@ -100,7 +100,7 @@ namespace Cysavan.Net.TypeConverters
                     prefix = text.Substring(pos + "Prefix: ".Length);
                 }
 
-                return new StringFormat(prefix, format, suffix, formatProvider);
+                return new StringFormat(format, prefix, suffix, formatProvider);
             }
             return base.ConvertFrom(context, culture, value);
         }
