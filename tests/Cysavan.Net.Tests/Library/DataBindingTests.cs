@@ -1,0 +1,176 @@
+namespace Cysavan.Net.Tests.Library
+{
+	using System;
+	using System.Collections;
+	using System.Collections.Generic;
+	using System.Collections.ObjectModel;
+	using System.ComponentModel;
+	using System.Data;
+	using System.Linq;
+	using Cysavan.Net.Data;
+	using Cysavan.Net.Formats;
+	using Xunit;
+
+	public class Stock : INotifyPropertyChanged
+	{
+		private int _volume;
+
+		[Field("Ticker"), DisplayName("Ticker symbol")]
+		public string Name { get; set; }
+
+		[Format("D3", "#", "")]
+		public int Volume { get => _volume; set { _volume = value; Raise(nameof(Volume)); } }
+
+		[ReadOnly(true)]
+		public decimal Price { get; set; }
+
+		[HierarchicalField]
+		public IList<Stock> Trades { get; set; }
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		public void Raise(string property) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property));
+	}
+
+	public class DataBindingTests
+	{
+		[Fact]
+		public void RowsShowBoundObjectsByFieldIdFormatAndHierarchy()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Ticker", "Volume"), GridContext.NewHeader("Ticker"));
+			var stock = new Stock { Name = "ABC", Volume = 42, Trades = new List<Stock> { new Stock { Name = "t1" }, new Stock { Name = "t2" } } };
+
+			var row = grid.Rows.Add(stock);
+
+			Assert.Equal("ABC", row["Ticker"].Text);
+			Assert.Equal("#042", row["Volume"].Text);
+			Assert.Equal(new[] { "t1", "t2" }, row.Children.Select(child => child["Ticker"].Text));
+		}
+
+		[Fact]
+		public void ObjectFieldsTakeIdNameFormatAndFlagsFromAttributes()
+		{
+			IDataAccessor accessor = new DataObjectAccessor(new Stock { Name = "ABC", Price = 5m });
+
+			Assert.Null(accessor["Name"]);
+			Assert.Equal("Ticker symbol", accessor["Ticker"].DisplayName);
+			Assert.IsType<StringFormat>(accessor["Volume"].Format);
+			Assert.True(accessor["Trades"].IsHierarchical);
+			Assert.Equal("Trades", Assert.Single(accessor.HierarchicalFields).Id);
+
+			var price = accessor["Price"];
+			Assert.True(price.Readonly);
+			price.Value = 7m;
+			Assert.Equal(5m, price.Value);
+		}
+
+		[Theory]
+		[InlineData("Volume", "Volume")]
+		[InlineData("Elsewhere", "Elsewhere")]
+		[InlineData("", null)]
+		public void PropertyChangedBecomesFieldChanged(string property, string fieldId)
+		{
+			var stock = new Stock();
+			var accessor = new DataObjectAccessor(stock);
+			var changes = new List<FieldChangedEventArgs>();
+			accessor.FieldChanged += (sender, e) => changes.Add(e);
+
+			stock.Raise(property);
+
+			Assert.Equal(fieldId, Assert.Single(changes).Field?.Id);
+		}
+
+		[Fact]
+		public void DataRowFieldsReadByNameOrIndexAndUnknownNamesGiveNull()
+		{
+			var table = new DataTable();
+			table.Columns.Add("Ticker", typeof(string));
+			table.Columns.Add("Volume", typeof(int));
+			var dataRow = table.Rows.Add("ABC", 7);
+			var row = new GridContext(GridContext.NewHeader("Ticker", "Missing")).Rows.Add(dataRow);
+			var accessor = new DataRowAccessor(dataRow);
+
+			Assert.Equal("ABC", row["Ticker"].Text);
+			Assert.Null(row["Missing"].Value);
+			Assert.Equal(7, accessor[1].Value);
+			accessor["Volume"].Value = 9;
+			Assert.Equal(9, dataRow["Volume"]);
+		}
+
+		[Fact]
+		public void ListFieldsAreReachedByIndexOnly()
+		{
+			var grid = new GridContext(GridContext.NewHeader("First", "Second"));
+			var row = grid.Rows.Add(new ArrayList { "a", 2 });
+
+			Assert.Equal("2", row["Second"].Text);
+			Assert.Null(new ListDataAccessor(new[] { 1 })[1]);
+			Assert.Throws<NotSupportedException>(() => new ListDataAccessor(new[] { 1 })["First"]);
+		}
+
+		[Fact]
+		public void ReadOnlyCollectionsRefuseWrites()
+		{
+			var list = new ListDataAccessor(new ReadOnlyCollection<int>(new[] { 1 }));
+
+			Assert.Throws<NotSupportedException>(() => list[0].Value = 2);
+		}
+
+		[Fact]
+		public void DictionaryFieldsAreItsStringKeys()
+		{
+			var values = new Hashtable { { "Ticker", "ABC" } };
+			var accessor = new DictionaryDataAccessor(values);
+
+			Assert.Equal("ABC", accessor["Ticker"].Value);
+			Assert.Null(accessor["Missing"]);
+			values.Remove("Ticker");
+			Assert.Null(accessor[0]);
+			Assert.Throws<ArgumentException>(() => new DictionaryDataAccessor(new Hashtable { { 1, "one" } }));
+		}
+
+		[Fact]
+		public void UnboundValuesAddFieldsOnWriteAndNotifyOnlyRealChanges()
+		{
+			var accessor = new UnboundValueAccessor();
+			var changes = 0;
+			accessor.FieldChanged += (sender, e) => changes++;
+
+			accessor["Ticker"].Value = "ABC";
+			accessor["Ticker"].Value = "ABC";
+			accessor["Volume"].Value = 3;
+
+			Assert.Equal(2, accessor.Count);
+			Assert.Equal(2, changes);
+			Assert.Equal("ABC", accessor[0].Value);
+			Assert.Null(accessor["Missing"].Value);
+		}
+
+		[Fact]
+		public void BoundThreadSafeListAddsAndRemovesRows()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Ticker"));
+			var list = new ThreadSafeBindingList<Stock> { new Stock { Name = "A" } };
+			grid.Root.DataSource = list;
+
+			list.Add(new Stock { Name = "B" });
+			list.RemoveAt(0);
+
+			Assert.Equal(new[] { "B" }, grid.Rows.Select(row => row["Ticker"].Text));
+		}
+
+		[Fact]
+		public void ThreadSafeListRaisesEventsAsItselfAndNotForItemChangesUnlessAsked()
+		{
+			var quiet = new ThreadSafeBindingList<Stock> { new Stock() };
+			var events = new List<(object Sender, ListChangedType Type)>();
+			quiet.ListChanged += (sender, e) => events.Add((sender, e.ListChangedType));
+
+			quiet[0].Volume = 5;
+			quiet.Add(new Stock());
+
+			Assert.Equal(new[] { ((object)quiet, ListChangedType.ItemAdded) }, events);
+			Assert.True(((IRaiseItemChangedEvents)new ThreadSafeBindingList<Stock>(true)).RaisesItemChangedEvents);
+		}
+	}
+}

@@ -1,0 +1,115 @@
+namespace Cysavan.Net.Tests.Library
+{
+	using System;
+	using System.Linq;
+	using System.Windows.Forms;
+	using Cysavan.Net.Data;
+	using Cysavan.Net.Filters;
+	using Cysavan.Net.Ui;
+	using Xunit;
+
+	/// <summary>
+	/// The column filters' rules on rows of a grid context. ValueEqualityCheckBoxFilter and
+	/// ValueEqualityDropdownFilter collect their choices from header.Grid.Nodes, so without a
+	/// Grid (licence) they never make a filter and are not tested here.
+	/// </summary>
+	[Collection(WindowsCollection.Name)]
+	public class FilterTests
+	{
+		private static Row[] Rows(GridContext grid, params object[] values) => values.Select(value =>
+		{
+			var accessor = new UnboundValueAccessor();
+			accessor["Value"].Value = value;
+			return grid.Rows.Add(accessor);
+		}).ToArray();
+
+		private static bool[] Filtered(IFilter filter, Row[] rows) => rows.Select(filter.IsFiltered).ToArray();
+
+		[Fact]
+		public void StringFilterHidesRowsWhoseTextLacksTheTypedText()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Value"));
+			var rows = Rows(grid, "Alpha", "Beta", "");
+			var filter = new StringFilter();
+			var updates = 0;
+			filter.FilterUpdated += (sender, e) => updates++;
+
+			var result = filter.EditValue(null, new DropDownService(box => box.Text = " AL"), grid.Headers[0]["Value"]);
+
+			Assert.Same(filter, result);
+			Assert.Equal(1, updates);
+			Assert.Equal(new[] { false, true, false }, Filtered(filter, rows));
+		}
+
+		[Theory]
+		[InlineData("Greater", new[] { true, true, false, true })]
+		[InlineData("GreaterOrEqual", new[] { true, false, false, true })]
+		[InlineData("Less", new[] { false, true, true, true })]
+		[InlineData("LessOrEqual", new[] { false, false, true, true })]
+		[InlineData("Equal", new[] { true, false, true, true })]
+		[InlineData("NotEqual", new[] { false, true, false, true })]
+		public void NumericFilterFromSettingsComparesNumbersAndHidesTheRest(string condition, bool[] expected)
+		{
+			var grid = new GridContext(GridContext.NewHeader("Value"));
+			var rows = Rows(grid, 5, 10m, 15.5, "ten");
+			var editor = SerializationTests.FromXml<NumericComparingFilter>($"<NumericComparingFilter Text='10' Condition='{condition}' />");
+
+			var filter = (IFilter)editor.EditValue(null, null, grid.Headers[0]["Value"]);
+
+			Assert.Equal(expected, Filtered(filter, rows));
+		}
+
+		[Theory]
+		[InlineData("ten", "Greater")]
+		[InlineData("10", "")]
+		public void NumericSettingsWithoutNumberOrConditionGiveNoFilter(string text, string condition)
+		{
+			var editor = SerializationTests.FromXml<NumericComparingFilter>($"<NumericComparingFilter Text='{text}' Condition='{condition}' />");
+
+			Assert.Null(editor.EditValue(null, null, new Column("Value")));
+		}
+
+		[Fact]
+		public void NumericFilterWritesItsSettings()
+		{
+			Assert.Contains("Condition=\"None\"", SerializationTests.ToXml(new NumericComparingFilter()));
+		}
+
+		/// <summary>Picks, in the date filter's drop-down, the first condition (by its place from the top) and the date, then OK.</summary>
+		private static Action<Control> Choose(int condition, DateTime date) => editor =>
+		{
+			var choices = editor.Controls.OfType<RadioButton>().OrderBy(radio => radio.Top).ToArray();
+			if (condition >= 0)
+				choices[condition].Checked = true;
+			editor.Controls.OfType<DateTimePicker>().Single().Value = date;
+			editor.Controls.OfType<Button>().OrderBy(button => button.Left).First().PerformClick();
+		};
+
+		[Theory]
+		[InlineData(0, new[] { true, true, false, false })]
+		[InlineData(1, new[] { false, true, true, false })]
+		[InlineData(2, new[] { true, false, true, false })]
+		[InlineData(3, new[] { false, true, false, false })]
+		public void DateFilterComparesTheDayOfDates(int condition, bool[] expected)
+		{
+			var grid = new GridContext(GridContext.NewHeader("Value"));
+			var rows = Rows(grid, new DateTime(2020, 1, 1), new DateTime(2020, 1, 2, 18, 0, 0), new DateTime(2020, 1, 3), "2020-01-01");
+			var filter = new DateFilter();
+			var service = new DropDownService(Choose(condition, new DateTime(2020, 1, 2)));
+
+			Assert.Same(filter, filter.EditValue(null, service, grid.Headers[0]["Value"]));
+			Assert.True(service.Closed);
+			Assert.Equal(expected, Filtered(filter, rows));
+		}
+
+		[Fact]
+		public void DateFilterWithoutAConditionStaysOpenAndMakesNoFilter()
+		{
+			var column = new Column("Value");
+			var service = new DropDownService(Choose(-1, DateTime.Today));
+
+			Assert.False(new DateFilter().EditValue(null, service, column) is IFilter);
+			Assert.False(service.Closed);
+		}
+	}
+}

@@ -1,0 +1,81 @@
+namespace Cysavan.Net.Tests.Library
+{
+	using System;
+	using System.Collections.Generic;
+	using System.Resources;
+	using System.Threading;
+	using Cysavan.Net.Threading;
+	using Xunit;
+
+	public class ThreadingTests
+	{
+		[Fact]
+		public void SequencerRunsTasksOneAfterAnotherEvenWhenATaskAddsOne()
+		{
+			var sequencer = new Sequencer();
+			var log = new List<string>();
+
+			sequencer.ProcessTask(new DelegateTask(() =>
+			{
+				log.Add("first begins");
+				sequencer.ProcessTask(new DelegateTask(() => log.Add("second")));
+				log.Add("first ends");
+			}));
+
+			Assert.Equal(new[] { "first begins", "first ends", "second" }, log);
+		}
+
+		[Fact]
+		public void SequencerPassesAFailureOnAndRunsTheQueuedTasksOnTheNextCall()
+		{
+			var sequencer = new Sequencer();
+			var log = new List<string>();
+
+			Assert.Throws<InvalidOperationException>(() => sequencer.ProcessTask(new DelegateTask(() =>
+			{
+				sequencer.ProcessTask(new DelegateTask(() => log.Add("queued")));
+				throw new InvalidOperationException();
+			})));
+			Assert.Empty(log);
+
+			sequencer.ProcessTask(new DelegateTask(() => log.Add("next")));
+			Assert.Equal(new[] { "queued", "next" }, log);
+		}
+
+		[Fact]
+		public void SequencerRefusesAMissingTask()
+		{
+			Assert.Throws<ArgumentNullException>(() => new Sequencer().ProcessTask(null));
+		}
+
+		[Fact]
+		public void DirectDispatcherRunsTasksAtOnceOnTheCallingThread()
+		{
+			var dispatcher = GridContext.NewDirectDispatcher();
+			var threads = new List<int>();
+
+			dispatcher.Dispatch(new DelegateTask(() => threads.Add(Thread.CurrentThread.ManagedThreadId)));
+			dispatcher.SyncDispatch(new DelegateTask(() => threads.Add(Thread.CurrentThread.ManagedThreadId)));
+			dispatcher.Dispatch(null);
+
+			Assert.False(dispatcher.SynchronizationRequired);
+			Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId, Thread.CurrentThread.ManagedThreadId }, threads);
+		}
+
+		/// <summary>
+		/// GuiDispatcher registers its window messages in its type initializer, under names read
+		/// from the library's resources (their resource names are hidden strings, so the lookup
+		/// fails here), and then posts through user32, which Mono on Linux lacks: it cannot be made
+		/// here, so DispatcherProvider's default dispatcher cannot either.
+		/// </summary>
+		[Fact]
+		public void GuiDispatcherCannotStartHere()
+		{
+			var error = Assert.Throws<TypeInitializationException>(() => new GuiDispatcher());
+
+			Assert.True(error.GetBaseException() is MissingManifestResourceException
+				|| error.GetBaseException() is DllNotFoundException
+				|| error.GetBaseException() is EntryPointNotFoundException, error.ToString());
+		}
+	}
+}
