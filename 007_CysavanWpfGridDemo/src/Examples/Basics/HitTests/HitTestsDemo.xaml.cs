@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Cysavan.Wpf.Controls;
 using Cysavan.Wpf.Grid.Demo.Internal;
+using Cysavan.Wpf.Grid.Demo.Examples.Basics.Themes;
 
 namespace Cysavan.Wpf.Grid.Demo.Examples.Basics.HitTests
 {

@@ -67,14 +67,14 @@ namespace Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.FileExplorer
         {
             // Only rows with no button chosen yet are considered, so a row can show a button
             // before its children are loaded.
-            if (e.State == ExpansionButtonState.None)
+            if (e.State == ExpansionButtonState.Hidden)
             {
                 // Direct cast: every row in this grid must hold an IExplorable.
                 var dirObject = (IExplorable)e.Row.DataObject;
                 if (dirObject.Expandable)
                 {
                     
-                    e.State = e.Row.Expanded ? ExpansionButtonState.Collapse : ExpansionButtonState.Expand;
+                    e.State = e.Row.Expanded ? ExpansionButtonState.Expanded : ExpansionButtonState.Collapsed;
                 }
             }
         }

@@ -8,6 +8,8 @@ namespace Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.Trading
     {
         Ok,
         PartialOk,
-        Nok
+        Nok,
+        Active,
+        Closing
     }
 }

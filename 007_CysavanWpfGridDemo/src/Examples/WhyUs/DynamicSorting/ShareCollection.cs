@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.Trading;
 
 namespace Cysavan.Wpf.Grid.Demo.Examples.WhyUs.DynamicSorting
 {

@@ -1,5 +1,6 @@
 using Cysavan.Wpf.Converters;
 using Cysavan.Wpf.Data;
+using Cysavan.Wpf.Grid.Demo.Examples.Basics.HitTests;
 using System;
 
 namespace Cysavan.Wpf.Grid.Demo.Examples.WhyUs.ObservableCollectionsInRows
