@@ -553,7 +553,7 @@ namespace Cysavan.Wpf.Controls {
 				RowSelectorVisible = x.Visible;
 				_impl.InvalidateHeaders();
 			}
-			if (e == GridControlRowSelectorSettings.VisibleEventArgs) {
+			if (e == GridControlRowSelectorSettings.ResizableEventArgs) {
 				RowSelectorResizable = x.Resizable;
 			}
 			if (e == GridControlRowSelectorSettings.WidthEventArgs) {

@@ -842,8 +842,8 @@ namespace Cysavan.Wpf.Controls
         /// <summary>
         /// The metadata carries only a change callback, so the default is null, and the callback
         /// runs only when the value actually changes. Assigning the same source again does not
-        /// raise it. The type is object, so any source (a list, a list source, a single object)
-        /// is accepted and OnItemsSourceChanged deals with whatever arrives.
+        /// raise it. The type is object, so any value is accepted; OnItemsSourceChanged binds a
+        /// list, or the list behind a collection view, and binds no rows for anything else.
         /// </summary>
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource",
             typeof (object), typeof (GridControl), new PropertyMetadata(OnItemsSourceChanged));

@@ -3,37 +3,10 @@ using System;
 namespace Cysavan.Wpf.Controls
 {
     /// <summary>
-    /// Proposes a data object to be added under a parent row and how it is inserted; handlers may
-    /// change both.
+    /// The argument type of the grid's row-adding handler field (GridControl.cs); no event of the
+    /// grid raises it.
     /// </summary>
     public sealed class GridControlRowAddingEventArgs : EventArgs
     {
-        private readonly Row _parentRow;
-        private object _dataObject;
-        private InsertionType _insertionType;
-
-        public GridControlRowAddingEventArgs(Row parentRow, object dataObject, InsertionType insertionType)
-        {
-            _parentRow = parentRow;
-            _dataObject = dataObject;
-            _insertionType = insertionType;
-        }
-
-        public Row ParentRow
-        {
-            get { return _parentRow; }
-        }
-
-        public object DataObject
-        {
-            get { return _dataObject; }
-            set { _dataObject = value; }
-        }
-
-        public InsertionType InsertionType
-        {
-            get { return _insertionType; }
-            set { _insertionType = value; }
-        }
     }
 }
