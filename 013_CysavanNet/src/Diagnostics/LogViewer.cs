@@ -300,7 +300,7 @@ namespace Cysavan.Net.Diagnostics
                 this._inspectingStyle = value;
                 this._tooltip.Active = this._inspectingStyle == Diagnostics.InspectingStyle.Tooltip;
                 this.grid.Hierarchy.ButtonBehaviour = this._inspectingStyle == Diagnostics.InspectingStyle.Hierarchical
-                                                      ? ExpansionButtonBehaviour.HideForLeafRows
+                                                      ? ExpansionButtonBehaviour.HideWhenNoChildren
                                                       : ExpansionButtonBehaviour.HideAlways;
                 if (this._inspectingStyle == Diagnostics.InspectingStyle.Hierarchical)
                 {

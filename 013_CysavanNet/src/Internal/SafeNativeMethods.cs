@@ -52,18 +52,6 @@ namespace Cysavan.Net.Internal
 		}
 
 		/// <summary>
-		/// Rectangle filled by GetUpdateRect.
-		/// </summary>
-		[StructLayout(LayoutKind.Sequential)]
-		public struct ca
-		{
-			public int left;
-			public int top;
-			public int right;
-			public int bottom;
-		}
-
-		/// <summary>
 		/// Header of the region data (RGNDATAHEADER); nCount is the number of rectangles.
 		/// </summary>
 		[StructLayout(LayoutKind.Sequential)]
@@ -159,7 +147,7 @@ namespace Cysavan.Net.Internal
 		public static extern bool InvalidateRect(IntPtr hWnd, ref RECT rect, bool erase);
 
 		[DllImport("user32.dll")]
-		public static extern int GetUpdateRect(IntPtr hWnd, ref ca rect, int erase);
+		public static extern int GetUpdateRect(IntPtr hWnd, ref RECT rect, int erase);
 
 		[DllImport("user32.dll")]
 		public static extern int GetUpdateRgn(IntPtr hWnd, IntPtr hRgn, int erase);

@@ -375,7 +375,7 @@ namespace Cysavan.Net.Ui {
                             // vertical-only stretch) and sit on the left or right take width away
                             // from the text.
                             if (paint.Image != null &&
-                                (paint.ImageSettings.Stretch == ImageStretch.None ||
+                                (paint.ImageSettings.Stretch == ImageStretch.NotSet ||
                                  paint.ImageSettings.Stretch == ImageStretch.Vertical)) {
                                 // Center-aligned images overlap the text horizontally, so they do
                                 // not reduce the text width.
@@ -402,7 +402,7 @@ namespace Cysavan.Net.Ui {
                             // Images above or below the text add their height; left or right
                             // images share the text line and add nothing here.
                             if (paint.Image != null &&
-                                (paint.ImageSettings.Stretch == ImageStretch.None ||
+                                (paint.ImageSettings.Stretch == ImageStretch.NotSet ||
                                  paint.ImageSettings.Stretch == ImageStretch.Horizontal)) {
                                 switch (paint.ImageSettings.Alignment) {
                                     case ContentAlignment.TopLeft:

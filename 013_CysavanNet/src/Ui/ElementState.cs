@@ -20,18 +20,6 @@ namespace Cysavan.Net.Ui
         /// <summary>
         /// The element is disabled.
         /// </summary>
-        Disabled,
-        /// <summary>
-        /// The mouse pointer is over the element; the same as Hover.
-        /// </summary>
-        Hot = Hover,
-        /// <summary>
-        /// The mouse pointer is over the element; the same as Hover.
-        /// </summary>
-        Highlighted = Hover,
-        /// <summary>
-        /// The element is pressed; the same as Active.
-        /// </summary>
-        Pressed = Active
+        Disabled
     }
 }

@@ -20,10 +20,6 @@ namespace Cysavan.Net.Ui
         /// <summary>
         /// The button is never shown.
         /// </summary>
-        HideAlways,
-        /// <summary>
-        /// The button is hidden for rows without children; the same as HideWhenNoChildren.
-        /// </summary>
-        HideForLeafRows = HideWhenNoChildren
+        HideAlways
     }
 }

@@ -687,8 +687,8 @@ namespace Cysavan.Net.Ui
 							}
 							else
 							{
-								SafeNativeMethods.ca area;
-								area = new SafeNativeMethods.ca();
+								SafeNativeMethods.RECT area;
+								area = new SafeNativeMethods.RECT();
 								if (SafeNativeMethods.GetUpdateRect(_grid.Handle, ref area, 0) != 0)
 								{
 									cr = new Rectangle[1];

@@ -376,7 +376,7 @@ namespace Cysavan.Net.Ui
         protected override void OnDragLeave(EventArgs e)
         {
             HitTestInfo ht = HitTest(PointToClient(Cursor.Position));
-            if (ht == HitTestInfo.Nothing)
+            if (ht == HitTestInfo.OutsideGrid)
             {
                 _impl.DisposePositionIndicator();
                 if (Impl.LastTargedGrid != null && Impl.LastTargedGrid != this)

@@ -228,7 +228,7 @@ namespace Cysavan.Net.Ui
                 {
                     switch (this.grid.HitTest(e.Location))
                     {
-                        case HitTestInfo.None:
+                        case HitTestInfo.OutsideGrid:
                         case HitTestInfo.RowSelector:
                         case HitTestInfo.RowHierarchicalIndent:
                         {

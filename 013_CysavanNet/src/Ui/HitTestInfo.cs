@@ -84,14 +84,6 @@ namespace Cysavan.Net.Ui
         /// <summary>
         /// A merged column caption.
         /// </summary>
-        MergedColumn,
-        /// <summary>
-        /// The point hits no part of the grid; the same as OutsideGrid.
-        /// </summary>
-        None = OutsideGrid,
-        /// <summary>
-        /// The point hits no part of the grid; the same as OutsideGrid.
-        /// </summary>
-        Nothing = OutsideGrid
+        MergedColumn
     }
 }

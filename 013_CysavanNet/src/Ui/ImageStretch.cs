@@ -24,10 +24,6 @@ namespace Cysavan.Net.Ui
         /// <summary>
         /// The image is scaled to fit the bounds keeping its aspect ratio.
         /// </summary>
-        BestFit,
-        /// <summary>
-        /// The image keeps its own size; the same as NotSet.
-        /// </summary>
-        None = NotSet
+        BestFit
     }
 }

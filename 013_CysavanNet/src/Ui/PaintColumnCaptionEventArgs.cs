@@ -487,8 +487,8 @@ namespace Cysavan.Net.Ui
 						if (visibleBounds.Contains(grid.PointToClient(Cursor.Position)))
 						{
 							state = (MouseButtons.Left == (Control.MouseButtons & MouseButtons.Left))
-								? ElementState.Pressed
-								: ElementState.Hot;
+								? ElementState.Active
+								: ElementState.Hover;
 
 						}
 

@@ -180,7 +180,7 @@ namespace Cysavan.Net.Ui
                 {
                     var p = _grid.PointToClient(Cursor.Position);
                     renderers.GridRenderer.DrawRowSelectorBackground(_grid, _rowSelectorAppearance, 
-                        (rect.Contains(p) && _clientBounds.Contains(p)) ? ElementState.Hot : ElementState.Normal, 
+                        (rect.Contains(p) && _clientBounds.Contains(p)) ? ElementState.Hover : ElementState.Normal, 
                         rect, _graphics);
                 }
                 else

@@ -27,7 +27,7 @@ namespace Cysavan.Net.Ui
 		/// <returns>A horizontal <see cref="StringAlignment"/> value</returns>
 		public static StringAlignment ContentToStringAlignment(ContentAlignment? alignment, bool rtl)
 		{
-			if (alignment == null)
+			if (alignment == null || alignment == 0)
 			{
 				return StringAlignment.Center;
 			}
@@ -61,7 +61,7 @@ namespace Cysavan.Net.Ui
 		/// <returns>A vertical <see cref="StringAlignment"/> value</returns>
 		public static StringAlignment ContentToStringLineAlignment(ContentAlignment? alignment)
 		{
-			if (alignment == null)
+			if (alignment == null || alignment == 0)
 			{
 				return StringAlignment.Center;
 			}

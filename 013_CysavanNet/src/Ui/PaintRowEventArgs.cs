@@ -272,7 +272,7 @@ namespace Cysavan.Net.Ui
                     // inside the grid's client area.
                     var mouseLocation = _grid.PointToClient(Cursor.Position);
                     renderers.GridRenderer.DrawRowSelectorBackground(_grid, _rowSelectorAppearance,
-                        bounds.Contains(mouseLocation) && _clientBounds.Contains(mouseLocation) ? ElementState.Highlighted : ElementState.Normal, bounds, _graphics);
+                        bounds.Contains(mouseLocation) && _clientBounds.Contains(mouseLocation) ? ElementState.Hover : ElementState.Normal, bounds, _graphics);
                 }
                 else
                 {
