@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using Cysavan.Wpf.Data;
 using Cysavan.Wpf.Internal;
 
 namespace Cysavan.Wpf.Controls
@@ -240,6 +241,24 @@ namespace Cysavan.Wpf.Controls
         internal void OnColumnCollectionChanged()
         {
             Invalidate();
+        }
+
+        /// <summary>
+        /// A header with a column for each field of the accessor, named by the field's id and
+        /// display name; fields without an id give PROP0, PROP1, ...
+        /// </summary>
+        internal static Header FromDataAccessor(IDataAccessor dataAccessor)
+        {
+            var header = new Header();
+            foreach (var field in dataAccessor)
+            {
+                var column = field.Id != null
+                    ? new Column(field.Id, field.DisplayName ?? field.Id)
+                    : new Column("PROP" + header.Count, field.DisplayName ?? "Prop" + header.Count);
+                column.Description = field.Description;
+                header.Columns.Add(column);
+            }
+            return header;
         }
 
         internal sealed class Impl

@@ -482,6 +482,14 @@ namespace Cysavan.Wpf.Internal
 
 		private bool SafeAddToChildren(Node node, int? where)
 		{
+			// The first row of a level that has no header brings one with a column per field; the
+			// designer's sample rows show the headers written there instead.
+			var grid = Grid;
+			if (grid != null && grid.Headers.Count == node.Level && !DesignerProperties.GetIsInDesignMode(grid))
+			{
+				grid.Headers.Add(Header.FromDataAccessor(node.DataAccessor));
+			}
+
 			if (!PlaceChild(node, where))
 			{
 				return false;
