@@ -9,7 +9,7 @@ namespace Cysavan.Net.Demo
 	static class Program
 	{
 		public static readonly string DocumentationPath =
-			Path.Combine(Path.GetTempPath(), @"Cysavan\Grid.Demo");
+			Path.Combine(Path.Combine(Path.GetTempPath(), "Cysavan"), "Grid.Demo");
 
 		/// <summary>
 		/// The main entry point for the application.
@@ -48,7 +48,7 @@ namespace Cysavan.Net.Demo
 						string nameNoExt = arr.Length > 1 ? arr[arr.Length - 2] + "." + arr[arr.Length - 1] : String.Empty;
 						string path = name.Substring(prefix.Length + 1);
 						path = path.Length > nameNoExt.Length ? path.Substring(0,  path.Length - nameNoExt.Length - 1) : String.Empty;
-						path = path.Replace(".", "\\");
+						path = path.Replace('.', Path.DirectorySeparatorChar);
 
 						if (!String.IsNullOrEmpty(nameNoExt))
 						{

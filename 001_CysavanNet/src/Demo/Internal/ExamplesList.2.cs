@@ -31,7 +31,7 @@ namespace Cysavan.Net.Demo.Internal
             grid.Headers[0]["0"].SortDirection = SortDirection.Ascending;
             grid.Headers[0].Visible = false;
             grid.Headers[0]["0"].Resizable = false;
-            grid.Headers[0].StretchMode = ColumnStretchMode.FillAreaWidth;
+            grid.Headers[0].StretchMode = ColumnStretchMode.All;
             // Keeps one group row per group name. Names are compared case-sensitively, so
             // "Features" and "features" would form two groups.
             Dictionary<string, Row> groups = new Dictionary<string, Row>();
@@ -71,13 +71,13 @@ namespace Cysavan.Net.Demo.Internal
                 case 0:
                     e.Appearance.BackColor = Color.FromArgb(217, 235, 254);
                     e.Appearance.GradientEnabled = true;
-                    e.Appearance.GradientDirection = GradientDirection.LeftToRight;
+                    e.Appearance.GradientDirection = GradientDirection.ToRight;
                     e.Appearance.GradientEndBackColor = Color.FromArgb(179, 209, 238);
                     break;
                 case 1:
                     e.Appearance.BackColor = Color.FromArgb(254, 250, 241);
                     e.Appearance.GradientEnabled = true;
-                    e.Appearance.GradientDirection = GradientDirection.LeftToRight;
+                    e.Appearance.GradientDirection = GradientDirection.ToRight;
                     e.Appearance.GradientEndBackColor = Color.FromArgb(252, 237, 210);
                     break;
             }

@@ -40,6 +40,20 @@ namespace Cysavan.Net.Demo.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap arrow_down_red {
+            get {
+                object obj = ResourceManager.GetObject("arrow_down_red", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap arrow_up_green {
+            get {
+                object obj = ResourceManager.GetObject("arrow_up_green", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap bullet_ball_glass_blue {
             get {
                 object obj = ResourceManager.GetObject("bullet_ball_glass_blue", resourceCulture);
@@ -103,6 +117,13 @@ namespace Cysavan.Net.Demo.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap document_pulse {
+            get {
+                object obj = ResourceManager.GetObject("document_pulse", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap error {
             get {
                 object obj = ResourceManager.GetObject("error", resourceCulture);
@@ -113,6 +134,13 @@ namespace Cysavan.Net.Demo.Properties {
         internal static System.Drawing.Bitmap fatal {
             get {
                 object obj = ResourceManager.GetObject("fatal", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap folder_cubes {
+            get {
+                object obj = ResourceManager.GetObject("folder_cubes", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -166,6 +194,20 @@ namespace Cysavan.Net.Demo.Properties {
             }
         }
         
+        internal static System.Drawing.Bitmap question {
+            get {
+                object obj = ResourceManager.GetObject("question", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap refresh {
+            get {
+                object obj = ResourceManager.GetObject("refresh", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap star_grey {
             get {
                 object obj = ResourceManager.GetObject("star_grey", resourceCulture);
@@ -176,6 +218,34 @@ namespace Cysavan.Net.Demo.Properties {
         internal static System.Drawing.Bitmap star_yellow {
             get {
                 object obj = ResourceManager.GetObject("star_yellow", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap table_refresh {
+            get {
+                object obj = ResourceManager.GetObject("table_refresh", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap table_selection_cell {
+            get {
+                object obj = ResourceManager.GetObject("table_selection_cell", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap table_selection_column {
+            get {
+                object obj = ResourceManager.GetObject("table_selection_column", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap updown {
+            get {
+                object obj = ResourceManager.GetObject("updown", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }

@@ -17,7 +17,7 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding {
         /// <summary>
         /// Orders in this basket 
         /// </summary>
-        public IEnumerable<Order> Orders {
+        public IReadOnlyCollection<Order> Orders {
             get { return _orders; }
         }
 
@@ -36,6 +36,20 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding {
         /// Basket Name
         /// </summary>
         public string Name { get; private set; }
+
+        /// <summary>
+        /// Basket status: Active while any of its orders is active, else Inactive
+        /// </summary>
+        public Status Status {
+            get {
+                foreach (Order order in _orders) {
+                    if (order.Status == Status.Active) {
+                        return Status.Active;
+                    }
+                }
+                return Status.Inactive;
+            }
+        }
 
         /// <summary>
         /// Orders are only added, never removed; callers see them read-only through Orders.

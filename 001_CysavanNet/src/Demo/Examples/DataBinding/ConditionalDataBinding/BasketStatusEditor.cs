@@ -59,9 +59,9 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding
             // false.
             var basket = e.Cell.Row.DataObject as Basket;
 
-            // Content is cleared from the parts first, so PaintAll draws only the background and
+            // Text is cleared from the parts first, so PaintAll draws only the background and
             // borders, and the status bar is drawn on top without the raw value.
-            e.Parts &= ~PaintPart.Content;
+            e.Parts &= ~PaintPart.Text;
 
             if (basket != null)
             {
@@ -144,7 +144,7 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding
                     order.Status = (count > 0) ? Status.Inactive : Status.Active;
             }
 
-            return StopEditReason.KeyboardHandled;
+            return StopEditReason.UserStop;
         }
 
         #endregion UITypeEditorEx members

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using Cysavan.Net.Editors;
 using Cysavan.Net.Ui;
-using Cysavan.Net.Drawing;
+using Appearance = Cysavan.Net.Ui.Appearance;
 
 namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding
 {
@@ -21,9 +21,9 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding
             Order order = e.Cell.Row.DataObject as Order;
             if (order != null)
             {
-                // Clears only the Button bit from the parts to paint, so the default painting
+                // Clears only the Editor bit from the parts to paint, so the default painting
                 // below draws no stock button under the custom one.
-                e.Parts ^= (e.Parts &PaintPart.Button);
+                e.Parts ^= (e.Parts &PaintPart.Editor);
                 e.PaintAll();
                 // Marks the cell as painted here, so the grid does not draw it again over the
                 // custom button.
@@ -72,7 +72,7 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding
             }
             // The status is already switched by the click, so the edit ends at once with no editor
             // left open.
-            return StopEditReason.Cancel;
+            return StopEditReason.UserStop;
         }
     }
 }

@@ -21,6 +21,26 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding {
         /// <summary>
         /// Rejected
         /// </summary>
-        Rejected
+        Rejected,
+
+        /// <summary>
+        /// Created
+        /// </summary>
+        Created,
+
+        /// <summary>
+        /// Active
+        /// </summary>
+        Active,
+
+        /// <summary>
+        /// Inactive
+        /// </summary>
+        Inactive,
+
+        /// <summary>
+        /// Cancelled
+        /// </summary>
+        Cancelled
     }
 }

@@ -304,7 +304,7 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.HierarchicalDatabinding
             customerHeader2.Columns.Add(columnCompany2);
             customerHeader2.Columns.Add(columnPhone2);
             grid2.Headers.Add(customerHeader2);
-            grid2.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.DisplayIfChildrenExist;
+            grid2.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.HideWhenNoChildren;
             grid2.Hierarchy.EnableHierarchicalFields = false;
             grid2.Location = new Point(0, 0);
             grid2.Name = "grid2";

@@ -12,6 +12,7 @@ using Cysavan.Net.Formats;
 using Cysavan.Net.Theming;
 using Cysavan.Net.Ui;
 using Cysavan.Net.Demo.Internal;
+using RatingEditor = Cysavan.Net.Demo.Examples.Features.Reporting.RatingEditor;
 
 #endregion
 
@@ -113,7 +114,7 @@ namespace Cysavan.Net.Demo.Examples.Features.ColumnFilters
             header.Columns.Add(sales);
             header.Columns.Add(rating);
             this.grid.Headers.Add(header);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.Common;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Location = new System.Drawing.Point(0, 53);
             this.grid.Name = "grid";
             this.grid.RowSelector.Visible = true;

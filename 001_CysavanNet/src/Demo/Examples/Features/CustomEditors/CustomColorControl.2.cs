@@ -295,7 +295,7 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomEditors
             header1.Columns.Add(column2);
             header1.Columns.Add(column3);
             this.grid1.Headers.Add(header1);
-            this.grid1.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.AnimateAll;
+            this.grid1.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid1.Location = new System.Drawing.Point(0, 0);
             this.grid1.Name = "grid1";
             this.grid1.Selection.Color = System.Drawing.Color.FromArgb(((int)(((byte)(80)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))), ((int)(((byte)(255)))));

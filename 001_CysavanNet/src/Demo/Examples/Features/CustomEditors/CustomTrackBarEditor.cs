@@ -90,7 +90,7 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomEditors
 
                     // t.Value is read back only after this call returns, so the cell gets one
                     // write per edit.
-                    service.CellEditControl(t, cell.VirtualBounds, reason, true);
+                    service.CellEditControl(t, cell.VirtualBounds, reason);
 
                     // set new value
                     cell.Value = t.Value;

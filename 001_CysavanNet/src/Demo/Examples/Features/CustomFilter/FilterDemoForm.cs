@@ -12,7 +12,7 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomFilter
 	public class FilterDemoForm : System.Windows.Forms.UserControl
 	{
         private readonly Random _random = new Random();
-        private readonly Filter _filter;
+        private readonly Ui.Filter _filter;
         private int? _matchValue;
         private Panel pnlControls;
         private Grid grid;
@@ -46,7 +46,7 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomFilter
             // any row.
             lbTotalRows.Text = grid.Rows.Count.ToString();
 
-            _filter = new Filter(IsFiltered);
+            _filter = new Ui.Filter(IsFiltered);
             grid.Filter = _filter;
 
             // Setting the text raises TextChanged, which runs OnFilterUpdated and calls

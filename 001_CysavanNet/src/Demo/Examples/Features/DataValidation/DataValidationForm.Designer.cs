@@ -214,7 +214,7 @@ namespace Cysavan.Net.Demo.Examples.Features.DataValidation
             header1.Columns.Add(column7);
             header1.Columns.Add(column8);
             this.grid.Headers.Add(header1);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.Both;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Location = new System.Drawing.Point(0, 147);
             this.grid.Name = "grid";
             this.grid.Selection.Color = System.Drawing.Color.FromArgb(((int)(((byte)(80)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))), ((int)(((byte)(255)))));

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Cysavan.Net.Demo.Internal;
+using Cysavan.Net.Editors;
 using Cysavan.Net.Ui;
 
 namespace Cysavan.Net.Demo.Examples.Features.DataValidation
@@ -45,12 +46,12 @@ namespace Cysavan.Net.Demo.Examples.Features.DataValidation
                 // These are radio buttons in one group, so at most one action is set. With none
                 // checked, the action is left unchanged.
                 if(rbRestart.Checked)
-                    e.Action = ValidateCellAction.Restart;
+                    e.Action = ValidateCellAction.RestartEdit;
 
                 if (rbCancel.Checked)
-                    e.Action = ValidateCellAction.Cancel;
+                    e.Action = ValidateCellAction.StopEdit;
                 else if (rbStop.Checked)
-                    e.Action = ValidateCellAction.Stop;
+                    e.Action = ValidateCellAction.StopEdit;
             }
         }
     }

@@ -95,14 +95,14 @@ namespace Cysavan.Net.Demo.Examples.Features.DragAndDrop
 		private void rbLeftGrid_ModeChanged(object sender, EventArgs e)
 		{
 			// Flat-only is the fallback when neither other button is checked.
-			GridDropMode mode = GridDropMode.FlatOnly;
+			GridDropMode mode = GridDropMode.Flat;
 			if (this.rbLeftFlatAndHierarchy.Checked)
 			{
-				mode = GridDropMode.FlatAndHierarchical;
+				mode = GridDropMode.FlatAndAsChild;
 			}
 			else if (this.rbLeftHierarchy.Checked)
 			{
-				mode = GridDropMode.HierarchicalOnly;
+				mode = GridDropMode.AsChild;
 			}
 			grid1.DragAndDrop.DropMode = mode;
 		}
@@ -116,14 +116,14 @@ namespace Cysavan.Net.Demo.Examples.Features.DragAndDrop
 		}
 		private void rbRightGrid_ModeChanged(object sender, EventArgs e)
 		{
-			GridDropMode mode = GridDropMode.FlatOnly;
+			GridDropMode mode = GridDropMode.Flat;
 			if (this.rbRightFlatAndHierarchy.Checked)
 			{
-				mode = GridDropMode.FlatAndHierarchical;
+				mode = GridDropMode.FlatAndAsChild;
 			}
 			else if (this.rbRightHierarchy.Checked)
 			{
-				mode = GridDropMode.HierarchicalOnly;
+				mode = GridDropMode.AsChild;
 			}
 			grid2.DragAndDrop.DropMode = mode;
 		}

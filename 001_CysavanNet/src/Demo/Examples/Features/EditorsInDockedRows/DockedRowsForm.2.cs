@@ -83,7 +83,7 @@ namespace Cysavan.Net.Demo.Examples.Features.EditorsInDockedRows
 
                 // Grid lines are removed before PaintAll so they are not drawn. OnCustomPaint
                 // removes them from each cell too.
-                e.Parts = e.Parts & ~PaintPart.GridLines;
+                e.Parts = e.Parts & ~(PaintPart.HorizontalLines | PaintPart.VerticalLines);
                 e.PaintAll();
                 e.Handled = true;
                 using (var f = new System.Drawing.StringFormat())
@@ -159,7 +159,7 @@ namespace Cysavan.Net.Demo.Examples.Features.EditorsInDockedRows
         {
             if (e.Cell.Row != null && e.Cell.Row.Dock == RowDockStyle.Bottom)
             {
-                e.Parts = e.Parts & ~PaintPart.GridLines;
+                e.Parts = e.Parts & ~(PaintPart.HorizontalLines | PaintPart.VerticalLines);
             }
             if (e.Cell.Row != null && e.Cell.Row.Dock == RowDockStyle.Top)
             {

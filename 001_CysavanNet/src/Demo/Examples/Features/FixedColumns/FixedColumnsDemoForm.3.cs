@@ -69,10 +69,10 @@ namespace Cysavan.Net.Demo.Examples.Features.FixedColumns {
 
     /// <summary>
     /// Both radio buttons raise this on every switch, and both calls give the same result. Anything
-    /// but Normal means ScrollToColumn.
+    /// but Normal means Optimized.
     /// </summary>
     private void OnScrollTypeChanged(object sender, EventArgs e) {
-      ColumnScrollType type = ColumnScrollType.ScrollToColumn;
+      ColumnScrollType type = ColumnScrollType.Optimized;
 
       if (rbNormal.Checked) {
         type = ColumnScrollType.Normal;

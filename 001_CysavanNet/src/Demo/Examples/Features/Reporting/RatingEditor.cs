@@ -40,7 +40,7 @@ namespace Cysavan.Net.Demo.Examples.Features.Reporting
 
         public override StopEditReason EditCell(IGridEditorService service, Cell cell, StartEditReason reason)
         {
-            if (cell.Row != null && StartEditReason.MouseDown.Equals(reason))
+            if (cell.Row != null && StartEditReason.LButtonClick.Equals(reason))
             {
                 Point point = cell.Row.Grid.PointToClient(Cursor.Position);
                 Rectangle bounds = cell.VirtualBounds;
@@ -55,7 +55,7 @@ namespace Cysavan.Net.Demo.Examples.Features.Reporting
             }
 
             // The value is already written to the cell, so no edit session is kept.
-            return StopEditReason.Cancelled;
+            return StopEditReason.UserStop;
         }
     }
 }

@@ -285,9 +285,9 @@ namespace Cysavan.Net.Demo.Examples.Features.Reporting
 
 		private void cbFitColumns_CheckedChanged(object sender, EventArgs e)
 		{
-			// Columns mode stretches the columns to the grid width, which affects both the screen
+			// All stretches the columns to the grid width, which affects both the screen
 			// and the printout. None restores the fixed widths set in InitializeComponent.
-			grid.Headers[0].StretchMode = cbFitColumns.Checked ? ColumnStretchMode.Columns : ColumnStretchMode.None;
+			grid.Headers[0].StretchMode = cbFitColumns.Checked ? ColumnStretchMode.All : ColumnStretchMode.None;
 		}
 
 		private void OnPrintPage(object sender, PrintGridPageEventArgs e)
@@ -548,7 +548,7 @@ namespace Cysavan.Net.Demo.Examples.Features.Reporting
             header.Columns.Add(columnSales);
             header.Columns.Add(columnRating);
             this.grid.Headers.Add(header);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.ShowForGroupsWithMultipleRows;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Location = new System.Drawing.Point(0, 119);
             this.grid.Name = "grid";
             this.grid.RowSelector.Visible = true;

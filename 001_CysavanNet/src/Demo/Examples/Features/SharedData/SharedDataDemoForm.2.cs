@@ -216,7 +216,7 @@ public class SharedDataDemoForm : UserControl {
 		header1.Columns.Add(column6);
 		header1.GroupingEnabled = true;
 		this.grid1.Headers.Add(header1);
-		this.grid1.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.DisplayAlways;
+		this.grid1.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.ShowAlways;
 		this.grid1.Highlighting.Interval = System.TimeSpan.Parse("00:00:01");
 		this.grid1.Location = new System.Drawing.Point(0, 0);
 		this.grid1.Name = "grid1";

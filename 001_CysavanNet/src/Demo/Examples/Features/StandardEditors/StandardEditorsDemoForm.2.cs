@@ -261,7 +261,7 @@ namespace Cysavan.Net.Demo.Examples.Features.StandardEditors
             headerBlue.Columns.Add(column6);
             headerBlue.Columns.Add(column7);
             this.grid.Headers.Add(headerBlue);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.DoubleClick;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Location = new System.Drawing.Point(0, 106);
             this.grid.Name = "grid";
             this.grid.RowSelector.Visible = true;

@@ -58,7 +58,7 @@ namespace Cysavan.Net.Demo.Examples.Features.Summaries
                 e.Appearance.BackColor = Color.FromArgb(226, 237, 252);
                 e.Appearance.GradientEndBackColor = Color.FromArgb(198, 218, 249);
                 e.Appearance.GradientEnabled = true;
-                e.Appearance.GradientDirection = GradientDirection.LeftToRight;
+                e.Appearance.GradientDirection = GradientDirection.ToRight;
 
                 // The default background is painted first and the event marked handled, then one
                 // text line is drawn across the whole row instead of per cell.
@@ -77,7 +77,7 @@ namespace Cysavan.Net.Demo.Examples.Features.Summaries
                 e.Appearance.BackColor = Color.FromArgb(254, 243, 224);
                 e.Appearance.GradientEndBackColor = Color.FromArgb(252, 227, 182);
                 e.Appearance.GradientEnabled = true;
-                e.Appearance.GradientDirection = GradientDirection.LeftToRight;
+                e.Appearance.GradientDirection = GradientDirection.ToRight;
             }
         }
 

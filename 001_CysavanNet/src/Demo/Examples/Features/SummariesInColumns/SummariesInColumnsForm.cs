@@ -83,9 +83,9 @@ namespace Cysavan.Net.Demo.Examples.Features.SummariesInColumns
           int sum = 0;
           foreach (Row childRow in row.Parent.Children)
           {
-            // Only Fill-docked rows are added. The cast throws if such a cell holds null or
+            // Only rows that are not docked are added. The cast throws if such a cell holds null or
             // anything but a boxed int.
-            if (Equals(RowDockStyle.Fill, childRow.Dock))
+            if (Equals(RowDockStyle.None, childRow.Dock))
             {
               sum += (int)childRow[e.Column.Id].Value;
             }

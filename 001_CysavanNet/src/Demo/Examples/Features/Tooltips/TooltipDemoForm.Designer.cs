@@ -242,7 +242,7 @@ namespace Cysavan.Net.Demo.Examples.Features.Tooltips
             header1.Columns.Add(column9);
             header1.Columns.Add(column10);
             this.grid.Headers.Add(header1);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.Both;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Location = new System.Drawing.Point(0, 140);
             this.grid.Name = "grid";
             this.grid.Selection.Color = System.Drawing.Color.FromArgb(((int)(((byte)(80)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))), ((int)(((byte)(255)))));

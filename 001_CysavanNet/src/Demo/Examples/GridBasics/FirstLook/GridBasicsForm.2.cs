@@ -24,9 +24,9 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.FirstLook {
         private void PopulateDataObjects() {
             Random rnd = new Random();
             for (int i = 0; i < 20; i++) {
-                // rnd.Next(5) yields 0 to 4. The parity of rnd.Next() picks ValueOne or ValueTwo
+                // rnd.Next(5) yields 0 to 4. The parity of rnd.Next() picks Internal or External
                 // with about equal odds.
-                object rootObject = new RootClass(rnd.NextDouble(), rnd.Next(5), "Item " + i, rnd.Next() % 2 == 0 ? RootClass.EnumExample.ValueOne : RootClass.EnumExample.ValueTwo);
+                object rootObject = new RootClass(rnd.NextDouble(), rnd.Next(5), "Item " + i, rnd.Next() % 2 == 0 ? RootClass.EnumExample.Internal : RootClass.EnumExample.External);
                 Row rootRow = grid.Rows.Add(rootObject);
                 // Expanded up front so the child rows show without a click.
                 rootRow.Expanded = true;
@@ -50,9 +50,9 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.FirstLook {
             cbTopHeader.Checked = topHeader.Visible;
             cbChildHeader.Checked = childHeader.Visible;
             cbHierarchicalLines.Checked = grid.Hierarchy.EnableHierarchicalLines;
-            // Any behaviour other than DisableExpansion counts as checked. The handler writes back
-            // only ExpandOn or DisableExpansion.
-            cbExpansionButton.Checked = grid.Hierarchy.ButtonBehaviour != ExpansionButtonBehaviour.DisableExpansion;
+            // Any behaviour other than HideAlways counts as checked. The handler writes back
+            // only HideWhenNoChildren or HideAlways.
+            cbExpansionButton.Checked = grid.Hierarchy.ButtonBehaviour != ExpansionButtonBehaviour.HideAlways;
             this.btnRootEvenColor.Color = topHeader.Appearance.EvenRows.BackColor;
             this.btnRootOddColor.Color = topHeader.Appearance.OddRows.BackColor;
             this.btnChildEvenColor.Color = childHeader.Appearance.EvenRows.BackColor;
@@ -121,7 +121,7 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.FirstLook {
 
         private void OnExpansionButtonCheckedChanged(object sender, EventArgs e) {
             // Unchecking disables expansion. Rows already expanded are not collapsed here.
-            grid.Hierarchy.ButtonBehaviour = cbExpansionButton.Checked ? ExpansionButtonBehaviour.ExpandOn : ExpansionButtonBehaviour.DisableExpansion;
+            grid.Hierarchy.ButtonBehaviour = cbExpansionButton.Checked ? ExpansionButtonBehaviour.HideWhenNoChildren : ExpansionButtonBehaviour.HideAlways;
         }
 
         private void OnGroupPanelCheckedChanged(object sender, EventArgs e) {

@@ -28,10 +28,10 @@ public partial class HighlightingForm : UserControl
         grid.Headers[0].Appearance.ColumnPanel.GradientEnabled = true;
 
         grid.Appearance.EvenRows = new(
-            Color.Black, Color.AliceBlue, true, Color.FromArgb(214, 234, 254), Ui.GradientDirection.LeftRight);
+            Color.Black, Color.AliceBlue, true, Color.FromArgb(214, 234, 254), Ui.GradientDirection.ToRight);
 
         grid.Appearance.OddRows = new(
-            Color.Black, Color.AliceBlue, true, Color.FromArgb(214, 234, 254), Ui.GradientDirection.LeftRight);
+            Color.Black, Color.AliceBlue, true, Color.FromArgb(214, 234, 254), Ui.GradientDirection.ToRight);
 
         grid.CellLeave += OnCellLeave;
         // Setting a control raises its handler only on a change, which writes the same value back

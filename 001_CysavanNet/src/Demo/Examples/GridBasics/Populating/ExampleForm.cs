@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Cysavan.Net.Demo.Internal;
 using Cysavan.Net.Formats;
 using Cysavan.Net.Ui;
+using Appearance = Cysavan.Net.Ui.Appearance;
 using System.Data;
 using System.IO;
 
@@ -380,7 +381,7 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.Populating
 				// populate grid with root objects
 				RootClass root = new RootClass(
 					r.NextDouble(), r.Next(), string.Format("Item {0}", i),
-					r.Next() % 2 == 0 ? RootClass.EnumExample.First : RootClass.EnumExample.Second);
+					r.Next() % 2 == 0 ? RootClass.EnumExample.Internal : RootClass.EnumExample.External);
 
 				Row row = grid.Rows.Add(root);
 

@@ -8,6 +8,7 @@ using Cysavan.Net.Data;
 using Cysavan.Net.Demo.Internal;
 using Cysavan.Net.Demo.Properties;
 using Cysavan.Net.Ui;
+using State = Cysavan.Net.Demo.Examples.Features.RealTimeGrouping.FeedState;
 
 namespace Cysavan.Net.Demo.Examples.GridBasics.Selection;
 
@@ -215,7 +216,7 @@ public class SelectionForm : UserControl
                 case "History":
                     // The text is dropped and the background painted first, so the sparkline drawn
                     // next is not painted over.
-                    e.Parts &= ~PaintPart.Value;
+                    e.Parts &= ~PaintPart.Text;
                     e.PaintBackground();
                     // The background flag is cleared after painting it by hand, so the background
                     // is not painted a second time over the line.
@@ -427,7 +428,7 @@ public class SelectionForm : UserControl
             header1.Columns.Add(column9);
             header1.Columns.Add(column10);
             this.grid.Headers.Add(header1);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.Single;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Highlighting.Color = System.Drawing.Color.Transparent;
             this.grid.Location = new System.Drawing.Point(0, 148);
             this.grid.Name = "grid";

@@ -56,7 +56,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.CurrencyViewer
                 main.Add(c);
             }
             PopulateGrid();
-            grid.Headers[0].AdjustColumns(true);
+            grid.Headers[0].AdjustColumns(true, false);
 
             _timer.Tick += (e, r) => UpdateRate();
             // Each tick changes at most one pair, so the interval sets how fast the matrix
@@ -383,7 +383,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.CurrencyViewer
 
         private void OnImagesCheckedChanged(object sender, EventArgs e)
         {
-            grid.Headers[0].AdjustColumns(true);
+            grid.Headers[0].AdjustColumns(true, false);
             grid.Invalidate(false);
         }
 
@@ -438,7 +438,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.CurrencyViewer
             this.grid.FocusSettings.Color = System.Drawing.Color.FromArgb(10, 51, 153, 255);
             header11.Appearance.ColumnCaptionFont = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold);
             this.grid.Headers.Add(header11);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.MouseClick;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Highlighting.Color = System.Drawing.Color.FromArgb(0, 0, 0, 0);
             this.grid.Highlighting.Fading = false;
             this.grid.Location = new System.Drawing.Point(0, 86);

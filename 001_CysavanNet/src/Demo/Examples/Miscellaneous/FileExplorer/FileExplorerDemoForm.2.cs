@@ -55,7 +55,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer
             header1.Columns.Add(column2);
             header1.Columns.Add(column3);
             this.grid.Headers.Add(header1);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.ExpandRow;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.ShowAlways;
             this.grid.Highlighting.Interval = System.TimeSpan.Parse("00:00:01");
             this.grid.Location = new System.Drawing.Point(0, 53);
             this.grid.Name = "grid";

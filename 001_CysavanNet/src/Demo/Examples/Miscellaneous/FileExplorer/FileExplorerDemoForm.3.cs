@@ -45,13 +45,13 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer {
 
       if (item != null) {
         if (item.Expandable) {
-          e.Parts |= PaintPart.Button;
+          e.Parts |= PaintPart.ExpansionButton;
         }
         else {
           // This always clears the Button bit. With Button set, the XOR drops it and the AND keeps
           // the other bits. With Button unset, the XOR adds it but the AND with the original
           // removes it again.
-          e.Parts &= e.Parts ^ PaintPart.Button;
+          e.Parts &= e.Parts ^ PaintPart.ExpansionButton;
         }
       }
     }

@@ -1,4 +1,5 @@
 using System;
+using Cysavan.Net.Diagnostics;
 
 namespace Cysavan.Net.Demo.Examples.Miscellaneous.Logger {
     /// <summary>

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using Cysavan.Net.Formats;
 using Cysavan.Net.Ui;
 using Cysavan.Net.Demo.Internal;
+using Cysavan.Net.Diagnostics;
 
 #endregion
 
@@ -154,7 +155,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.Logger
 				case Severity.Info:
 					isRowFiltered = !cbInfo.Checked;
 					break;
-				case Severity.Warn:
+				case Severity.Warning:
 					isRowFiltered = !cbWarn.Checked;
 					break;
 				case Severity.Error:
@@ -196,7 +197,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.Logger
 					return Properties.Resources.fatal;
 				case Severity.Error:
 					return Properties.Resources.error;
-				case Severity.Warn:
+				case Severity.Warning:
 					return Properties.Resources.warning;
 			}
 			// Values outside the five severities get no image.

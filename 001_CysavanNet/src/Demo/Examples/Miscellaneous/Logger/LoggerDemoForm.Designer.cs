@@ -21,7 +21,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.Logger
 		private System.Windows.Forms.CheckBox cbDebug;
 		private System.Windows.Forms.TextBox tbFilter;
 		private System.Windows.Forms.Button btnClear;
-		private ExampleDescription pnlTop;
+		private Internal.ExampleDescription pnlTop;
 		private int _messageId;
 		
 		
@@ -299,7 +299,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.Logger
 			header1.Columns.Add(column3);
 			header1.GroupingEnabled = true;
 			this.grid.Headers.Add(header1);
-			this.grid.Hierarchy.ButtonBehaviour = Ui.ExpansionButtonBehaviour.OnGroupNodes;
+			this.grid.Hierarchy.ButtonBehaviour = Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
 			this.grid.Highlighting.Interval = System.TimeSpan.Parse("00:00:01");
 			this.grid.Location = new System.Drawing.Point(0, 141);
 			this.grid.Name = "grid";

@@ -121,11 +121,11 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.Themes {
         }
 
         private void grid_GroupingChanged(object sender, GridHeaderEventArgs e) {
-            // With grouping active the first child's button is hidden; without groups buttons go
-            // on the first column.
+            // With grouping active the group rows get buttons; without groups no row has children,
+            // so the buttons are hidden.
             grid.Hierarchy.ButtonBehaviour = grid.Headers[0].GroupedColumns.Count > 0
-                ? ExpansionButtonBehaviour.ShowExceptFirstChild
-                : ExpansionButtonBehaviour.ShowOnFirstColumn;
+                ? ExpansionButtonBehaviour.HideWhenNoChildren
+                : ExpansionButtonBehaviour.HideAlways;
         }
 
         protected override void Dispose(bool disposing) {
@@ -211,7 +211,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.Themes {
             header1.Columns.Add(column7);
             header1.GroupingEnabled = true;
             grid.Headers.Add(header1);
-            grid.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.ShowOnFirstColumn;
+            grid.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.HideAlways;
             grid.Highlighting.Color = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
             grid.Highlighting.Fading = false;
             grid.Location = new System.Drawing.Point(0, 93);

@@ -311,7 +311,7 @@ namespace Cysavan.Net.Demo.Examples.Performance.HierarchicalUpdates
 			header165942232.Columns.Add(column37279543);
 			this.grid.Headers.Add(header119910519);
 			this.grid.Headers.Add(header165942232);
-			this.grid.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.OnClickOutsideHandler;
+			this.grid.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.HideAlways;
 			this.grid.Highlighting.Fading = false;
 			this.grid.Highlighting.Interval = System.TimeSpan.FromTicks(10000000L);
 			this.grid.Location = new System.Drawing.Point(0, 128);

@@ -254,7 +254,7 @@ namespace Cysavan.Net.Demo.Examples.Performance.MemoryConsumption
             header1.Columns.Add(column9);
             header1.Columns.Add(column10);
             this.grid.Headers.Add(header1);
-            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.AnimateAll;
+            this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
             this.grid.Highlighting.Fading = false;
             this.grid.Highlighting.Interval = System.TimeSpan.Parse("00:00:01");
             this.grid.Location = new System.Drawing.Point(0, 138);

@@ -325,7 +325,7 @@ namespace Cysavan.Net.Demo.Examples.Performance.RealtimeUpdates
       uiHeader1.Columns.Add(uiColumn9);
       uiHeader1.Columns.Add(uiColumn10);
       this.grid.Headers.Add(uiHeader1);
-      this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.Click;
+      this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.HideWhenNoChildren;
       this.grid.Highlighting.Fading = false;
       this.grid.Highlighting.Interval = System.TimeSpan.Parse("00:00:01");
       this.grid.Location = new System.Drawing.Point(0, 126);

@@ -1,0 +1,99 @@
+namespace Cysavan.Net.Tests.Demo
+{
+	using System;
+	using System.ComponentModel;
+	using System.Data;
+	using System.IO;
+	using System.Linq;
+	using System.Reflection;
+	using System.Windows.Forms;
+	using Cysavan.Net.Demo.Internal;
+	using Xunit;
+
+	/// <summary>
+	/// What the demo ships and reads at run time: help pages, images, texts and data.
+	/// </summary>
+	[Collection("Programs")]
+	public class DemoResourceTests
+	{
+		private static readonly Assembly Demo = typeof(MainForm).Assembly;
+
+		/// <summary>
+		/// Program writes each "Documentation" resource to a file under DocumentationPath, where the
+		/// start page and the help window read them.
+		/// </summary>
+		[Fact]
+		public void DocumentationIsWrittenWhereTheHelpPagesAreRead()
+		{
+			var program = Demo.GetType("Cysavan.Net.Demo.Program");
+			var root = (string)program.GetField("DocumentationPath").GetValue(null);
+			if (Directory.Exists(root))
+			{
+				Directory.Delete(root, true);
+			}
+
+			program.GetMethod("EnsureDocumentation", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+			var pages = Demo.GetManifestResourceNames().Count(n => n.StartsWith("Cysavan.Net.Demo.Documentation."));
+			Assert.Equal(29, pages);
+			Assert.Equal(pages, Directory.GetFiles(root, "*", SearchOption.AllDirectories).Length);
+			Assert.True(File.Exists(Path.Combine(root, "Default/index.html")));
+			Assert.True(File.Exists(Path.Combine(root, "Performance/RealtimeUpdates/index.html")));
+			Directory.Delete(root, true);
+		}
+
+		/// <summary>
+		/// Every image of Properties.Resources and every form's own resource set loads.
+		/// </summary>
+		[Fact]
+		public void ImagesAndFormTextsLoad()
+		{
+			var resources = Demo.GetType("Cysavan.Net.Demo.Properties.Resources");
+			var images = resources.GetProperties(BindingFlags.NonPublic | BindingFlags.Static)
+				.Where(p => p.PropertyType.Namespace == "System.Drawing").ToList();
+			Assert.Equal(32, images.Count);
+			Assert.All(images, p => Assert.NotNull(p.GetValue(null)));
+
+			var forms = Demo.GetManifestResourceNames().Where(n => n.EndsWith(".resources") && !n.Contains(".Properties.")).ToList();
+			Assert.Equal(20, forms.Count);
+			foreach (var name in forms)
+			{
+				var manager = new ComponentResourceManager(Demo.GetType(name.Substring(0, name.Length - ".resources".Length)));
+				var set = manager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, false);
+				Assert.NotEmpty(set.Cast<System.Collections.DictionaryEntry>().Select(e => e.Value).Where(v => v != null && !"".Equals(v)));
+			}
+		}
+
+		/// <summary>
+		/// The Populating example's XML mode reads the embedded data source as an "Employee" table.
+		/// </summary>
+		[Fact]
+		public void XmlDataSourceGivesEmployeeTable()
+		{
+			var data = new DataSet();
+			using (var stream = Demo.GetManifestResourceStream("Cysavan.Net.Demo.Examples.GridBasics.Populating.XmlDataSource.xml"))
+			{
+				data.ReadXml(stream);
+			}
+			Assert.Equal(5, data.Tables["Employee"].Rows.Count);
+		}
+
+		/// <summary>
+		/// The help button of an example's description opens its page in a window titled with the
+		/// help title.
+		/// </summary>
+		[Fact]
+		public void HelpButtonOpensHelpWindow()
+		{
+			using (var description = new ExampleDescription { HelpTitle = "Logger", HelpFile = "Miscellaneous/Logger/index.html" })
+			{
+				var button = (Control)typeof(ExampleDescription).GetField("btnHelp", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(description);
+				typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+
+				var window = Assert.Single(Application.OpenForms.OfType<ContentBrowser>());
+				Assert.Equal("Logger", window.Text);
+				window.Close();
+			}
+		}
+	}
+}
