@@ -121,9 +121,9 @@ namespace Cysavan.Net.Design
 					// The width box is limited to 11..100 in InitializeComponent; the row selector
 					// width box is limited to 0..100.
 					tbExpButtonWidth.Value = (uint)_grid.Hierarchy.ButtonWidth;
-					// Only Show maps to checked; any other ButtonBehaviour value reads as
-					// unchecked and is written back as Hide by ApplyChangies.
-					cbExpButtonVisible.Checked = (_grid.Hierarchy.ButtonBehaviour == ExpansionButtonBehaviour.Show);
+					// Only ShowAlways maps to checked; any other ButtonBehaviour value reads as
+					// unchecked and is written back as HideAlways by ApplyChangies.
+					cbExpButtonVisible.Checked = (_grid.Hierarchy.ButtonBehaviour == ExpansionButtonBehaviour.ShowAlways);
 					cbExpButtonLines.Checked = _grid.Hierarchy.EnableHierarchicalLines;
 
 					cbLinesVertical.Checked = _grid.Appearance.VerticalLines;
@@ -179,7 +179,7 @@ namespace Cysavan.Net.Design
 			if(grid!=null)
 			{
 				grid.Hierarchy.ButtonWidth = (int)tbExpButtonWidth.Value;
-				grid.Hierarchy.ButtonBehaviour = (cbExpButtonVisible.Checked == true) ? ExpansionButtonBehaviour.Show : ExpansionButtonBehaviour.Hide;
+				grid.Hierarchy.ButtonBehaviour = (cbExpButtonVisible.Checked == true) ? ExpansionButtonBehaviour.ShowAlways : ExpansionButtonBehaviour.HideAlways;
 				grid.Hierarchy.EnableHierarchicalLines = cbExpButtonLines.Checked;
 
 				grid.Appearance.VerticalLines = cbLinesVertical.Checked;

@@ -62,7 +62,7 @@ namespace Cysavan.Net.Design
 			{
 			    new CustomDropDownBox.Pair(MouseWheelBehaviour.None, "None"),
 			    new CustomDropDownBox.Pair(MouseWheelBehaviour.MoveFocus, "MoveFocus"),
-			    new CustomDropDownBox.Pair(MouseWheelBehaviour.FocusAndSelection, "FocusAndSelection"),
+			    new CustomDropDownBox.Pair(MouseWheelBehaviour.MoveFocusAndSelection, "FocusAndSelection"),
 			    new CustomDropDownBox.Pair(MouseWheelBehaviour.Scroll, "Scroll"),
 			};
 			
@@ -76,7 +76,7 @@ namespace Cysavan.Net.Design
 			{
 				new CustomDropDownBox.Pair(GridDropMode.Flat, "Flat"),
 				new CustomDropDownBox.Pair(GridDropMode.AsChild, "AsChild"),
-				new CustomDropDownBox.Pair(GridDropMode.FlatAndChild, "FlatAndChild"),
+				new CustomDropDownBox.Pair(GridDropMode.FlatAndAsChild, "FlatAndChild"),
 			};
 		}
 

@@ -895,7 +895,7 @@ namespace Cysavan.Net.Design
 				if (rect.Contains(pt))
 				{
 					var info = _grid.HitTest(pt);
-					if (info == HitTestInfo.Header || info == HitTestInfo.GridHeaderBorder)
+					if (info == HitTestInfo.Column || info == HitTestInfo.ColumnSeparator)
 					{
 						return true;
 					}

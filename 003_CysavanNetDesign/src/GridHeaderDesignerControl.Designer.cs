@@ -201,7 +201,7 @@ namespace Cysavan.Net.Design
       this._gridColumns.Dock = DockStyle.Fill;
       this._gridColumns.DragAndDrop.AllowedDragEffects = DragDropEffects.Move;
       this._gridColumns.DragAndDrop.AllowedDropEffects = DragDropEffects.Move;
-      this._gridColumns.DragAndDrop.DropMode = GridDropMode.Default;
+      this._gridColumns.DragAndDrop.DropMode = GridDropMode.FlatAndAsChild;
       this._gridColumns.DragAndDrop.Enabled = true;
       this._gridColumns.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.HideAlways;
       this._gridColumns.Location = new Point(0, 26);

@@ -38,7 +38,7 @@ namespace Cysavan.Net.Design
         Visible = _header.Visible;
         Resizing = _header.CanResizeColumns;
         EnableGrouping = _header.GroupingEnabled;
-        StretchColumns = Equals(_header.StretchMode, ColumnStretchMode.CollapseFirst);
+        StretchColumns = Equals(_header.StretchMode, ColumnStretchMode.All);
         Configurable = _header.Configurable;
       }
 
@@ -128,10 +128,10 @@ namespace Cysavan.Net.Design
 
       public bool StretchColumns
       {
-        // Only CollapseFirst reads as true. Writing false sets CollapseNone, replacing any other
+        // Only All reads as true. Writing false sets None, replacing any other
         // mode.
-        get { return _header.StretchMode == ColumnStretchMode.CollapseFirst; }
-        set { _header.StretchMode = value ? ColumnStretchMode.CollapseFirst : ColumnStretchMode.CollapseNone; }
+        get { return _header.StretchMode == ColumnStretchMode.All; }
+        set { _header.StretchMode = value ? ColumnStretchMode.All : ColumnStretchMode.None; }
       }
 
       public bool Configurable
@@ -175,7 +175,7 @@ namespace Cysavan.Net.Design
       _gridHeaders.Headers[0].Visible = false;
       _gridHeaders.Headers[0].CanResizeColumns = false;
       _gridHeaders.Headers[0]["Name"].Width = 100;
-      _gridHeaders.Headers[0].StretchMode = ColumnStretchMode.CollapseFirst;
+      _gridHeaders.Headers[0].StretchMode = ColumnStretchMode.All;
       _gridHeaders.Highlighting.Enabled = false;
 
       _gridColumns.Selection.MultipleEnabled = true;
@@ -185,7 +185,7 @@ namespace Cysavan.Net.Design
       _gridColumns.Headers[0].Visible = false;
       _gridColumns.Headers[0].CanResizeColumns = false;
       _gridColumns.Headers[0]["Name"].Width = 100;
-      _gridColumns.Headers[0].StretchMode = ColumnStretchMode.CollapseFirst;
+      _gridColumns.Headers[0].StretchMode = ColumnStretchMode.All;
       _gridColumns.Highlighting.Enabled = false;
       _gridColumns.Selection.Sorted = true;
       // When Id and Name differ, the row shows the Id alone for an empty Name, or both: Id "Column

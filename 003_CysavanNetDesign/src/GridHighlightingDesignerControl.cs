@@ -36,7 +36,7 @@ namespace Cysavan.Net.Design
             _demoGrid.Headers[0].Add(new Column("Id6", "Column 6"));
             _demoGrid.Headers[0].StretchMode = ColumnStretchMode.All;
 
-            _demoGrid.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.Node;
+            _demoGrid.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.HideWhenNoChildren;
             foreach (var column in _demoGrid.Headers[0])
             {
                 column.Editable = false;

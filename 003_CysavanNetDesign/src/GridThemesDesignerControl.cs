@@ -148,7 +148,7 @@ namespace Cysavan.Net.Design
             {
                 cbTheme.Items.Add(theme);
             }
-            cbTheme.SelectedItem = KnownTheme.Invariant;
+            cbTheme.SelectedItem = KnownTheme.Silver;
             cbTheme.Sorted = true;
             // Called directly because the boxes start unchecked and may raise no event, leaving
             // the sample untouched.

@@ -603,7 +603,7 @@ namespace Cysavan.Net.Design
           header1.Columns.Add(column1);
           header1.Visible = false;
           this.gridHeaders.Headers.Add(header1);
-          this.gridHeaders.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.AllowOnHoverOnMouseClick;
+          this.gridHeaders.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.ShowHover;
           this.gridHeaders.Location = new System.Drawing.Point(0, 30);
           this.gridHeaders.Name = "gridHeaders";
           this.gridHeaders.Size = new System.Drawing.Size(172, 341);
@@ -645,7 +645,7 @@ namespace Cysavan.Net.Design
           header2.Columns.Add(column6);
           header2.Columns.Add(column7);
           this.gridColumns.Headers.Add(header2);
-          this.gridColumns.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.AllowOnHoverOnMouseClick;
+          this.gridColumns.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.ShowHover;
           this.gridColumns.Hierarchy.EnableHierarchicalLines = false;
           this.gridColumns.Highlighting.Enabled = false;
           this.gridColumns.Location = new System.Drawing.Point(1, 33);

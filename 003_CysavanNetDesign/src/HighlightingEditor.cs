@@ -19,7 +19,7 @@ namespace Cysavan.Net.Design
         {
             base.PaintValue(e);
 
-            Ui.Grid.GridHighlighting hl = e.Value as Ui.Grid.GridHighlighting;
+            Cysavan.Net.Ui.Grid.GridHighlighting hl = e.Value as Cysavan.Net.Ui.Grid.GridHighlighting;
 
             // Any other value, including null, draws nothing.
             if (null != hl)

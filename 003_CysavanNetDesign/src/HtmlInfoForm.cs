@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using Cysavan.Net.Localization;
 using System.Windows.Forms;
 using System.Resources;
 

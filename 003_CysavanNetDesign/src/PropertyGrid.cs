@@ -65,7 +65,7 @@ namespace Cysavan.Net.Design
             var header = this.grid.Headers.Count > 0 ? this.grid.Headers[0] : null;
             if (header != null)
             {
-                foreach (var column in header.Columns)
+                foreach (Column column in header.Columns)
                 {
                     column.Editable = true;
                 }                

@@ -19,7 +19,7 @@ namespace Cysavan.Net.Design
         {
             base.PaintValue(e);
 
-            Ui.Grid.GridSelection hl = e.Value as Ui.Grid.GridSelection;
+            Cysavan.Net.Ui.Grid.GridSelection hl = e.Value as Cysavan.Net.Ui.Grid.GridSelection;
 
             // Any other value, including null, draws nothing.
             if (null != hl)

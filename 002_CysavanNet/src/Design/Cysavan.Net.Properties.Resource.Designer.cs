@@ -100,5 +100,12 @@ namespace Cysavan.Net.Design {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+
+        internal static System.Drawing.Bitmap temes {
+            get {
+                object obj = ResourceManager.GetObject("temes", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

@@ -25,13 +25,13 @@ namespace Cysavan.Net.Design.Ui
 		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.IContainer components = null;
-		private Cysavan.Net.Design.Ui.UserControls.Palette palette;
-		private Cysavan.Net.Design.Ui.UserControls.HueBar hueBar;
-		private Cysavan.Net.Design.Ui.UserControls.TransparencyBar transparencyBar;
+		private Cysavan.Net.Design.Ui.Palette palette;
+		private Cysavan.Net.Design.Ui.HueBar hueBar;
+		private Cysavan.Net.Design.Ui.TransparencyBar transparencyBar;
 		private NumericTextBox tbH;
 		private NumericTextBox tbS;
 		private NumericTextBox tbV;
-		private Cysavan.Net.Design.Ui.UserControls.ColorExample colorExample1;
+		private Cysavan.Net.Design.Ui.ColorExample colorExample1;
 		private NumericTextBox tbG;
 		private NumericTextBox tbR;
 		private NumericTextBox tbA;
@@ -72,19 +72,19 @@ namespace Cysavan.Net.Design.Ui
 			{
 				return Color.FromArgb(
 					(int)transparencyBar.AlphaValue,
-					UI.HsvColor.ToRgb(360 - hueBar.Value, palette.S, 1-palette.V)
+					HsvColor.ToRgb(360 - hueBar.Value, palette.S, 1-palette.V)
 					);
 			}
 			set
 			{
-				var h = 360 - new UI.HsvColor(value).H;
+				var h = 360 - new HsvColor(value).H;
 				// A hue of 0 would be stored as 360, which is past the hue bar's maximum of 359,
 				// so it is snapped back to 0.
 				h = Math.Abs(h - 360) < 0.0001 ? 0 : h;
 				hueBar.Value = h;
 				transparencyBar.AlphaValue = value.A;
-				palette.S = new UI.HsvColor(value).S;
-				palette.V = 1 - new UI.HsvColor(value).V;
+				palette.S = new HsvColor(value).S;
+				palette.V = 1 - new HsvColor(value).V;
 				UpdateColors();
 			}
 		}
@@ -265,10 +265,10 @@ namespace Cysavan.Net.Design.Ui
 			this.tbR = new Cysavan.Net.Design.Ui.NumericTextBox();
 			this.tbA = new Cysavan.Net.Design.Ui.NumericTextBox();
 			this.tbHex = new Cysavan.Net.Design.Ui.NumericTextBox();
-			this.colorExample1 = new Ui.UserControls.ColorExample();
-			this.transparencyBar = new Ui.UserControls.TransparencyBar();
-			this.hueBar = new Ui.UserControls.HueBar();
-			this.palette = new Ui.UserControls.Palette();
+			this.colorExample1 = new ColorExample();
+			this.transparencyBar = new TransparencyBar();
+			this.hueBar = new HueBar();
+			this.palette = new Palette();
 			System.Windows.Forms.Label label1 = new System.Windows.Forms.Label();
 			System.Windows.Forms.Label label2 = new System.Windows.Forms.Label();
 			System.Windows.Forms.Label label3 = new System.Windows.Forms.Label();

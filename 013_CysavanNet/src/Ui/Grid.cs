@@ -142,7 +142,7 @@ namespace Cysavan.Net.Ui
 
         #region Private fields
 
-        readonly License _license;
+        internal readonly License _license;
 
         private EventHandler<EventArgs> _themeChanged;
 

@@ -1,0 +1,139 @@
+namespace Cysavan.Net.Tests.Design
+{
+	using System;
+	using System.ComponentModel;
+	using System.ComponentModel.Design;
+	using System.Drawing.Design;
+	using System.IO;
+	using System.Linq;
+	using System.Windows.Forms;
+	using Cysavan.Net.Design;
+	using Cysavan.Net.Tests.Library;
+	using Cysavan.Net.Ui;
+	using Xunit;
+
+	/// <summary>
+	/// Designer jobs through the host path of 003_CysavanNetDesign/HostExample.
+	/// </summary>
+	[Collection(WindowsCollection.Name)]
+	public class DesignerHostTests
+	{
+		private const string NoGridUnderMono =
+			"Under Mono a Grid cannot be created: Grid.Impl's static constructor calls user32 GetClassInfoEx (see GridOnTheDesignSurfaceStopsAtUser32UnderMono)";
+
+		/// <summary>
+		/// The property browser's editor of Header.Columns (named by string in the grid's [Editor])
+		/// adds a column whose id is not in the header yet.
+		/// </summary>
+		[Fact]
+		public void ColumnEditorAddsAColumnToAHeader()
+		{
+			using (new DesignHost())
+			{
+				var header = new Header();
+				header.Add(new Column("Column 0"));
+				var property = TypeDescriptor.GetProperties(header)["Columns"];
+				var editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+				Assert.IsType<ColumnCollectionEditor>(editor);
+
+				var service = new DesignHost.EditorService(header, property, form => DesignHost.Click(form, "Add"), form => DesignHost.Click(form, "OK"));
+				editor.EditValue(service, service, header.Columns);
+
+				Assert.Equal(new[] { "Column 0", "Column 1" }, header.Columns.Cast<Column>().Select(c => c.Id));
+			}
+		}
+
+		/// <summary>
+		/// In the design-time licence context, with no licence in the registry and a registration
+		/// check that refuses, the grid's licence provider gives an expired trial licence. (The
+		/// provider is asked directly: Mono's LicenseManager.Validate disposes the licence it gets
+		/// and returns null.)
+		/// </summary>
+		[Fact]
+		public void DesignTimeLicenceIsAnExpiredTrial()
+		{
+			var attribute = TypeDescriptor.GetAttributes(typeof(Grid)).OfType<LicenseProviderAttribute>().Single();
+			var provider = (LicenseProvider)Activator.CreateInstance(attribute.LicenseProvider);
+
+			var license = provider.GetLicense(new DesigntimeLicenseContext(), typeof(Grid), null, true);
+
+			Assert.Equal("ExpiredTrialLicense", license.GetType().Name);
+		}
+
+		/// <summary>
+		/// The host creates the grid: the licence check passes with the expired trial, then the
+		/// grid's static setup calls user32, which Mono does not have.
+		/// </summary>
+		[Fact]
+		public void GridOnTheDesignSurfaceStopsAtUser32UnderMono()
+		{
+			using (var host = new DesignHost())
+			{
+				var error = Record.Exception(() => host.Host.CreateComponent(typeof(Grid)));
+				while (error.InnerException != null)
+					error = error.InnerException;
+				Assert.IsType<EntryPointNotFoundException>(error);
+				Assert.Contains("GetClassInfoEx", error.Message);
+			}
+		}
+
+		/// <summary>
+		/// The smart tag's "Behavior" action opens the designer form on its page with the grid's
+		/// settings; OK writes the page back to the grid.
+		/// </summary>
+		[Fact(Skip = NoGridUnderMono)]
+		public void BehaviorPageShowsTheGridAndOkAppliesIt()
+		{
+			using (var host = new DesignHost())
+			{
+				var grid = (Grid)host.Host.CreateComponent(typeof(Grid));
+				var designer = (GridDesigner)host.Host.GetDesigner(grid);
+				grid.DataConnection.AllowRemove = false;
+				bool? shown = null;
+
+				DesignHost.Answer(((GridDesigner.EditHeaderActionList)designer.ActionLists[0]).ConfigureBehavior, form =>
+				{
+					var allowRemove = DesignHost.All(form).OfType<CheckBox>().First(c => c.Name == "cbAllowRemove");
+					shown = allowRemove.Checked;
+					allowRemove.Checked = true;
+					DesignHost.Click(form, "Ok");
+				});
+
+				Assert.False(shown);
+				Assert.True(grid.DataConnection.AllowRemove);
+			}
+		}
+
+		/// <summary>
+		/// "Save .Net Grid layout..." writes the grid's headers to an XML file and "Load .Net Grid
+		/// layout..." brings them back.
+		/// </summary>
+		[Fact(Skip = NoGridUnderMono)]
+		public void SavedLayoutLoadsBack()
+		{
+			using (var host = new DesignHost())
+			{
+				var grid = (Grid)host.Host.CreateComponent(typeof(Grid));
+				var layout = (GridDesigner.EditGridSettingsActionList)((GridDesigner)host.Host.GetDesigner(grid)).ActionLists[1];
+				var header = new Header();
+				header.Add(new Column("A"));
+				header.Add(new Column("B"));
+				grid.Headers.Add(header);
+				var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+				try
+				{
+					DesignHost.Answer(layout.SaveLayout, form => DesignHost.FileName(form, file));
+					grid.Headers.Clear();
+					DesignHost.Answer(layout.LoadLayout, form => DesignHost.FileName(form, file));
+				}
+				finally
+				{
+					File.Delete(file);
+				}
+
+				Assert.Equal(1, grid.Headers.Count);
+				Assert.Equal(new[] { "A", "B" }, grid.Headers[0].Columns.Cast<Column>().Select(c => c.Id));
+			}
+		}
+	}
+}
