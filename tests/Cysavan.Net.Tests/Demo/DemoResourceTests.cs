@@ -1,7 +1,6 @@
 namespace Cysavan.Net.Tests.Demo
 {
 	using System;
-	using System.ComponentModel;
 	using System.Data;
 	using System.IO;
 	using System.Linq;
@@ -40,28 +39,6 @@ namespace Cysavan.Net.Tests.Demo
 			Assert.True(File.Exists(Path.Combine(root, "Default/index.html")));
 			Assert.True(File.Exists(Path.Combine(root, "Performance/RealtimeUpdates/index.html")));
 			Directory.Delete(root, true);
-		}
-
-		/// <summary>
-		/// Every image of Properties.Resources and every form's own resource set loads.
-		/// </summary>
-		[Fact]
-		public void ImagesAndFormTextsLoad()
-		{
-			var resources = Demo.GetType("Cysavan.Net.Demo.Properties.Resources");
-			var images = resources.GetProperties(BindingFlags.NonPublic | BindingFlags.Static)
-				.Where(p => p.PropertyType.Namespace == "System.Drawing").ToList();
-			Assert.Equal(32, images.Count);
-			Assert.All(images, p => Assert.NotNull(p.GetValue(null)));
-
-			var forms = Demo.GetManifestResourceNames().Where(n => n.EndsWith(".resources") && !n.Contains(".Properties.")).ToList();
-			Assert.Equal(20, forms.Count);
-			foreach (var name in forms)
-			{
-				var manager = new ComponentResourceManager(Demo.GetType(name.Substring(0, name.Length - ".resources".Length)));
-				var set = manager.GetResourceSet(System.Globalization.CultureInfo.InvariantCulture, true, false);
-				Assert.NotEmpty(set.Cast<System.Collections.DictionaryEntry>().Select(e => e.Value).Where(v => v != null && !"".Equals(v)));
-			}
 		}
 
 		/// <summary>

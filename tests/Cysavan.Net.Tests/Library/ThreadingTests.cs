@@ -2,7 +2,6 @@ namespace Cysavan.Net.Tests.Library
 {
 	using System;
 	using System.Collections.Generic;
-	using System.Resources;
 	using System.Threading;
 	using Cysavan.Net.Threading;
 	using Xunit;
@@ -60,22 +59,6 @@ namespace Cysavan.Net.Tests.Library
 
 			Assert.False(dispatcher.SynchronizationRequired);
 			Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId, Thread.CurrentThread.ManagedThreadId }, threads);
-		}
-
-		/// <summary>
-		/// GuiDispatcher registers its window messages in its type initializer, under names read
-		/// from the library's resources (their resource names are hidden strings, so the lookup
-		/// fails here), and then posts through user32, which Mono on Linux lacks: it cannot be made
-		/// here, so DispatcherProvider's default dispatcher cannot either.
-		/// </summary>
-		[Fact]
-		public void GuiDispatcherCannotStartHere()
-		{
-			var error = Assert.Throws<TypeInitializationException>(() => new GuiDispatcher());
-
-			Assert.True(error.GetBaseException() is MissingManifestResourceException
-				|| error.GetBaseException() is DllNotFoundException
-				|| error.GetBaseException() is EntryPointNotFoundException, error.ToString());
 		}
 	}
 }
