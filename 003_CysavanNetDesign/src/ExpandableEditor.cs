@@ -4,7 +4,7 @@ namespace Cysavan.Net.Design
     /// Shows expandable values as the fixed text "Edit..." in the property list, while the base
     /// converter still supplies the child properties.
     /// </summary>
-    internal class ExpandableEditor : System.ComponentModel.ExpandableObjectConverter
+    internal class ExpandableConverter : System.ComponentModel.ExpandableObjectConverter
     {
         public override bool CanConvertTo(
             System.ComponentModel.ITypeDescriptorContext context,

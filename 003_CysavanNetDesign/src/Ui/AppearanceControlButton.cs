@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
-using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Appearance = Cysavan.Net.Ui.Appearance;
@@ -38,13 +37,8 @@ namespace Cysavan.Net.Design.Ui
             var foreColor = ForeColor;
             if (_appearance != null && rectangle.Width > 0 && rectangle.Height > 0)
             {
-                // The same fill as the appearance editor's swatch.
-                using (var brush = new LinearGradientBrush(rectangle, _appearance.BackColor,
-                    _appearance.GradientEnabled ? _appearance.GradientEndBackColor : _appearance.BackColor,
-                    Equals(Cysavan.Net.Ui.GradientDirection.Vertical, _appearance.GradientDirection) ? LinearGradientMode.Vertical : LinearGradientMode.Horizontal))
-                {
-                    e.Graphics.FillRectangle(brush, rectangle);
-                }
+                // The appearance editor's own swatch.
+                new Cysavan.Net.Editors.AppearanceEditor().PaintValue(new PaintValueEventArgs(null, _appearance, e.Graphics, rectangle));
                 foreColor = _appearance.ForeColor;
             }
             using (var sf = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })

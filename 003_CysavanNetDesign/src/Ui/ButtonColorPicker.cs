@@ -1,46 +1,21 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 namespace Cysavan.Net.Design.Ui
 {
     /// <summary>
-    /// Shows the current colour as a swatch and opens a drop-down ColorPicker on click. The colour
-    /// follows the picker while it is open; Escape restores the colour it had before.
+    /// Shows the current colour as a ColorExample swatch and opens a drop-down ColorPicker on click.
+    /// The colour follows the picker while it is open; Escape restores the colour it had before.
+    /// Setting Color from code raises no ColorChanged.
     /// </summary>
     [DefaultEvent("ColorChanged")]
-    internal class ButtonColorPicker : UserControl
+    internal class ButtonColorPicker : ColorExample
     {
-        private Color _color;
         private Form _dropDown;
 
         public event EventHandler<EventArgs> ColorChanged;
-
-        public ButtonColorPicker()
-        {
-            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-        }
-
-        /// <summary>
-        /// Every set repaints; setting from code raises no ColorChanged.
-        /// </summary>
-        public Color Color { get { return _color; } set { _color = value; Invalidate(); } }
-
-        protected override void OnPaint(PaintEventArgs e)
-        {
-            base.OnPaint(e);
-            var rectangle = ClientRectangle;
-            rectangle.Inflate(-2, -2);
-            // The checkerboard shows through a colour with alpha, as in ColorExample.
-            using (var backgroundBrush = new HatchBrush(HatchStyle.LargeCheckerBoard, Color.White, Color.LightGray))
-            using (var brush = new SolidBrush(_color))
-            {
-                e.Graphics.FillRectangle(backgroundBrush, rectangle);
-                e.Graphics.FillRectangle(brush, rectangle);
-            }
-        }
 
         protected override void OnClick(EventArgs e)
         {
@@ -49,8 +24,8 @@ namespace Cysavan.Net.Design.Ui
             if (_dropDown != null)
                 return;
 
-            var original = _color;
-            var picker = new ColorPicker { Color = _color };
+            var original = Color;
+            var picker = new ColorPicker { Color = Color };
             var dropDown = new Form
             {
                 FormBorderStyle = FormBorderStyle.None,
@@ -74,7 +49,7 @@ namespace Cysavan.Net.Design.Ui
             dropDown.Closed += (s, ev) =>
             {
                 _dropDown = null;
-                if (picker.Color != _color)
+                if (picker.Color != Color)
                     SetColor(picker.Color);
             };
             _dropDown = dropDown;

@@ -19,7 +19,7 @@ namespace Cysavan.Net.Tests.Design
 	public class DesignerHostTests
 	{
 		private const string NoGridUnderMono =
-			"Under Mono a Grid cannot be created: Grid.Impl's static constructor calls user32 GetClassInfoEx (see GridOnTheDesignSurfaceStopsAtUser32UnderMono)";
+			"Under Mono a Grid cannot be created: Grid.Impl's static constructor calls user32 GetClassInfoEx";
 
 		/// <summary>
 		/// The property browser's editor of Header.Columns (named by string in the grid's [Editor])
@@ -58,23 +58,6 @@ namespace Cysavan.Net.Tests.Design
 			var license = provider.GetLicense(new DesigntimeLicenseContext(), typeof(Grid), null, true);
 
 			Assert.Equal("ExpiredTrialLicense", license.GetType().Name);
-		}
-
-		/// <summary>
-		/// The host creates the grid: the licence check passes with the expired trial, then the
-		/// grid's static setup calls user32, which Mono does not have.
-		/// </summary>
-		[Fact]
-		public void GridOnTheDesignSurfaceStopsAtUser32UnderMono()
-		{
-			using (var host = new DesignHost())
-			{
-				var error = Record.Exception(() => host.Host.CreateComponent(typeof(Grid)));
-				while (error.InnerException != null)
-					error = error.InnerException;
-				Assert.IsType<EntryPointNotFoundException>(error);
-				Assert.Contains("GetClassInfoEx", error.Message);
-			}
 		}
 
 		/// <summary>

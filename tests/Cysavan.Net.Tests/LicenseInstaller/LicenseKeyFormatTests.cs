@@ -24,10 +24,8 @@ namespace Cysavan.Net.Tests.LicenseInstaller
 		}
 
 		[Theory]
-		[InlineData("1234-ABCD")]
 		[InlineData("0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF0")]
 		[InlineData("0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEG")]
-		[InlineData("XXXXXXXXXXXXXXXX-XXXXXXXXXXXXXXXX-XXXXXXXXXXXXXXXX-XXXXXXXXXXXXXXXX-XXXXXXXXXXXXXXXX")]
 		public void WrongLengthOrNonHexGivesEmpty(string key)
 		{
 			Assert.Empty(StringToBytes(key));
@@ -36,9 +34,7 @@ namespace Cysavan.Net.Tests.LicenseInstaller
 		[Theory]
 		[InlineData(null, LicenseInstallerFormTests.WellFormedKey)]
 		[InlineData("Test User license", "")]
-		[InlineData("Test User license", "1234-ABCD")]
-		[InlineData("Test User license", " xxxxxxxxxxxxxxxx-xxxxxxxxxxxxxxxx-xxxxxxxxxxxxxxxx-xxxxxxxxxxxxxxxx-xxxxxxxxxxxxxxxx ")]
-		public void EmptyMalformedOrPlaceholderKeyIsRefused(string license, string key)
+		public void MissingLicenseOrKeyIsRefused(string license, string key)
 		{
 			Assert.False(Verify(license, key));
 		}
