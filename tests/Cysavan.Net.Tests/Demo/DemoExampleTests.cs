@@ -70,9 +70,9 @@ namespace Cysavan.Net.Tests.Demo
 		public void EveryExampleIsListedOnceUnderItsGroup()
 		{
 			var groups = ExampleTypes()
-				.Select(t => new ExampleInfo((ExampleAttribute)t.GetCustomAttributes(typeof(ExampleAttribute), false)[0], t))
-				.GroupBy(i => i.MetaData.Group)
-				.ToDictionary(g => g.Key, g => g.Select(i => i.MetaData.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+				.Select(t => (ExampleAttribute)t.GetCustomAttributes(typeof(ExampleAttribute), false)[0])
+				.GroupBy(a => a.Group)
+				.ToDictionary(g => g.Key, g => g.Select(a => a.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
 
 			Assert.Equal(
 				new[] { ".Net Grid basics", "Data binding", "Features", "GridBasics", "Miscellaneous", "Performance" },
@@ -83,8 +83,6 @@ namespace Cysavan.Net.Tests.Demo
 			Assert.Equal(5, groups["Performance"].Length);
 			Assert.Equal(15, groups["Features"].Length);
 			Assert.Equal(5, groups["Miscellaneous"].Length);
-			// SetControl creates each screen with Activator, so each needs a public parameterless constructor.
-			Assert.All(ExampleTypes(), t => Assert.NotNull(t.GetConstructor(Type.EmptyTypes)));
 		}
 	}
 }

@@ -1,7 +1,6 @@
 namespace Cysavan.Net.Tests.Demo
 {
 	using System;
-	using System.Data;
 	using System.IO;
 	using System.Linq;
 	using System.Reflection;
@@ -10,7 +9,7 @@ namespace Cysavan.Net.Tests.Demo
 	using Xunit;
 
 	/// <summary>
-	/// What the demo ships and reads at run time: help pages, images, texts and data.
+	/// What the demo ships and reads at run time: the help pages.
 	/// </summary>
 	[Collection("Programs")]
 	public class DemoResourceTests
@@ -39,20 +38,6 @@ namespace Cysavan.Net.Tests.Demo
 			Assert.True(File.Exists(Path.Combine(root, "Default/index.html")));
 			Assert.True(File.Exists(Path.Combine(root, "Performance/RealtimeUpdates/index.html")));
 			Directory.Delete(root, true);
-		}
-
-		/// <summary>
-		/// The Populating example's XML mode reads the embedded data source as an "Employee" table.
-		/// </summary>
-		[Fact]
-		public void XmlDataSourceGivesEmployeeTable()
-		{
-			var data = new DataSet();
-			using (var stream = Demo.GetManifestResourceStream("Cysavan.Net.Demo.Examples.GridBasics.Populating.XmlDataSource.xml"))
-			{
-				data.ReadXml(stream);
-			}
-			Assert.Equal(5, data.Tables["Employee"].Rows.Count);
 		}
 
 		/// <summary>

@@ -95,9 +95,9 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding {
         private void OnGrid1RowAdding(object sender, GridRowAddingEventArgs e) {
             Basket basket = e.DataObject as Basket;
             if (basket != null) {
-                // AsChild shows the basket row and puts its orders beneath it as children.
+                // AsChildAndCollection shows the basket row and puts its orders beneath it as children.
                 e.DataObject = basket.Orders;
-                e.InsertionType = InsertionType.AsChild;
+                e.InsertionType = InsertionType.AsChildAndCollection;
             }
         }
 
@@ -105,8 +105,8 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding {
             Basket basket = e.DataObject as Basket;
             if (basket != null) {
                 e.DataObject = basket.Orders;
-                // Skip drops the basket row and lists its orders directly under the parent level.
-                e.InsertionType = cbSkipBaskets.Checked ? InsertionType.Skip : InsertionType.AsChild;
+                // AsCollection drops the basket row and lists its orders directly under the parent level.
+                e.InsertionType = cbSkipBaskets.Checked ? InsertionType.AsCollection : InsertionType.AsChildAndCollection;
             }
 
             // This runs after the basket check, but a basket's DataObject is replaced with its
@@ -114,7 +114,7 @@ namespace Cysavan.Net.Demo.Examples.DataBinding.ConditionalDataBinding {
             Order order = e.DataObject as Order;
             if (order != null) {
                 e.DataObject = order.Deals;
-                e.InsertionType = btnSkipOrders.Checked ? InsertionType.Skip : InsertionType.AsChild;
+                e.InsertionType = btnSkipOrders.Checked ? InsertionType.AsCollection : InsertionType.AsChildAndCollection;
             }
         }
 
