@@ -91,7 +91,7 @@ namespace Cysavan.Wpf.Grid.PerfDemo
             if (cbFilter.IsChecked == true)
                 grid.Filter = new Filter(row => {
                         TestClass tc = (TestClass)row.DataObject;
-                        // A row stays visible only while some value exceeds 800000.
+                        // Returning true hides a row, so rows with some value above 800000 are hidden.
                         bool c = tc.Value1 > 800000 || tc.Value2 > 800000 || tc.Value3 > 800000 || tc.Value4 > 800000 || tc.Value5 > 800000 ||
                                  tc.Value6 > 800000 || tc.Value7 > 800000 || tc.Value8 > 800000 || tc.Value9 > 800000 ||
                                  tc.Value10 > 800000;

@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Data;
 
@@ -8,10 +7,11 @@ namespace Cysavan.Wpf.Converters
 	/// <summary>
 	/// Converts values to text with a format string, e.g. "HH:mm:ss.fff" or "### ### ###", as
 	/// <see cref="string.Format(IFormatProvider,string,object[])"/> uses it; text converts back
-	/// to the field type through the type's TypeConverter.
+	/// to the field type as <see cref="GenericValueConverter"/> converts it.
 	/// </summary>
 	public class StringConverter : IValueConverter
 	{
+		private static readonly GenericValueConverter Generic = new GenericValueConverter();
 		private readonly string _format;
 
 		/// <summary/>
@@ -37,12 +37,7 @@ namespace Cysavan.Wpf.Converters
 		/// <summary/>
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
-			var text = value as string;
-			if (text == null || targetType == null || targetType.IsAssignableFrom(typeof(string)))
-			{
-				return value;
-			}
-			return TypeDescriptor.GetConverter(targetType).ConvertFrom(null, culture, text);
+			return Generic.ConvertBack(value, targetType, parameter, culture);
 		}
 
 		#endregion
