@@ -56,13 +56,13 @@ namespace Cysavan.Net {
         
         internal static string AppearanceToStringAppendedFormat {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 62066), resourceCulture);
+                return ResourceManager.GetString("AppearanceToStringAppendedFormat", resourceCulture);
             }
         }
         
         internal static string AppearanceToStringFormat {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 62875), resourceCulture);
+                return ResourceManager.GetString("AppearanceToStringFormat", resourceCulture);
             }
         }
         
@@ -159,25 +159,25 @@ namespace Cysavan.Net {
         
         internal static string DecimalFormatConvertTo {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 62554), resourceCulture);
+                return ResourceManager.GetString("DecimalFormatConvertTo", resourceCulture);
             }
         }
         
         internal static string DecimalFormatConvertTo2 {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 59314), resourceCulture);
+                return ResourceManager.GetString("DecimalFormatConvertTo2", resourceCulture);
             }
         }
         
         internal static string DispatcherPost {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 61050), resourceCulture);
+                return ResourceManager.GetString("DispatcherPost", resourceCulture);
             }
         }
         
         internal static string DispatcherSend {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 57900), resourceCulture);
+                return ResourceManager.GetString("DispatcherSend", resourceCulture);
             }
         }
         
@@ -197,13 +197,13 @@ namespace Cysavan.Net {
         
         internal static string DoubleFormatConvertTo {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 59646), resourceCulture);
+                return ResourceManager.GetString("DoubleFormatConvertTo", resourceCulture);
             }
         }
         
         internal static string DoubleFormatConvertTo2 {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 60156), resourceCulture);
+                return ResourceManager.GetString("DoubleFormatConvertTo2", resourceCulture);
             }
         }
         
@@ -216,7 +216,7 @@ namespace Cysavan.Net {
         
         internal static string HexFormatConvertTo {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 57433), resourceCulture);
+                return ResourceManager.GetString("HexFormatConvertTo", resourceCulture);
             }
         }
         
@@ -313,7 +313,7 @@ namespace Cysavan.Net {
         
         internal static string ImageSettingsToStringFormat {
             get {
-                return ResourceManager.GetString(BabelEncrypt.DecryptString("", 60012), resourceCulture);
+                return ResourceManager.GetString("ImageSettingsToStringFormat", resourceCulture);
             }
         }
         

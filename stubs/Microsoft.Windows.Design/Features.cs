@@ -4,20 +4,11 @@ using System;
 
 namespace Microsoft.Windows.Design.Features
 {
-    /// <summary>Base of the extensions the designer creates for a type that names them.</summary>
-    public abstract class FeatureProvider
-    {
-    }
-
     /// <summary>Names a feature provider for the type it is attached to.</summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class FeatureAttribute : Attribute
     {
         public FeatureAttribute(Type featureProviderType)
         {
-            FeatureProviderType = featureProviderType;
         }
-
-        public Type FeatureProviderType { get; }
     }
 }

@@ -1,12 +1,10 @@
 // Stand-in for the WPF designer host's extensibility API (Microsoft.Windows.Design.Interaction);
 // not the real assembly: only the members Cysavan.Wpf.Design calls. The host that activates
-// adorner providers and lays out their adorner panels is not part of it.
+// adorner providers, supplies the selection and lays out adorner panels is not part of it.
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Design.Features;
 using Microsoft.Windows.Design.Model;
 
 namespace Microsoft.Windows.Design.Interaction
@@ -21,42 +19,19 @@ namespace Microsoft.Windows.Design.Interaction
     {
     }
 
-    /// <summary>The items selected in the designer; the first one is the primary selection.</summary>
-    public class Selection
+    /// <summary>The items selected in the designer, as the host gives them.</summary>
+    public abstract class Selection
     {
-        private readonly ModelItem[] _selectedObjects;
-
-        public Selection(params ModelItem[] selectedObjects)
-        {
-            _selectedObjects = selectedObjects;
-        }
-
-        public ModelItem PrimarySelection
-        {
-            get { return _selectedObjects.Length > 0 ? _selectedObjects[0] : null; }
-        }
-
-        public IEnumerable<ModelItem> SelectedObjects
-        {
-            get { return _selectedObjects; }
-        }
+        public abstract ModelItem PrimarySelection { get; }
     }
 
     /// <summary>Puts adorners over a model item's view while the provider is active.</summary>
-    public abstract class AdornerProvider : FeatureProvider
+    public abstract class AdornerProvider
     {
-        private readonly Collection<UIElement> _adorners = new Collection<UIElement>();
-
         /// <summary>The adorners the host shows over the item.</summary>
-        public Collection<UIElement> Adorners
-        {
-            get { return _adorners; }
-        }
+        public Collection<UIElement> Adorners { get; } = new Collection<UIElement>();
 
-        public virtual bool IsToolSupported(Tool tool)
-        {
-            return true;
-        }
+        public abstract bool IsToolSupported(Tool tool);
 
         /// <summary>Called by the host when the provider starts serving the item.</summary>
         protected virtual void Activate(ModelItem item)
@@ -76,7 +51,6 @@ namespace Microsoft.Windows.Design.Interaction
 
     public enum AdornerStretch
     {
-        None,
         Stretch
     }
 
@@ -104,17 +78,17 @@ namespace Microsoft.Windows.Design.Interaction
         }
     }
 
-    /// <summary>The panel that holds adorners; its attached properties tell the host how to place them.</summary>
+    /// <summary>The panel that holds adorners; the attached values set on them tell the host how to place them.</summary>
     public class AdornerPanel : Panel
     {
-        public static readonly DependencyProperty HorizontalStretchProperty = DependencyProperty.RegisterAttached(
-            "HorizontalStretch", typeof(AdornerStretch), typeof(AdornerPanel), new PropertyMetadata(AdornerStretch.None));
+        private static readonly DependencyProperty HorizontalStretchProperty = DependencyProperty.RegisterAttached(
+            "HorizontalStretch", typeof(AdornerStretch), typeof(AdornerPanel));
 
-        public static readonly DependencyProperty VerticalStretchProperty = DependencyProperty.RegisterAttached(
-            "VerticalStretch", typeof(AdornerStretch), typeof(AdornerPanel), new PropertyMetadata(AdornerStretch.None));
+        private static readonly DependencyProperty VerticalStretchProperty = DependencyProperty.RegisterAttached(
+            "VerticalStretch", typeof(AdornerStretch), typeof(AdornerPanel));
 
-        public static readonly DependencyProperty PlacementsProperty = DependencyProperty.RegisterAttached(
-            "Placements", typeof(AdornerPlacementCollection), typeof(AdornerPanel), new PropertyMetadata(null));
+        private static readonly DependencyProperty PlacementsProperty = DependencyProperty.RegisterAttached(
+            "Placements", typeof(AdornerPlacementCollection), typeof(AdornerPanel));
 
         public static void SetHorizontalStretch(DependencyObject adorner, AdornerStretch value)
         {

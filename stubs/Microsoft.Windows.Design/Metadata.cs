@@ -1,23 +1,17 @@
 // Stand-in for the WPF designer host's extensibility API (Microsoft.Windows.Design.Metadata);
-// not the real assembly: only the members Cysavan.Wpf.Design calls, plus the one reader
-// (GetCustomAttributes) through which a host takes the table.
+// not the real assembly: only the members Cysavan.Wpf.Design calls. The host that reads the
+// table is not part of it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Microsoft.Windows.Design.Metadata
 {
     /// <summary>Names, on a design assembly, the class that hands the designer its attribute table.</summary>
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
     public sealed class ProvideMetadataAttribute : Attribute
     {
         public ProvideMetadataAttribute(Type metadataProviderType)
         {
-            MetadataProviderType = metadataProviderType;
         }
-
-        public Type MetadataProviderType { get; }
     }
 
     public interface IProvideAttributeTable
@@ -40,24 +34,18 @@ namespace Microsoft.Windows.Design.Metadata
 
         public AttributeTable CreateTable()
         {
-            return new AttributeTable(_attributes.ToDictionary(p => p.Key, p => p.Value.ToArray()));
+            return new AttributeTable(_attributes);
         }
     }
 
-    /// <summary>The attributes a builder collected, fixed when the table was created.</summary>
+    /// <summary>The attributes a builder collected.</summary>
     public sealed class AttributeTable
     {
-        private readonly Dictionary<Type, Attribute[]> _attributes;
+        private readonly Dictionary<Type, List<Attribute>> _attributes;
 
-        internal AttributeTable(Dictionary<Type, Attribute[]> attributes)
+        internal AttributeTable(Dictionary<Type, List<Attribute>> attributes)
         {
             _attributes = attributes;
-        }
-
-        public IEnumerable GetCustomAttributes(Type type)
-        {
-            Attribute[] attributes;
-            return _attributes.TryGetValue(type, out attributes) ? attributes : new Attribute[0];
         }
     }
 }

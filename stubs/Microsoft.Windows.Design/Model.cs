@@ -1,29 +1,22 @@
 // Stand-in for the WPF designer host's extensibility API (Microsoft.Windows.Design.Model);
 // not the real assembly: only the members Cysavan.Wpf.Design calls. A model item wraps a live
 // object; its properties are read, written and reset through the object's property descriptors
-// (for a DependencyObject: GetValue/SetValue/ClearValue); an editing scope left without Complete
-// undoes the changes made in it. No markup is read or written.
+// (for a DependencyObject: GetValue/SetValue/ClearValue), and each change is raised as the item's
+// PropertyChanged. Changes take effect at once: there is no undo history, so an editing scope
+// only brackets them. No markup is read or written. The host that makes the root item is not part of it.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace Microsoft.Windows.Design.Model
 {
     /// <summary>An object in the designer's model, with the item that holds it.</summary>
-    public class ModelItem : INotifyPropertyChanged
+    public class ModelItem
     {
-        private readonly ModelPropertyCollection _properties;
-
-        public ModelItem(object instance)
-            : this(instance, null)
-        {
-        }
-
-        public ModelItem(object instance, ModelItem parent)
+        internal ModelItem(object instance, ModelItem parent)
         {
             Instance = instance;
             Parent = parent;
-            _properties = new ModelPropertyCollection(this);
+            Properties = new ModelPropertyCollection(this);
         }
 
         internal object Instance { get; }
@@ -35,12 +28,9 @@ namespace Microsoft.Windows.Design.Model
             get { return Instance.GetType(); }
         }
 
-        public ModelPropertyCollection Properties
-        {
-            get { return _properties; }
-        }
+        public ModelPropertyCollection Properties { get; }
 
-        /// <summary>Opens an editing scope; changes made until it completes form one edit.</summary>
+        /// <summary>Opens an editing scope around the changes made until it completes.</summary>
         public ModelEditingScope BeginEdit()
         {
             return new ModelEditingScope();
@@ -105,83 +95,33 @@ namespace Microsoft.Windows.Design.Model
             }
         }
 
-        public ModelItem SetValue(object value)
+        public void SetValue(object value)
         {
-            Change(() => _descriptor.SetValue(_parent.Instance, value));
-            return Value;
+            _descriptor.SetValue(_parent.Instance, value);
+            _parent.OnPropertyChanged(_descriptor.Name);
         }
 
         /// <summary>Removes the local value, so the property goes back to its default.</summary>
         public void ClearValue()
         {
-            Change(() => _descriptor.ResetValue(_parent.Instance));
-        }
-
-        private void Change(Action change)
-        {
-            object instance = _parent.Instance;
-            bool wasSet = _descriptor.ShouldSerializeValue(instance);
-            object oldValue = _descriptor.GetValue(instance);
-            change();
-            ModelEditingScope.Record(() =>
-            {
-                if (wasSet)
-                    _descriptor.SetValue(instance, oldValue);
-                else
-                    _descriptor.ResetValue(instance);
-                _parent.OnPropertyChanged(_descriptor.Name);
-            });
+            _descriptor.ResetValue(_parent.Instance);
             _parent.OnPropertyChanged(_descriptor.Name);
         }
     }
 
-    /// <summary>
-    /// One edit: Complete keeps its changes (handing them to the enclosing scope, if any);
-    /// disposing it without Complete undoes them, last first.
-    /// </summary>
+    /// <summary>One edit; with no undo history here, Complete and Dispose have nothing to keep or undo.</summary>
     public class ModelEditingScope : IDisposable
     {
-        [ThreadStatic]
-        private static ModelEditingScope _current;
-
-        private readonly ModelEditingScope _outer;
-        private readonly List<Action> _undo = new List<Action>();
-        private bool _closed;
-
         internal ModelEditingScope()
         {
-            _outer = _current;
-            _current = this;
-        }
-
-        internal static void Record(Action undo)
-        {
-            if (_current != null)
-                _current._undo.Add(undo);
         }
 
         public void Complete()
         {
-            if (_closed)
-                return;
-            if (_outer != null)
-                _outer._undo.AddRange(_undo);
-            Close();
         }
 
         public void Dispose()
         {
-            if (_closed)
-                return;
-            for (int i = _undo.Count - 1; i >= 0; i--)
-                _undo[i]();
-            Close();
-        }
-
-        private void Close()
-        {
-            _closed = true;
-            _current = _outer;
         }
     }
 }

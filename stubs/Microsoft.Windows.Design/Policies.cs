@@ -7,29 +7,17 @@ using Microsoft.Windows.Design.Model;
 
 namespace Microsoft.Windows.Design.Policies
 {
-    /// <summary>Decides which model items a feature provider is created for.</summary>
-    public abstract class ItemPolicy
-    {
-    }
-
     /// <summary>A policy whose items come from the designer's selection.</summary>
-    public class SelectionPolicy : ItemPolicy
+    public abstract class SelectionPolicy
     {
-        protected virtual IEnumerable<ModelItem> GetPolicyItems(Selection selection)
-        {
-            return selection.SelectedObjects;
-        }
+        protected abstract IEnumerable<ModelItem> GetPolicyItems(Selection selection);
     }
 
     /// <summary>Names the item policy that decides which items a feature provider serves.</summary>
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class UsesItemPolicyAttribute : Attribute
     {
         public UsesItemPolicyAttribute(Type itemPolicyType)
         {
-            ItemPolicyType = itemPolicyType;
         }
-
-        public Type ItemPolicyType { get; }
     }
 }

@@ -219,6 +219,17 @@ namespace Cysavan.Wpf.Controls
         }
 
         /// <summary>
+        /// The navigator takes the wheel as SettingsNavigation.MouseWheelBehavior says; what it
+        /// leaves goes on to the scroll viewer.
+        /// </summary>
+        protected override void OnPreviewMouseWheel(MouseWheelEventArgs e)
+        {
+            base.OnPreviewMouseWheel(e);
+            if (!e.Handled)
+                e.Handled = _impl.InternalNavigation.Wheel(e.Delta);
+        }
+
+        /// <summary>
         /// While the mouse manager holds capture, the overridden cursor is kept so an operation
         /// dragged past the edge keeps its cursor. It is reset only once capture has ended.
         /// </summary>

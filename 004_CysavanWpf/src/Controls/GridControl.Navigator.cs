@@ -175,6 +175,28 @@ namespace Cysavan.Wpf.Controls
                 }
 
                 /// <summary>
+                /// Scroll leaves the wheel to the scroll viewer and None swallows it. The focus
+                /// behaviours move the focus by the wheel's lines, from the focused row or else
+                /// from the top or bottom row shown, and MoveFocusAndSelection selects the row as
+                /// the Up and Down keys do. Returns whether the wheel is used up here.
+                /// </summary>
+                public bool Wheel(int delta)
+                {
+                    var lines = delta / 120 * System.Windows.SystemParameters.WheelScrollLines;
+                    var row = _grid.FocusedRow ?? (lines > 0 ? _grid.Rows.TopVisibleRow : _grid.Rows.BottomFullyVisibleRow);
+                    if ((MouseWheelBehavior == MouseWheelBehavior.MoveFocus || MouseWheelBehavior == MouseWheelBehavior.MoveFocusAndSelection) && lines != 0 && row != null)
+                    {
+                        var last = _grid.FocusedRow;
+                        Focus(Math.Max(0, Math.Min(row.VisibleIndex - lines, _grid.Rows.Count - 1)));
+                        if (MouseWheelBehavior == MouseWheelBehavior.MoveFocusAndSelection)
+                        {
+                            _grid.Internal.UpdateSelection(last, _grid.FocusedRow, false);
+                        }
+                    }
+                    return MouseWheelBehavior != MouseWheelBehavior.Scroll;
+                }
+
+                /// <summary>
                 /// In row focus mode the focused row is expanded or collapsed, when it has rows to
                 /// show.
                 /// </summary>

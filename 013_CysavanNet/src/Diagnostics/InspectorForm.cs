@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace Cysavan.Net.Diagnostics
@@ -9,6 +10,7 @@ namespace Cysavan.Net.Diagnostics
     {
         #region Fields
 
+        private bool _inspecting;
         private Inspector inspector;
 
         #endregion Fields
@@ -33,7 +35,20 @@ namespace Cysavan.Net.Diagnostics
         /// <param name="dataObject">The object to inspect</param>
         public void Inspect(object dataObject)
         {
+            this._inspecting = true;
             this.inspector.Inspect(dataObject);
+        }
+
+        /// <summary>
+        /// Opened with nothing to inspect, the window inspects the window that owns it.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (!this._inspecting)
+            {
+                this.Inspect(this.Owner);
+            }
         }
 
         private void InitializeComponent()

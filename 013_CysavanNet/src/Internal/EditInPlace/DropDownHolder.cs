@@ -136,8 +136,7 @@ namespace Cysavan.Net.Internal.EditInPlace
 		{
 			if (keyData == Keys.Escape)
 			{
-				Close();
-				return true;
+				CloseLater();
 			}
 			return base.ProcessCmdKey(ref msg, keyData);
 		}

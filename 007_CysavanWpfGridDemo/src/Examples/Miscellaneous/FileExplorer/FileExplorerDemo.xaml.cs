@@ -41,6 +41,18 @@ namespace Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.FileExplorer
                     var dir = new DirectoryInfo(dirObject.FullName);
                     if (dir.Exists)
                     {
+                        // The grid makes a new level's header from its first row (for a folder:
+                        // name, path and Expandable, no date or size); it gets the declared columns.
+                        if (grid.Headers.Count == e.Row.Level + 1)
+                        {
+                            var header = new Header();
+                            foreach (var column in grid.Headers[0].Columns)
+                            {
+                                header.Columns.Add(new Column(column.Id, column.Title, column.Width));
+                            }
+                            grid.Headers.Add(header);
+                        }
+
                         // Unreadable folders throw here; the exception is swallowed, so the row
                         // keeps whatever children were added before the failure.
                         try
