@@ -18,9 +18,6 @@ namespace Cysavan.Net.Tests.Design
 	[Collection(WindowsCollection.Name)]
 	public class DesignerHostTests
 	{
-		private const string NoGridUnderMono =
-			"Under Mono a Grid cannot be created: Grid.Impl's static constructor calls user32 GetClassInfoEx";
-
 		/// <summary>
 		/// The property browser's editor of Header.Columns (named by string in the grid's [Editor])
 		/// adds a column whose id is not in the header yet.
@@ -64,7 +61,7 @@ namespace Cysavan.Net.Tests.Design
 		/// The smart tag's "Behavior" action opens the designer form on its page with the grid's
 		/// settings; OK writes the page back to the grid.
 		/// </summary>
-		[Fact(Skip = NoGridUnderMono)]
+		[Fact]
 		public void BehaviorPageShowsTheGridAndOkAppliesIt()
 		{
 			using (var host = new DesignHost())
@@ -91,7 +88,7 @@ namespace Cysavan.Net.Tests.Design
 		/// "Save .Net Grid layout..." writes the grid's headers to an XML file and "Load .Net Grid
 		/// layout..." brings them back.
 		/// </summary>
-		[Fact(Skip = NoGridUnderMono)]
+		[Fact]
 		public void SavedLayoutLoadsBack()
 		{
 			using (var host = new DesignHost())
