@@ -51,17 +51,7 @@ namespace Cysavan.Net.Design.HostExample
                 hitTest.Invoke(buttonDesigner, new object[] { new Point(5, 5) }));
             Console.WriteLine("settings converter: {0}", TypeDescriptor.GetConverter(typeof(Grid.GridSelection)).GetType().Name);
 
-            Grid grid;
-            try
-            {
-                grid = (Grid)host.CreateComponent(typeof(Grid));
-            }
-            catch (Exception ex)
-            {
-                for (var e = ex; e != null; e = e.InnerException)
-                    Console.WriteLine("grid: {0}: {1}", e.GetType().Name, e.Message);
-                return 1;
-            }
+            var grid = (Grid)host.CreateComponent(typeof(Grid));
             ((Form)host.RootComponent).Controls.Add(grid);
             grid.Headers.Add(header);
             var designer = (GridDesigner)host.GetDesigner(grid);
@@ -128,16 +118,7 @@ namespace Cysavan.Net.Design.HostExample
 
             // The host hit-tests the grid over a column title, then over a cell.
             foreach (var point in new[] { new Point(20, 10), new Point(40, 30) })
-            {
-                try
-                {
-                    Console.WriteLine("hit test {0}: {1}", point, hitTest.Invoke(designer, new object[] { grid.PointToScreen(point) }));
-                }
-                catch (TargetInvocationException ex)
-                {
-                    Console.WriteLine("hit test {0}: {1}: {2}", point, ex.InnerException.GetType().Name, ex.InnerException.Message);
-                }
-            }
+                Console.WriteLine("hit test {0}: {1}", point, hitTest.Invoke(designer, new object[] { grid.PointToScreen(point) }));
 
             // Choose DataSource.
             var table = new DataTable("Sample");

@@ -1,16 +1,15 @@
 /// <summary>
-/// Messages frozen into the assembly's string table; like its entries they are returned in their
-/// hidden form (see <see cref="StringTable"/>).
+/// Messages of the exceptions the dictionary accessor throws.
 /// </summary>
 internal static class FreezedResource
 {
 	public static string DictionaryKeyIsNotString
 	{
-		get { return string.Empty; }
+		get { return "All the entry keys of the parameter 'collection' should be strings"; }
 	}
 
 	public static string NotImplementedKey
 	{
-		get { return string.Empty; }
+		get { return "All the items of the enumerator must be of type DictionaryEntry with a key as String"; }
 	}
 }

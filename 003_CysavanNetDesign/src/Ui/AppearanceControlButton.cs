@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using System.Windows.Forms.Design;
 using Appearance = Cysavan.Net.Ui.Appearance;
 
 namespace Cysavan.Net.Design.Ui
@@ -54,71 +53,18 @@ namespace Cysavan.Net.Design.Ui
             var editor = TypeDescriptor.GetEditor(typeof(Appearance), typeof(UITypeEditor)) as UITypeEditor;
             if (editor != null)
             {
-                var appearance = editor.EditValue(new DropDownProvider(this), _appearance) as Appearance;
-                // The editor hands back a copy; only a different appearance is taken.
-                if (!Equals(appearance, _appearance))
+                using (var service = new Cysavan.Net.Internal.EditInPlace.WindowsFormsEditorService(this, editor))
                 {
-                    Appearance = appearance;
-                    if (AppearanceChanged != null)
-                        AppearanceChanged(this, EventArgs.Empty);
+                    var appearance = editor.EditValue(service, _appearance) as Appearance;
+                    // The editor hands back a copy; only a different appearance is taken.
+                    if (!Equals(appearance, _appearance))
+                    {
+                        Appearance = appearance;
+                        if (AppearanceChanged != null)
+                            AppearanceChanged(this, EventArgs.Empty);
+                    }
                 }
             }
         }
-
-        #region Class <DropDownProvider> Members
-
-        /// <summary>
-        /// Shows the editor's drop-down control in a borderless window below the owner until the
-        /// control closes it or the window loses focus.
-        /// </summary>
-        private class DropDownProvider : IServiceProvider, IWindowsFormsEditorService
-        {
-            private readonly Control _owner;
-            private Form _dropDown;
-
-            public DropDownProvider(Control owner)
-            {
-                _owner = owner;
-            }
-
-            public object GetService(Type serviceType)
-            {
-                return serviceType == typeof(IWindowsFormsEditorService) ? this : null;
-            }
-
-            public void CloseDropDown()
-            {
-                if (_dropDown != null)
-                    _dropDown.Close();
-            }
-
-            public void DropDownControl(Control control)
-            {
-                using (_dropDown = new Form
-                {
-                    FormBorderStyle = FormBorderStyle.None,
-                    ShowInTaskbar = false,
-                    StartPosition = FormStartPosition.Manual,
-                    ClientSize = control.Size,
-                    Location = _owner.PointToScreen(new Point(0, _owner.Height))
-                })
-                {
-                    control.Dock = DockStyle.Fill;
-                    _dropDown.Controls.Add(control);
-                    _dropDown.Deactivate += (s, e) => CloseDropDown();
-                    _dropDown.ShowDialog(_owner);
-                    // The control belongs to the editor, which disposes it.
-                    _dropDown.Controls.Remove(control);
-                }
-                _dropDown = null;
-            }
-
-            public DialogResult ShowDialog(Form dialog)
-            {
-                return dialog.ShowDialog(_owner);
-            }
-        }
-
-        #endregion
     }
 }

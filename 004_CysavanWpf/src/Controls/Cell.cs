@@ -129,17 +129,17 @@ namespace Cysavan.Wpf.Controls
             {
                 var accessor = _row != null ? _row._node.DataAccessor : null;
 
-                IDataField @field = null;
+                IDataField field = null;
                 if (accessor != null && _column != null)
                 {
                     // Accessors that support identifiers are looked up by column id; otherwise
                     // they are looked up by column position.
-                    @field = accessor.SupportsIdentifiers
+                    field = accessor.SupportsIdentifiers
                         ? accessor[_column.Id]
                         : accessor[_column.Index];
                 }
 
-                return @field;
+                return field;
             }
         }
 
@@ -147,14 +147,14 @@ namespace Cysavan.Wpf.Controls
         {
             get
             {
-                var @field = DataField;
+                var field = DataField;
                 var grid = _row != null ? _row.Grid : null;
-                if (@field == null || _column == null || grid == null)
+                if (field == null || _column == null || grid == null)
                     return false;
 
                 // Editing needs both a writable field and an editable column, and a row that
                 // belongs to a grid.
-                return !@field.Readonly && _column.Editable;
+                return !field.Readonly && _column.Editable;
             }
         }
 

@@ -69,7 +69,7 @@ namespace Cysavan.Wpf.Controls
                 _context = new PrivateContext(_grid, _headerCollection, new GuiDispatcher(_grid.Dispatcher));
                 _mouseManager = new GridMouseManager(_grid);
                 _navigator = new Navigator(_grid);
-                _navigation = new GridControlNavigation(_grid);
+                _navigation = new GridControlNavigation();
                 _selection = new GridSelection(this);
                 _dataObjects = new GridDataObjects();
                 _sortingSettings = new GridControlSortingSettings();

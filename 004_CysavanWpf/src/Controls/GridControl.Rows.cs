@@ -9,19 +9,6 @@ namespace Cysavan.Wpf.Controls
     public partial class GridControl : Control
     {
         /// <summary>
-        /// Backing fields of the row events declared with explicit accessors in GridControl.2.
-        /// </summary>
-        private EventHandler<GridControlRowEventArgs> bl;
-        private EventHandler<GridControlRowEventArgs> bm;
-        private EventHandler<GridControlRowEventArgs> bn;
-        private EventHandler<GridControlRowExpansionEventArgs> bo;
-        private EventHandler<GridControlExpansionButtonStateEventArgs> bp;
-        private EventHandler<GridControlRowSelectionEventArgs> bq;
-        private EventHandler<GridControlRowEventArgs> br;
-        private EventHandler<GridControlRowBrushEventArgs> bs;
-        private EventHandler<GridControlRowBrushEventArgs> bt;
-
-        /// <summary>
         /// The visible rows, in display order.
         /// </summary>
         [Browsable(false)]

@@ -1231,23 +1231,23 @@ namespace Cysavan.Wpf.Controls
         /// These are delegate fields that hold the subscribers for each grid event. Each stays null
         /// until something subscribes, so any code that raises an event must check for null first.
         /// </summary>
-        private EventHandler<GridControlRowEventArgs> _rowExpandedHandler;
+        private EventHandler<GridControlRowEventArgs> bl;
 
-        private EventHandler<GridControlRowEventArgs> _rowExpandingHandler;
+        private EventHandler<GridControlRowEventArgs> bm;
 
-        private EventHandler<GridControlRowEventArgs> _rowCollapsedHandler;
+        private EventHandler<GridControlRowEventArgs> bn;
 
-        private EventHandler<GridControlRowExpansionEventArgs> _rowCollapsingHandler;
+        private EventHandler<GridControlRowExpansionEventArgs> bo;
 
-        private EventHandler<GridControlExpansionButtonStateEventArgs> _expansionButtonStateChangedHandler;
+        private EventHandler<GridControlExpansionButtonStateEventArgs> bp;
 
-        private EventHandler<GridControlRowSelectionEventArgs> _rowSelectionChangedHandler;
+        private EventHandler<GridControlRowSelectionEventArgs> bq;
 
-        private EventHandler<GridControlRowEventArgs> _focusedRowChangedHandler;
+        private EventHandler<GridControlRowEventArgs> br;
 
-        private EventHandler<GridControlRowBrushEventArgs> _getAlternatingRowBackgroundHandler;
+        private EventHandler<GridControlRowBrushEventArgs> bs;
 
-        private EventHandler<GridControlRowBrushEventArgs> _getAlternatingRowForegroundHandler;
+        private EventHandler<GridControlRowBrushEventArgs> bt;
 
         private EventHandler<GridControlRowAddingEventArgs> _rowAddingHandler;
 

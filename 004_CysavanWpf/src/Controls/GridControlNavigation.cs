@@ -9,11 +9,8 @@ namespace Cysavan.Wpf.Controls
     /// </summary>
     public sealed class GridControlNavigation
     {
-        private readonly GridControl _grid;
-
-        internal GridControlNavigation(GridControl grid)
+        internal GridControlNavigation()
         {
-            _grid = grid;
         }
     }
 }

@@ -38,6 +38,8 @@ namespace Cysavan.Wpf.Controls
         private readonly ColumnCollection _columns;
         private bool _visible = true;
         private bool _visibleGroupPanel;
+        private bool _canResizeColumns = true;
+        private ColumnScrollType _scrollType = ColumnScrollType.Optimized;
 
         public Header()
         {
@@ -190,14 +192,30 @@ namespace Cysavan.Wpf.Controls
             get { return Visible ? ColumnPanelHeight + (VisibleGroupPanel ? GroupPanelHeight : 0) : 0; }
         }
 
+        /// <summary>
+        /// Whether the user can drag the column edges to resize the columns.
+        /// </summary>
         public bool CanResizeColumns
         {
-            get { return true; }
+            get { return _canResizeColumns; }
+            set { _canResizeColumns = value; }
         }
 
+        /// <summary>
+        /// How the columns scroll horizontally: all of them (Standard), no further than the last
+        /// column (Optimized), or not at all, fitted to the width (Stretch).
+        /// </summary>
         public ColumnScrollType ScrollType
         {
-            get { return ColumnScrollType.Optimized; }
+            get { return _scrollType; }
+            set
+            {
+                if (_scrollType != value)
+                {
+                    _scrollType = value;
+                    Invalidate();
+                }
+            }
         }
 
         /// <summary>

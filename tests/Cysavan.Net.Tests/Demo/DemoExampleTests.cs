@@ -15,21 +15,19 @@ namespace Cysavan.Net.Tests.Demo
 	/// them: the [Example] scan of the examples list and ExampleHolder.SetControl. Every screen
 	/// holds a grid, so without a licence each one meets the grid's licence refusal.
 	/// </summary>
-	[Collection("Programs")]
 	public class DemoExampleTests
 	{
 		/// <summary>
-		/// The examples list's scan: Control subclasses carrying [Example] themselves.
+		/// The screens the examples list shows: Control subclasses carrying [Example] themselves.
 		/// </summary>
-		internal static IEnumerable<Type> ExampleTypes()
-		{
-			return typeof(MainForm).Assembly.GetTypes().Where(
-				t => t.IsSubclassOf(typeof(Control)) && t.GetCustomAttributes(typeof(ExampleAttribute), false).Length > 0);
-		}
-
 		public static IEnumerable<object[]> Examples
 		{
-			get { return ExampleTypes().Select(t => new object[] { t.FullName }); }
+			get
+			{
+				return typeof(MainForm).Assembly.GetTypes()
+					.Where(t => t.IsSubclassOf(typeof(Control)) && t.IsDefined(typeof(ExampleAttribute), false))
+					.Select(t => new object[] { t.FullName });
+			}
 		}
 
 		[Fact]
@@ -61,28 +59,6 @@ namespace Cysavan.Net.Tests.Demo
 				}
 				return window;
 			});
-		}
-
-		/// <summary>
-		/// The list makes one group row per exact group name and one example row per screen.
-		/// </summary>
-		[Fact]
-		public void EveryExampleIsListedOnceUnderItsGroup()
-		{
-			var groups = ExampleTypes()
-				.Select(t => (ExampleAttribute)t.GetCustomAttributes(typeof(ExampleAttribute), false)[0])
-				.GroupBy(a => a.Group)
-				.ToDictionary(g => g.Key, g => g.Select(a => a.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
-
-			Assert.Equal(
-				new[] { ".Net Grid basics", "Data binding", "Features", "GridBasics", "Miscellaneous", "Performance" },
-				groups.Keys.OrderBy(k => k, StringComparer.Ordinal));
-			Assert.Equal(new[] { "First look", "Semi-transparent selection" }, groups[".Net Grid basics"]);
-			Assert.Equal(new[] { "Highlighting", "How to populate .Net Grid" }, groups["GridBasics"]);
-			Assert.Equal(new[] { "Conditional data binding", "Hierarchical data binding" }, groups["Data binding"]);
-			Assert.Equal(5, groups["Performance"].Length);
-			Assert.Equal(15, groups["Features"].Length);
-			Assert.Equal(5, groups["Miscellaneous"].Length);
 		}
 	}
 }

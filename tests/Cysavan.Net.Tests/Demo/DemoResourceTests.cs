@@ -11,7 +11,6 @@ namespace Cysavan.Net.Tests.Demo
 	/// <summary>
 	/// What the demo ships and reads at run time: the help pages.
 	/// </summary>
-	[Collection("Programs")]
 	public class DemoResourceTests
 	{
 		private static readonly Assembly Demo = typeof(MainForm).Assembly;

@@ -8,14 +8,12 @@ namespace Cysavan.Net.Tests.Design
 	using System.Linq;
 	using System.Windows.Forms;
 	using Cysavan.Net.Design;
-	using Cysavan.Net.Tests.Library;
 	using Cysavan.Net.Ui;
 	using Xunit;
 
 	/// <summary>
 	/// Designer jobs through the host path of 003_CysavanNetDesign/HostExample.
 	/// </summary>
-	[Collection(WindowsCollection.Name)]
 	public class DesignerHostTests
 	{
 		/// <summary>
@@ -111,8 +109,7 @@ namespace Cysavan.Net.Tests.Design
 					File.Delete(file);
 				}
 
-				Assert.Equal(1, grid.Headers.Count);
-				Assert.Equal(new[] { "A", "B" }, grid.Headers[0].Columns.Cast<Column>().Select(c => c.Id));
+				Assert.Equal(new[] { "A", "B" }, ((Header)Assert.Single(grid.Headers)).Columns.Cast<Column>().Select(c => c.Id));
 			}
 		}
 	}

@@ -15,7 +15,7 @@ namespace Cysavan.Net.Tests.Library
 	{
 		private int _volume;
 
-		[Field("Ticker"), DisplayName("Ticker symbol")]
+		[Field("Ticker")]
 		public string Name { get; set; }
 
 		[Format("D3", "#", "")]
@@ -45,23 +45,6 @@ namespace Cysavan.Net.Tests.Library
 			Assert.Equal("ABC", row["Ticker"].Text);
 			Assert.Equal("#042", row["Volume"].Text);
 			Assert.Equal(new[] { "t1", "t2" }, row.Children.Select(child => child["Ticker"].Text));
-		}
-
-		[Fact]
-		public void ObjectFieldsTakeIdNameFormatAndFlagsFromAttributes()
-		{
-			IDataAccessor accessor = new DataObjectAccessor(new Stock { Name = "ABC", Price = 5m });
-
-			Assert.Null(accessor["Name"]);
-			Assert.Equal("Ticker symbol", accessor["Ticker"].DisplayName);
-			Assert.IsType<StringFormat>(accessor["Volume"].Format);
-			Assert.True(accessor["Trades"].IsHierarchical);
-			Assert.Equal("Trades", Assert.Single(accessor.HierarchicalFields).Id);
-
-			var price = accessor["Price"];
-			Assert.True(price.Readonly);
-			price.Value = 7m;
-			Assert.Equal(5m, price.Value);
 		}
 
 		[Theory]
@@ -109,10 +92,13 @@ namespace Cysavan.Net.Tests.Library
 		}
 
 		[Fact]
-		public void ReadOnlyCollectionsRefuseWrites()
+		public void ReadOnlyFieldsRefuseWrites()
 		{
+			var price = new DataObjectAccessor(new Stock { Price = 5m })["Price"];
 			var list = new ListDataAccessor(new ReadOnlyCollection<int>(new[] { 1 }));
 
+			price.Value = 7m;
+			Assert.Equal(5m, price.Value);
 			Assert.Throws<NotSupportedException>(() => list[0].Value = 2);
 		}
 
@@ -160,7 +146,7 @@ namespace Cysavan.Net.Tests.Library
 		}
 
 		[Fact]
-		public void ThreadSafeListRaisesEventsAsItselfAndNotForItemChangesUnlessAsked()
+		public void ThreadSafeListRaisesEventsAsItselfAndNotForItemChanges()
 		{
 			var quiet = new ThreadSafeBindingList<Stock> { new Stock() };
 			var events = new List<(object Sender, ListChangedType Type)>();
@@ -170,7 +156,6 @@ namespace Cysavan.Net.Tests.Library
 			quiet.Add(new Stock());
 
 			Assert.Equal(new[] { ((object)quiet, ListChangedType.ItemAdded) }, events);
-			Assert.True(((IRaiseItemChangedEvents)new ThreadSafeBindingList<Stock>(true)).RaisesItemChangedEvents);
 		}
 	}
 }

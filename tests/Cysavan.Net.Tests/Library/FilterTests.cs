@@ -2,6 +2,7 @@ namespace Cysavan.Net.Tests.Library
 {
 	using System;
 	using System.Linq;
+	using System.Reflection;
 	using System.Windows.Forms;
 	using Cysavan.Net.Data;
 	using Cysavan.Net.Filters;
@@ -13,7 +14,6 @@ namespace Cysavan.Net.Tests.Library
 	/// ValueEqualityDropdownFilter collect their choices from header.Grid.Nodes, so without a
 	/// Grid (licence) they never make a filter and are not tested here.
 	/// </summary>
-	[Collection(WindowsCollection.Name)]
 	public class FilterTests
 	{
 		private static Row[] Rows(GridContext grid, params object[] values) => values.Select(value =>
@@ -39,6 +39,45 @@ namespace Cysavan.Net.Tests.Library
 			Assert.Same(filter, result);
 			Assert.Equal(1, updates);
 			Assert.Equal(new[] { false, true, false }, Filtered(filter, rows));
+		}
+
+		/// <summary>
+		/// What the message loop does with a key press on a window: offers it to the window's
+		/// key pre-processing (ProcessCmdKey up to the form, then dialog keys) and, unless that
+		/// took it, hands it to the window.
+		/// </summary>
+		private static void Press(Control control, Keys key)
+		{
+			var message = Message.Create(control.Handle, 0x0100, (IntPtr)key, IntPtr.Zero);
+			if (control.PreProcessControlMessage(ref message) != PreProcessControlState.MessageProcessed)
+				typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { message });
+		}
+
+		[Fact]
+		public void EscapeInAFilterDropDownBringsThePreviousFilterBack()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Value"));
+			var rows = Rows(grid, "Alpha", "Beta");
+			var column = grid.Headers[0]["Value"];
+			var filter = new StringFilter();
+			filter.EditValue(null, new DropDownService(box => box.Text = "al"), column);
+			using (var parent = new Form())
+			using (var timer = new Timer { Interval = 100 })
+			{
+				parent.Show();
+				timer.Tick += (sender, e) =>
+				{
+					timer.Stop();
+					var box = parent.OwnedForms[0].ActiveControl;
+					box.Text = "be";
+					Press(box, Keys.Escape);
+				};
+				timer.Start();
+				var service = Activator.CreateInstance(typeof(Grid).Assembly.GetType("Cysavan.Net.Internal.EditInPlace.WindowsFormsEditorService"), parent, filter);
+				filter.EditValue(null, (IServiceProvider)service, column);
+			}
+
+			Assert.Equal(new[] { false, true }, Filtered(filter, rows));
 		}
 
 		[Theory]

@@ -4,7 +4,6 @@ namespace Cysavan.Net.Tests.Library
 	using System.Reflection;
 	using System.Windows.Forms;
 	using System.Windows.Forms.Design;
-	using Cysavan.Net.Threading;
 	using Cysavan.Net.Ui;
 
 	/// <summary>
@@ -25,7 +24,7 @@ namespace Cysavan.Net.Tests.Library
 			foreach (var header in headers)
 				Headers.Add(header);
 			var type = Library.GetType("Cysavan.Net.Internal.PrivateContext");
-			_context = Activator.CreateInstance(type, null, Headers, NewDirectDispatcher());
+			_context = Activator.CreateInstance(type, null, Headers, Activator.CreateInstance(Library.GetType("Cysavan.Net.Threading.DirectDispatcher"), true));
 			Rows = (RowCollection)type.GetProperty("RowCollection").GetValue(_context);
 			var root = type.GetProperty("Root").GetValue(_context);
 			Root = (Row)root.GetType().GetProperty("Row").GetValue(root);
@@ -41,9 +40,6 @@ namespace Cysavan.Net.Tests.Library
 
 		/// <summary>What Grid.CustomSort sets.</summary>
 		public ICustomSort CustomSort { set => _context.GetType().GetProperty("CustomSort").SetValue(_context, value); }
-
-		public static IDispatcher NewDirectDispatcher() =>
-			(IDispatcher)Activator.CreateInstance(Library.GetType("Cysavan.Net.Threading.DirectDispatcher"), true);
 
 		public static Header NewHeader(params string[] ids)
 		{

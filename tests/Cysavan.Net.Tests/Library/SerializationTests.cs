@@ -1,13 +1,15 @@
 namespace Cysavan.Net.Tests.Library
 {
+	using System.Drawing;
 	using System.IO;
 	using System.Linq;
+	using System.Windows.Forms;
 	using System.Xml.Serialization;
 	using Cysavan.Net.Filters;
+	using Cysavan.Net.Formats;
 	using Cysavan.Net.Ui;
 	using Xunit;
 
-	[Collection(WindowsCollection.Name)]
 	public class SerializationTests
 	{
 		internal static string ToXml<T>(T value)
@@ -29,6 +31,9 @@ namespace Cysavan.Net.Tests.Library
 			header["Price"].SortDirection = SortDirection.Descending;
 			header["Ticker"].SortDirection = SortDirection.Ascending;
 			header["Volume"].Visible = false;
+			header["Price"].Format = new DecimalFormat(1, true, false);
+			var image = new ImageSettings { Padding = new Padding(3), Alignment = ContentAlignment.TopRight, Stretch = ImageStretch.BestFit };
+			header["Price"].Appearance.CellImageSettings = image;
 
 			var copy = new Header { SerializationState = FromXml<Header.HeaderSerializationState>(ToXml(header.SerializationState)) };
 
@@ -37,6 +42,9 @@ namespace Cysavan.Net.Tests.Library
 			Assert.False(copy["Volume"].Visible);
 			Assert.Equal(new[] { "Price", "Ticker" }, copy.SortedColumns.Select(column => column.Id));
 			Assert.Equal(SortDirection.Descending, copy["Price"].SortDirection);
+			var format = (DecimalFormat)copy["Price"].Format;
+			Assert.Equal((1, true, false), (format.Precision, format.ShortForm, format.ShowZero));
+			Assert.Equal(image, copy["Price"].Appearance.CellImageSettings);
 		}
 
 		[Fact]

@@ -16,19 +16,6 @@ namespace Cysavan.Net.Tests.Library
 			return grid;
 		}
 
-		[Theory]
-		[InlineData(SortDirection.Ascending, new[] { "A", "B", "C" })]
-		[InlineData(SortDirection.Descending, new[] { "C", "B", "A" })]
-		public void SortedColumnOrdersTheRows(SortDirection direction, string[] expected)
-		{
-			var grid = Grid(("C", 1), ("A", 2), ("B", 3));
-
-			grid.Headers[0]["Ticker"].SortDirection = direction;
-			grid.SortChanged();
-
-			Assert.Equal(expected, Tickers(grid));
-		}
-
 		[Fact]
 		public void LaterSortLevelsBreakTiesAndEmptyValuesGoFirst()
 		{

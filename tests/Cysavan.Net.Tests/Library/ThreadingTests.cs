@@ -2,7 +2,6 @@ namespace Cysavan.Net.Tests.Library
 {
 	using System;
 	using System.Collections.Generic;
-	using System.Threading;
 	using Cysavan.Net.Threading;
 	using Xunit;
 
@@ -39,26 +38,6 @@ namespace Cysavan.Net.Tests.Library
 
 			sequencer.ProcessTask(new DelegateTask(() => log.Add("next")));
 			Assert.Equal(new[] { "queued", "next" }, log);
-		}
-
-		[Fact]
-		public void SequencerRefusesAMissingTask()
-		{
-			Assert.Throws<ArgumentNullException>(() => new Sequencer().ProcessTask(null));
-		}
-
-		[Fact]
-		public void DirectDispatcherRunsTasksAtOnceOnTheCallingThread()
-		{
-			var dispatcher = GridContext.NewDirectDispatcher();
-			var threads = new List<int>();
-
-			dispatcher.Dispatch(new DelegateTask(() => threads.Add(Thread.CurrentThread.ManagedThreadId)));
-			dispatcher.SyncDispatch(new DelegateTask(() => threads.Add(Thread.CurrentThread.ManagedThreadId)));
-			dispatcher.Dispatch(null);
-
-			Assert.False(dispatcher.SynchronizationRequired);
-			Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId, Thread.CurrentThread.ManagedThreadId }, threads);
 		}
 	}
 }

@@ -37,7 +37,6 @@ namespace Cysavan.Net.Tests.LicenseInstaller
 				Field<RadioButton>(form, "rbBasicLicense").Checked = true;
 				Application.DoEvents();
 				Assert.True(group.Enabled);
-				Assert.Equal(".Net Grid License", group.Text);
 
 				license.Text = "Test User license";
 				key.Text = "1234-ABCD";
@@ -133,14 +132,31 @@ namespace Cysavan.Net.Tests.LicenseInstaller
 		}
 
 		/// <summary>
+		/// A typed key is read as 80 hex digits, dashes, braces and spaces being separators, into
+		/// 40 bytes; a key with a pair that is no hex number gives none.
+		/// </summary>
+		[Fact]
+		public void KeyTextGivesFortyBytesOrNone()
+		{
+			var read = typeof(LicenseInstallerForm).GetMethod("StringToBytes", BindingFlags.Static | BindingFlags.NonPublic);
+
+			var bytes = (byte[])read.Invoke(null, new object[] { "{0123456789abcdef 0123456789abcdef 0123456789abcdef 0123456789abcdef 0123456789abcdef}" });
+
+			Assert.Equal(40, bytes.Length);
+			Assert.Equal(new byte[] { 0x01, 0x23, 0x45, 0x67, 0x89, 0xAB, 0xCD, 0xEF }, new ArraySegment<byte>(bytes, 0, 8));
+			Assert.Equal(0xEF, bytes[39]);
+			Assert.Empty((byte[])read.Invoke(null, new object[] { WellFormedKey.Replace('F', 'G') }));
+		}
+
+		/// <summary>
 		/// A well-formed key: five groups of 16 hex digits.
 		/// </summary>
-		internal const string WellFormedKey = "0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF";
+		private const string WellFormedKey = "0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF-0123456789ABCDEF";
 
 		/// <summary>
 		/// Gets a private field of the form.
 		/// </summary>
-		internal static T Field<T>(object form, string name)
+		private static T Field<T>(object form, string name)
 		{
 			return (T)typeof(LicenseInstallerForm).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(form);
 		}

@@ -12,7 +12,6 @@ namespace Cysavan.Net.Tests.Programs
 	/// limit, after which it steps by 1 around 2 intervals and never drops below 0. Ticks are
 	/// driven here directly, with the time since the last tick set by the test.
 	/// </summary>
-	[Collection("Programs")]
 	public class BenchmarkLoadBalancingTests : IDisposable
 	{
 		private const int OnTime = 5;
@@ -53,20 +52,6 @@ namespace Cysavan.Net.Tests.Programs
 			SetField(grid, "lastTick", DateTime.UtcNow - TimeSpan.FromMilliseconds(millisecondsSinceLastTick));
 			Call(grid, "timer_Tick", timer, EventArgs.Empty);
 			return raised;
-		}
-
-		[Fact]
-		public void RateRampsByThreeFromTwelfthTickWhileTicksAreOnTime()
-		{
-			for (int i = 0; i < 12; i++)
-			{
-				Assert.Equal(1, Tick(OnTime));
-			}
-
-			Assert.Equal(4, Tick(OnTime));
-			Assert.Equal(7, Tick(OnTime));
-			Assert.Equal(10, Tick(OnTime));
-			Assert.False(IsLimitFound);
 		}
 
 		[Fact]

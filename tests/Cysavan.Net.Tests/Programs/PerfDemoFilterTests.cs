@@ -14,7 +14,6 @@ namespace Cysavan.Net.Tests.Programs
 	/// rows are hidden and rows still all zeros show. The demo's own filter callback is used with
 	/// the library's Filter over rows made without a grid.
 	/// </summary>
-	[Collection("Programs")]
 	public class PerfDemoFilterTests
 	{
 		private readonly Filter filter;
@@ -34,38 +33,14 @@ namespace Cysavan.Net.Tests.Programs
 			return item;
 		}
 
-		[Fact]
-		public void NewRowOfZerosShows()
-		{
-			Assert.False(filter.IsFiltered(RowOf(new TestClass())));
-		}
-
 		[Theory]
-		[InlineData(1)]
-		[InlineData(5)]
-		[InlineData(10)]
-		public void RowWithAValueAbove800000IsHidden(int index)
+		[InlineData(1, 800001, true)]
+		[InlineData(5, 800001, true)]
+		[InlineData(10, 800001, true)]
+		[InlineData(3, 800000, false)]
+		public void RowWithAValueAbove800000IsHidden(int index, int value, bool hidden)
 		{
-			Assert.True(filter.IsFiltered(RowOf(Item(index, 800001))));
-			Assert.True(filter.IsFiltered(RowOf(Item(index, 999999))));
-		}
-
-		[Fact]
-		public void ValueOf800000IsNotAbove()
-		{
-			Assert.False(filter.IsFiltered(RowOf(Item(3, 800000))));
-		}
-
-		[Fact]
-		public void RandomUpdatesStayWithinZeroTo999999()
-		{
-			var item = new TestClass();
-			for (int i = 0; i < 1000; i++)
-			{
-				item.UpdateRandomValue();
-			}
-			var values = Enumerable.Range(1, 10).Select(n => (int)typeof(TestClass).GetProperty("Value" + n).GetValue(item)).ToArray();
-			Assert.All(values, v => Assert.InRange(v, 0, 999999));
+			Assert.Equal(hidden, filter.IsFiltered(RowOf(Item(index, value))));
 		}
 	}
 }

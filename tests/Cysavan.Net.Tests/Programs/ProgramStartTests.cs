@@ -12,7 +12,6 @@ namespace Cysavan.Net.Tests.Programs
 	/// the product's licence refusal as a modal dialog and throws LicenseException, so the main
 	/// window never opens. A timer closes the dialog so that no test hangs.
 	/// </summary>
-	[Collection("Programs")]
 	public class ProgramStartTests
 	{
 		[Fact]

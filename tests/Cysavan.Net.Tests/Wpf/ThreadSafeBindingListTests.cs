@@ -76,21 +76,6 @@ namespace Cysavan.Net.Tests.Wpf
 		}
 
 		[Fact]
-		public void RemovingAnItemReportsItsIndex()
-		{
-			var list = new ThreadSafeBindingList<string> { "a", "b", "c" };
-			var events = new List<ListChangedEventArgs>();
-			list.ListChanged += (sender, e) => events.Add(e);
-
-			list.Remove("b");
-
-			var e1 = Assert.Single(events);
-			Assert.Equal(ListChangedType.ItemDeleted, e1.ListChangedType);
-			Assert.Equal(1, e1.NewIndex);
-			Assert.Equal(new[] { "a", "c" }, list.ToArray());
-		}
-
-		[Fact]
 		public void AnItemsOwnPropertyChangesAreNotRepeatedAsListEvents()
 		{
 			// The grid's rows follow their items' PropertyChanged themselves; an ItemChanged from

@@ -12,9 +12,7 @@ namespace Cysavan.Wpf.Internal.Licenseing
 	internal class RtUserLicense : IRtComponentLicense
 	{
 		private readonly Type _componentType;
-		private readonly string _user;
 		private readonly string _license;
-		private readonly string _key;
 		private readonly DateTime? _expirationDate;
 		private readonly DateTime _compileTime;
 		private readonly SerializedLicenseType _licenseType = SerializedLicenseType.Invalid;
@@ -44,9 +42,7 @@ namespace Cysavan.Wpf.Internal.Licenseing
 						segments = message.Split('&');
 						if (segments.Length >= 6)
 						{
-							_user = segments[1];
 							_license = string.IsNullOrEmpty(segments[2]) ? string.Empty : Encoding.ASCII.GetString(Convert.FromBase64String(segments[2]));
-							_key = segments[3];
 							_package = segments[4];
 							if (!string.IsNullOrEmpty(segments[5]))
 							{

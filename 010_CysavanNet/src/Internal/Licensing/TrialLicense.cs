@@ -73,7 +73,7 @@ namespace Cysavan.Net.Internal.Licensing
 		public string SerializedString()
 		{
 			return String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("", 62188),
-				BabelEncrypt.DecryptString("", 58438), _trialStart, _trialStart + TimeSpan.FromDays(0x1E));
+				LicenseType.Trial, _trialStart, _trialStart + TimeSpan.FromDays(0x1E));
 		}
 
 		/// <summary>

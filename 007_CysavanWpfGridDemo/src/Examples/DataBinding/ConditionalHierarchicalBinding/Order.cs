@@ -1,127 +1,32 @@
-using System;
-using System.Collections.Generic;
 using System.ComponentModel;
-using Cysavan.Wpf.Converters;
-using Cysavan.Wpf.Data;
 
 namespace Cysavan.Wpf.Grid.Demo.Examples.DataBinding.ConditionalHierarchicalBinding
 {
     /// <summary>
-    /// Raises PropertyChanged for Way, Price, Quantity, Status and LastChangeTimeStamp. Id,
-    /// Product, Basket and CreationDate never change after construction.
+    /// An order of a basket; it raises PropertyChanged when its Status changes. Product never
+    /// changes after construction.
     /// </summary>
     public class Order : INotifyPropertyChanged
     {
         #region Fields
-        private Way _way;
-        private double _price;
-        private long _quantity;
         private Status _status;
-        private DateTime _lastChangeTimeStamp;
 
-        private readonly Basket _basket;
-        private readonly string _id;
         private readonly string _product;
-        private readonly BindingList<Deal> _deals = new BindingList<Deal>();
-        private readonly DateTime _creationDate;
         #endregion
 
         #region Constructors
-        public Order(string id, Way way, double price, long quantity, string product, Basket basket)
+        public Order(string product)
         {
-            _id = id;
             _product = product;
-            _way = way;
-            _price = price;
-            _quantity = quantity;
-            _basket = basket;
-            _creationDate = _lastChangeTimeStamp = DateTime.Now;
         }
         #endregion
 
         #region Public Properties
-        public IList<Deal> Deals
-        {
-            get { return _deals; }
-        }
-
-        public string Id
-        {
-            get { return _id; }
-        }
-
         public string Product
         {
             get { return _product; }
         }
 
-        public Basket Basket
-        {
-            get { return _basket; }
-        }
-
-        /// <summary>
-        /// CreationDate is exposed to the grid under the field name "TimeStamp".
-        /// </summary>
-        [Converter("HH:mm:ss.fff")]
-        [Field("TimeStamp")]
-        public DateTime CreationDate
-        {
-            get { return _creationDate; }
-        }
-
-        [Converter("HH:mm:ss.fff")]
-        public DateTime LastChangeTimeStamp
-        {
-            get { return _lastChangeTimeStamp; }
-        }
-
-        public Way Way
-        {
-            get { return _way; }
-            set
-            {
-                UpdateChangeTimeStamp();
-                if (!Equals(_way, value))
-                {
-                    _way = value;
-                    FirePropertyChanged("Way");
-                }
-            }
-        }
-
-        [DoubleConverter(3)]
-        public double Price
-        {
-            get { return _price; }
-            set
-            {
-                UpdateChangeTimeStamp();
-                if (_price != value)
-                {
-                    _price = value;
-                    FirePropertyChanged("Price");
-                }
-            }
-        }
-
-        public long Quantity
-        {
-            get { return _quantity; }
-            set
-            {
-                UpdateChangeTimeStamp();
-                if (_quantity != value)
-                {
-                    _quantity = value;
-                    FirePropertyChanged("Quantity");
-                }
-            }
-        }
-
-        /// <summary>
-        /// Unlike Way, Price and Quantity, a status change leaves LastChangeTimeStamp untouched.
-        /// </summary>
         public Status Status
         {
             get { return _status; }
@@ -136,29 +41,11 @@ namespace Cysavan.Wpf.Grid.Demo.Examples.DataBinding.ConditionalHierarchicalBind
         }
         #endregion
 
-        #region Public Members
-        public void AddDeal(Deal deal)
-        {
-            if (deal == null)
-            {
-                throw new ArgumentNullException("deal");
-            }
-            UpdateChangeTimeStamp();
-            _deals.Add(deal);
-        }
-        #endregion
-
         #region INotifyPropertyChanged Members
         public event PropertyChangedEventHandler PropertyChanged;
         #endregion
 
         #region Private Members
-        private void UpdateChangeTimeStamp()
-        {
-            _lastChangeTimeStamp = DateTime.Now;
-            FirePropertyChanged("LastChangeTimeStamp");
-        }
-
         private void FirePropertyChanged(string id)
         {
             if (PropertyChanged != null)

@@ -1,5 +1,6 @@
 using System.IO;
 using Cysavan.Net.Data;
+using Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.FileExplorer;
 
 namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer;
 

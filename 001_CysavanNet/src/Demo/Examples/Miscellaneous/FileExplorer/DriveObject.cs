@@ -1,5 +1,6 @@
 using System;
 using Cysavan.Net.Data;
+using Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.FileExplorer;
 using IO = System.IO;
 
 namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer

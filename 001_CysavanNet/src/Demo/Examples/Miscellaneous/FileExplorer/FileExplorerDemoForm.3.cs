@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Cysavan.Net.Demo.Internal;
 using Cysavan.Net.Ui;
+using Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.FileExplorer;
 using IO = System.IO;
 
 namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Cysavan.Net.Data;
 using Cysavan.Net.Formats;
+using Cysavan.Wpf.Grid.Demo.Examples.Miscellaneous.FileExplorer;
 
 namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer
 {
