@@ -103,8 +103,8 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomEditors
     {
       StopEditReason result = StopEditReason.None;
 
-      // Only a mouse move sets a value. Any other reason returns None.
-      if (!ReferenceEquals(cell.Row, null) && Equals(StartEditReason.MouseMove, reason))
+      // Only a left mouse click sets a value. Any other reason returns None.
+      if (!ReferenceEquals(cell.Row, null) && Equals(StartEditReason.LButtonClick, reason))
       {
         Point point = cell.Row.Grid.PointToClient(Cursor.Position);
         Rectangle bounds = cell.VirtualBounds;
