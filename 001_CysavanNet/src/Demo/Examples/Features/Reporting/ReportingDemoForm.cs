@@ -280,7 +280,8 @@ namespace Cysavan.Net.Demo.Examples.Features.Reporting
 			pd.Document = grid.PrintDocument;
 
 			// Show
-			pd.ShowDialog(this);
+			if (pd.ShowDialog(this) == DialogResult.OK)
+				pd.Document.Print();
 		}
 
 		private void cbFitColumns_CheckedChanged(object sender, EventArgs e)
