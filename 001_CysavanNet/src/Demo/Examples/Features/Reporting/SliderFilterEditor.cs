@@ -32,6 +32,7 @@ namespace Cysavan.Net.Demo.Examples.Features.Reporting
         {
             _minValue = minValue;
             _maxValue = maxValue;
+            _currentValue = minValue;
         }
 
         #region IFilter Members
