@@ -619,6 +619,8 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.Populating
 		{
 			bindingNavigator1.Visible = true;
 
+			grid.Headers.Clear();
+
 			grid.Headers.AutoGenerate = true;
 			grid.EditInPlace.Enabled = true;
 			grid.Hierarchy.ButtonBehaviour = ExpansionButtonBehaviour.HideAlways;
