@@ -49,10 +49,12 @@ public class SelectionForm : UserControl
         InitializeComponent();
         // The colour buttons get the opaque RGB while the track bars hold the alpha, so the
         // handlers can recombine them with Color.FromArgb(alpha, rgb).
-        clrSelection.Color = Color.FromArgb(255, grid.Selection.Color);
-        tbSelection.Value = grid.Selection.Color.A;
-        clrLasso.Color = Color.FromArgb(255, grid.Selection.LassoSelectionColor);
-        tbLasso.Value = grid.Selection.LassoSelectionColor.A;
+        Color selectionColor = grid.Selection.Color;
+        Color lassoColor = grid.Selection.LassoSelectionColor;
+        clrSelection.Color = Color.FromArgb(255, selectionColor);
+        tbSelection.Value = selectionColor.A;
+        clrLasso.Color = Color.FromArgb(255, lassoColor);
+        tbLasso.Value = lassoColor.A;
         // Rows must exist before the selection loops below index into grid.Rows; with fewer than
         // 24 data objects those indexes would be out of range.
         CreateData();
