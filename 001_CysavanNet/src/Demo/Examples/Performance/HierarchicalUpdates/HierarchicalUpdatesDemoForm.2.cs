@@ -89,6 +89,7 @@ namespace Cysavan.Net.Demo.Examples.Performance.HierarchicalUpdates
 					int num = grid.Nodes.Count - value;
 					for (int j = 0; j < num; j++)
 					{
+						grid.Nodes[grid.Nodes.Count - 1].Expanded = false;
 						grid.Rows.RemoveAt(grid.Rows.Count - 1);
 					}
 				}
