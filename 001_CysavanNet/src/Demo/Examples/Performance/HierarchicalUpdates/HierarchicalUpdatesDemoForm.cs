@@ -154,6 +154,8 @@ namespace Cysavan.Net.Demo.Examples.Performance.HierarchicalUpdates
 
                     for (int c = 0; c < count; c++)
                     {
+                        // collapse the last root so that it becomes the last visible row
+                        grid.Nodes[grid.Nodes.Count - 1].Expanded = false;
                         grid.Rows.RemoveAt(grid.Rows.Count - 1);
                     }
 
