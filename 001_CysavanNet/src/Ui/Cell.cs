@@ -861,7 +861,7 @@ namespace Cysavan.Net.Ui
 								ret = cell;
 							}
 						}
-						columnStartIndex = column.Header.VisibleColumns.Count + 1;
+						columnStartIndex = column.Header.VisibleColumns.Count;
 					}
 				}
 				return ret;
