@@ -148,7 +148,8 @@ namespace Cysavan.Net.Data
                         // but still yields composite descriptors.
                         if (_compositeDescriptors == null)
                             _compositeDescriptors = new List<DataObjectPropertyDescriptor>();
-                        _compositeDescriptors.Add(descriptor);
+                        if (!_compositeDescriptors.Contains(descriptor))
+                            _compositeDescriptors.Add(descriptor);
                         result = _enumerator.MoveNext();
                     }
                     // Once the flat fields are used up, enumeration moves on to the nested
