@@ -50,6 +50,7 @@ namespace Cysavan.Net.Design	{
 					timer = null;
 				}
 			}
+			base.Dispose(disposing);
 		}
 		
 		//
