@@ -48,9 +48,8 @@ namespace Cysavan.Net.Editors
 			Rectangle cellBounds = e.Cell.VisibleBounds;
 			cellBounds.Inflate(-4, 0);
 
-			// The cell value must be a boxed int here; other numeric types throw on unboxing,
-			// unlike EditCell, which converts.
-			int value = (int)e.Cell.Value;
+			// The cell value is converted to int, as in EditCell.
+			int value = Convert.ToInt32(e.Cell.Value);
 
 			int range = (_maxValue - _minValue);
 			if (range > 0)

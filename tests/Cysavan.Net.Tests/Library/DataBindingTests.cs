@@ -6,9 +6,13 @@ namespace Cysavan.Net.Tests.Library
 	using System.Collections.ObjectModel;
 	using System.ComponentModel;
 	using System.Data;
+	using System.Drawing;
 	using System.Linq;
+	using System.Reflection;
 	using Cysavan.Net.Data;
+	using Cysavan.Net.Editors;
 	using Cysavan.Net.Formats;
+	using Cysavan.Net.Ui;
 	using Xunit;
 
 	public class Stock : INotifyPropertyChanged
@@ -130,6 +134,25 @@ namespace Cysavan.Net.Tests.Library
 			Assert.Equal(2, changes);
 			Assert.Equal("ABC", accessor[0].Value);
 			Assert.Null(accessor["Missing"].Value);
+		}
+
+		[Fact]
+		public void TrackBarPaintsCellsBoundToOtherNumberTypes()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Volume"));
+			var accessor = new UnboundValueAccessor();
+			accessor["Volume"].Value = 42L;
+			var cell = grid.Rows.Add(accessor)["Volume"];
+			using (var bitmap = new Bitmap(100, 20))
+			using (var graphics = Graphics.FromImage(bitmap))
+			{
+				var paint = (PaintCellEventArgs)Activator.CreateInstance(typeof(PaintCellEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null,
+					new object[] { null, cell, "42", SystemFonts.DefaultFont, null, ContentAlignment.MiddleLeft, null, null, null, (PaintPart)0, Rectangle.Empty, null, graphics, false, Color.Empty, Color.Empty }, null);
+
+				new TrackBarEditor(0, 100).PaintCell(paint);
+
+				Assert.True(paint.Handled);
+			}
 		}
 
 		[Fact]
