@@ -101,8 +101,8 @@ namespace Cysavan.Net.Filters
                 }
             }
 
-            // The filter is built from the selected text, but Filter compares it against
-            // cell.Value, so it matches only cells whose value equals that string.
+            // The filter is built from the selected text, and Filter compares it against
+            // cell.Text, so it matches cells whose text equals that string.
             return _column == null || string.IsNullOrEmpty(_selectedText)
                        ? null
                        : new Filter(_column, _selectedText);
@@ -164,9 +164,9 @@ namespace Cysavan.Net.Filters
                     var cell = row[_column.Id];
                     if (cell != null)
                     {
-                        // Rows whose value differs from the chosen one are hidden; rows without
+                        // Rows whose text differs from the chosen one are hidden; rows without
                         // that cell stay visible.
-                        return !Equals(cell.Value, _value);
+                        return !Equals(cell.Text, _value);
                     }
                 }
 
