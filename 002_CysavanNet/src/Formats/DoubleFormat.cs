@@ -284,7 +284,7 @@ namespace Cysavan.Net.Formats
 
 						// The '#' placeholders print nothing for 0, so the result is replaced with
 						// a literal "0".
-						if(v1.Equals(0.0) && showZero)
+						if(result.Length == 0 || (result.Length == 1 && result[0] == '-'))
 						{
 							result = new StringBuilder();
 							result.Append("0");
