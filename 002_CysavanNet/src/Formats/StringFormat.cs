@@ -31,8 +31,10 @@ namespace Cysavan.Net.Formats
 		/// <param name="originalFormat">The StringFormat whose properties are copied to create a new StringFormat.</param>
 		public StringFormat(StringFormat originalFormat)
 		{
-			// Copies only the built pattern and provider; FormatString, Prefix and Suffix read
-			// back as null on the copy, and Equals compares those fields.
+			// Copies the format string, prefix, suffix, built pattern and provider.
+			this._format = originalFormat._format;
+			this._prefix = originalFormat._prefix;
+			this._suffix = originalFormat._suffix;
 			this._resultingFormat = originalFormat._resultingFormat;
 			this._formatProvider = originalFormat._formatProvider;
 		}
