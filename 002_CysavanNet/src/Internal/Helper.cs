@@ -286,7 +286,7 @@ namespace Cysavan.Net.Internal
                         }
                     }
                     else
-                        before = Rectangle.Empty;
+                        return Rectangle.Empty;
                 }
                 // Buttons start 4 pixels past the indent, each one's width plus 9 apart; e.g.
                 // widths 80 and 60 put the third button at indent + 4 + 89 + 69.
