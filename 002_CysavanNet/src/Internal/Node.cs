@@ -1544,7 +1544,7 @@ namespace Cysavan.Net.Internal
                         }
                         if (grid != null)
                         {
-                            grid.impl.InternalRemoveSelection(node);
+                            grid.impl.InternalRemoveSelection(item);
                             grid.impl.FireRowRemoved(item.Row);
                         }
                     }
