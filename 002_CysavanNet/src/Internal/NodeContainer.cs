@@ -102,8 +102,8 @@ namespace Cysavan.Net.Internal
         {
             get
             {
-                // Exchanging the field with itself yields an atomic read of the current version.
-                return Interlocked.Exchange(ref _version, _version);
+                // A compare-exchange that never writes yields an atomic read of the current version.
+                return Interlocked.CompareExchange(ref _version, 0, 0);
             }
         }
         
