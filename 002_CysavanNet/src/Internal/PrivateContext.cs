@@ -89,9 +89,9 @@ namespace Cysavan.Net.Internal
 			// Even and odd row appearances carry a callback that repaints the grid when a
 			// preference changes; grid is still null while this constructor runs.
 			cellEvenAppearance = new VirtualAppearance(-1, new PropertyAppearance(), Preferences.Grid.EvenRowsAppearance, delegate
-																																{ grid.Invalidate(); });
+																																{ if (grid != null) grid.Invalidate(); });
 			cellOddAppearance = new VirtualAppearance(-1, new PropertyAppearance(), Preferences.Grid.OddRowsAppearance, delegate
-																																{ grid.Invalidate(); });
+																																{ if (grid != null) grid.Invalidate(); });
 		}
 
 		public PrivateContext(Grid grid, HeaderCollection headerCollection, IDispatcher dispatcher)
