@@ -75,10 +75,9 @@ namespace Cysavan.Net.Internal
 		{
 			get
 			{
-				// Any set bit switches all getters to the local values, not just the property
-				// whose setter was called. Only with no bits set are values read live from the
-				// base appearance.
-				return (_flag & State.All) != 0 
+				// Only a property whose setter was called reads its local value. Other
+				// properties are read live from the base appearance.
+				return (_flag & State.ForeColor) != 0 
 					? base.ForeColor : _baseAppearance.ForeColor;
 			}
 			set
@@ -106,7 +105,7 @@ namespace Cysavan.Net.Internal
 		{
 			get
 			{
-				return (_flag & State.All) != 0 
+				return (_flag & State.BackColor) != 0 
 					? base.BackColor : _baseAppearance.BackColor;
 			}
 			set
@@ -132,7 +131,7 @@ namespace Cysavan.Net.Internal
 		{
 			get
 			{
-				return (_flag & State.All) != 0
+				return (_flag & State.GradientEnabled) != 0
 					? base.GradientEnabled : _baseAppearance.GradientEnabled;
 			}
 			set
@@ -158,7 +157,7 @@ namespace Cysavan.Net.Internal
 		{
 			get
 			{
-				return (_flag & State.All) != 0
+				return (_flag & State.GradientDirection) != 0
 					? base.GradientDirection : _baseAppearance.GradientDirection;
 			}
 			set
@@ -184,7 +183,7 @@ namespace Cysavan.Net.Internal
 		{
 			get
 			{
-				return (_flag & State.All) != 0
+				return (_flag & State.GradientEndBackColor) != 0
 					? base.GradientEndBackColor : _baseAppearance.GradientEndBackColor;
 			}
 			set
