@@ -11,7 +11,7 @@ namespace Cysavan.Net.Internal
         private readonly string _id;
         /// <summary>
         /// Set only by the integer constructor. It takes no part in equality, and that constructor
-        /// leaves the string identifier null.
+        /// also sets the string identifier from it.
         /// </summary>
         private readonly int? _indexId;
         private readonly int _index;
@@ -44,6 +44,7 @@ namespace Cysavan.Net.Internal
         public SortInfo(int indexId, int index, SortDirection sortDirection)
         {
             _indexId = indexId;
+            _id = indexId.ToString(System.Globalization.CultureInfo.InvariantCulture);
             _index = index;
             _sortDirection = sortDirection;
         }
