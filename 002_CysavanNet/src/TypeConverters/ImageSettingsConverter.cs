@@ -71,9 +71,11 @@ namespace Cysavan.Net.TypeConverters
 			if(value is string)
 			{
 				string str = (string)value;
-				// Exactly three ';' parts are required, otherwise the base converter handles the
-				// value. Each part must contain '='. If a part has no '=', indexing [1] throws.
+				// The last two ';' parts are Alignment and Stretch, the rest is Padding. Fewer than three
+				// parts are handled by the base converter. Each part must contain '='. If a part has no '=', indexing [1] throws.
 				string[] parts = str.Trim().Split(new char[]{';'});
+				if(parts.Length > 3)
+					parts = new string[]{ string.Join(";", parts, 0, parts.Length - 2), parts[parts.Length - 2], parts[parts.Length - 1] };
 				if(parts.Length == 3)
 				{
 					ImageSettings settings = new ImageSettings();
