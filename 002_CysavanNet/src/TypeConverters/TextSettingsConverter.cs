@@ -57,9 +57,15 @@ namespace Cysavan.Net.TypeConverters
 			if (value is string)
 			{
 				string str = (string)value;
-				// Exactly five ';' parts are required; any other count falls through to the base
-				// converter, which throws for a string.
+				// Five ';' parts are required; extra leading parts belong to the padding value and
+				// are joined back into it. Fewer parts fall through to the base converter, which
+				// throws for a string.
 				string[] parts = str.Trim().Split(';');
+				if (parts.Length > 5)
+				{
+					int n = parts.Length - 4;
+					parts = new string[] { string.Join(";", parts, 0, n), parts[n], parts[n + 1], parts[n + 2], parts[n + 3] };
+				}
 				if (parts.Length == 5)
 				{
 					// Each part is split on '=' and item [1] is taken; a part without '=' throws
