@@ -41,6 +41,7 @@ namespace Cysavan.Net.Ui
         /// </summary>
         internal Cell(Column column, Rectangle bounds)
         {
+            _column = column;
             _virtualBounds = bounds;
             _visibleBounds = bounds;
             _layoutVersion = 0;
