@@ -67,16 +67,14 @@ namespace Cysavan.Net.Ui
 					if (value.CaptionImage != null && value.CaptionImage.Length > 0)
 					{
 						// Image.FromStream expects its stream to stay open for the life of the
-						// image. Here the stream is disposed right after the call.
-						using (var ms = new MemoryStream(value.CaptionImage))
-							CaptionImage = Image.FromStream(ms);
+						// image. Here the stream is left open and kept alive by the image.
+						CaptionImage = Image.FromStream(new MemoryStream(value.CaptionImage));
 					}
 					else
 						CaptionImage = null;
 					if (value.CellImage != null && value.CellImage.Length > 0)
 					{
-						using (var ms = new MemoryStream(value.CellImage))
-							CellImage = Image.FromStream(ms);
+						CellImage = Image.FromStream(new MemoryStream(value.CellImage));
 					}
 					else
 						CellImage = null;
@@ -1018,7 +1016,7 @@ namespace Cysavan.Net.Ui
 						_columnAppearance.CaptionTextAlignment = ContentAlignment.TopCenter;
 					// A summary changes the header height, so the grid is told before the header
 					// and rows are repainted.
-					if (Header != null) Header.Grid.impl.FireHeaderHeightChanged( Header );
+					if (Header != null && Header.Grid != null) Header.Grid.impl.FireHeaderHeightChanged( Header );
 					if( Header != null ) Header.Invalidate();
 					if( Header != null ) Header.InvalidateRows();
 				}
@@ -1150,13 +1148,13 @@ namespace Cysavan.Net.Ui
 			public ColumnSerializationState()
 			{ }
 			/// <summary>
-			/// This takes a snapshot of the column's current state. Description is not copied here,
-			/// so it stays null in states built from a live column.
+			/// This takes a snapshot of the column's current state, including its description.
 			/// </summary>
 			internal ColumnSerializationState( Column column )
 			{
 				_id = column.Id;
 				_name = column.Name;
+				_description = column.Description;
 				_index = column.Index;
 				_visibleIndex = column.VisibleIndex;
 				_groupIndex = column.GroupIndex;
@@ -1177,9 +1175,9 @@ namespace Cysavan.Net.Ui
 				_cellTextSettings = !Equals( column.Appearance.CellTextSettings, _defaultTextSettings ) ? _textSettingsConverter.ConvertToInvariantString( column.Appearance.CellTextSettings ) : null;
 				_cellTextAlignment = column.Appearance.ShouldSerializeCellTextAlignment() && null != column.Appearance.CellTextAlignment && (ContentAlignment)0 != column.Appearance.CellTextAlignment ? _contentAlignmentConverter.ConvertToInvariantString( column.Appearance.CellTextAlignment ) : null;
 				// The image is saved in its own RawFormat, so the bytes keep the original encoding
-				// rather than being converted.
-				if( column.CaptionImage != null ) using( var ms = new MemoryStream() ) { column.CaptionImage.Save(ms, column.CaptionImage.RawFormat); _captionImage = ms.ToArray(); }
-				if( column.CellImage != null ) using( var ms = new MemoryStream() ) { column.CellImage.Save(ms, column.CellImage.RawFormat); _cellImage = ms.ToArray(); }
+				// rather than being converted. An in-memory bitmap has no encoder and is saved as PNG.
+				if( column.CaptionImage != null ) using( var ms = new MemoryStream() ) { column.CaptionImage.Save(ms, System.Drawing.Imaging.ImageFormat.MemoryBmp.Equals(column.CaptionImage.RawFormat) ? System.Drawing.Imaging.ImageFormat.Png : column.CaptionImage.RawFormat); _captionImage = ms.ToArray(); }
+				if( column.CellImage != null ) using( var ms = new MemoryStream() ) { column.CellImage.Save(ms, System.Drawing.Imaging.ImageFormat.MemoryBmp.Equals(column.CellImage.RawFormat) ? System.Drawing.Imaging.ImageFormat.Png : column.CellImage.RawFormat); _cellImage = ms.ToArray(); }
 				_editor = FormatValue( column.Editor );
 				_format = FormatValue( column.Format );
 				_filter = FormatValue( column.Filter );
@@ -1347,8 +1345,9 @@ namespace Cysavan.Net.Ui
 				// elements, because each element is read in sequence.
 				Int32 flag = ParseToInt(reader["flag"], 0);
 				// This moves the reader off the column element's attributes onto its first child,
-				// or onto the end tag when there is none.
-				if (reader.Read())
+				// or onto the end tag when there is none. An empty element is simply passed.
+				Boolean isEmpty = reader.IsEmptyElement;
+				if (reader.Read() && !isEmpty)
 				{
 					if (flag != 0)
 					{

@@ -1707,6 +1707,11 @@ namespace Cysavan.Net.Ui
 				{
 					reader.ReadEndElement();
 				}
+				// The header's own end tag follows the columns end tag.
+				if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "header")
+				{
+					reader.ReadEndElement();
+				}
 			}
 
 			/// <summary>
