@@ -1313,7 +1313,7 @@ namespace Cysavan.Net.Ui
 				TypeConverter ac = new AppearanceConverter();
 				_level = header.Level;
 				_fixedColumns = header.FixedColumns.Count;
-				_columnPanelHeight = header.ColumnPanelHeight;
+				_columnPanelHeight = header.impl.ColumnPanelHeight;
 				_groupPanelHeight = header.GroupPanelHeight;
 				_groupingEnabled = header.GroupingEnabled;
 				_visible = header.Visible;
