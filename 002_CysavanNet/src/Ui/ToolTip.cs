@@ -1028,11 +1028,11 @@ namespace Cysavan.Net.Ui
          {
             get
             {
-               return balloonPanel.Font;
+               return balloonPanel.TitleFont;
             }
             set
             {
-               balloonPanel.Font = value;
+               balloonPanel.TitleFont = value;
                balloonPanel.UpdateTitle();
             }
          }
@@ -1363,6 +1363,7 @@ namespace Cysavan.Net.Ui
             {               
                isBalloon = false;
                UpdatePath();
+               UnhookMouseFromParent();
                initialDelayTimer.Dispose();               
                autoPopTimer.Dispose();
                reshowDelayTimer.Dispose();
@@ -1894,28 +1895,28 @@ namespace Cysavan.Net.Ui
                        break;                  
                }
                
-               Size maxSize =  SystemInformation.VirtualScreen.Size;
+               Rectangle maxSize =  SystemInformation.VirtualScreen;
                
                // Clamping to the left/top runs first, so a tip larger than the screen ends aligned
                // to the right/bottom edge instead.
-               if (initialLocation.Y < 0)
+               if (initialLocation.Y < maxSize.Top)
                {
-                   initialLocation.Y = 0;
+                   initialLocation.Y = maxSize.Top;
                }
 
-               if (initialLocation.X < 0)
+               if (initialLocation.X < maxSize.Left)
                {
-                   initialLocation.X = 0;
+                   initialLocation.X = maxSize.Left;
                }
 
-               if (initialLocation.Y + tooltipSize.Height > maxSize.Height)
+               if (initialLocation.Y + tooltipSize.Height > maxSize.Bottom)
                {
-                   initialLocation.Y = maxSize.Height - tooltipSize.Height;
+                   initialLocation.Y = maxSize.Bottom - tooltipSize.Height;
                }
 
-               if (initialLocation.X + tooltipSize.Width > maxSize.Width)
+               if (initialLocation.X + tooltipSize.Width > maxSize.Right)
                {
-                   initialLocation.X = maxSize.Width - tooltipSize.Width;
+                   initialLocation.X = maxSize.Right - tooltipSize.Width;
                }
 
                initialLocation = _parent.PointToClient(initialLocation);
@@ -2821,6 +2822,11 @@ namespace Cysavan.Net.Ui
          {
             tooltipControl.Popup -= OnInternalPopup;
             tooltipControl.HideTip -= OnCanHideTooltip;
+            foreach (var info in new List<TooltipInfo>(tooltips.Values))
+            {
+               info.Remove();
+            }
+            tooltipControl.Dispose();
          }
          if (disposing && components != null)
          {
