@@ -13,10 +13,13 @@ namespace Cysavan.Net.Design
 
     private Ui.Header.ColumnCollection columnCollection;
 
+    private readonly List<string> issuedIds = new List<string>();
+
     public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
     {
       // Kept only while this edit runs, so CreateInstance can pick unused names. It is reset after
       // the dialog closes.
+      issuedIds.Clear();
       columnCollection = value is Ui.Header.ColumnCollection ? (Ui.Header.ColumnCollection) value : null;
       object retval= base.EditValue(context, provider, value);
       // Context can be null when the editor runs without a descriptor context.
@@ -46,7 +49,7 @@ namespace Cysavan.Net.Design
         // Gives up after 1000 tries and uses the last candidate without checking it again.
         for (int i = 0; i < 1000; i++)
         {
-          bool exists = false;
+          bool exists = issuedIds.Contains(id);
           foreach (Ui.Column column in columnCollection)
           {
             if (Equals(id, column.Id))
@@ -67,6 +70,7 @@ namespace Cysavan.Net.Design
         }
       }
 
+      issuedIds.Add(id);
       return new Ui.Column(id);
     }
 
