@@ -146,8 +146,8 @@ namespace Cysavan.Net.Design
 						try
 						{
 							// FileMode.Create truncates an existing file, so no bytes from an
-							// older layout remain. Errors are swallowed, so a failed save shows no
-							// message.
+							// older layout remain. Errors are reported to the user in a message
+							// box.
 							using (var stream = new FileStream(saveFileDialog.FileName, FileMode.Create))
 							{
 								var xmlSerializer = XmlSerializerPool.GetXmlSerializer(typeof(Grid.GridSerializationState));
@@ -155,8 +155,9 @@ namespace Cysavan.Net.Design
 								stream.Flush();
 							}
 						}
-						catch
+						catch (Exception ex)
 						{
+							MessageBox.Show(ex.Message, "Save .Net Grid layout", MessageBoxButtons.OK, MessageBoxIcon.Error);
 						}
 					}
 				}
