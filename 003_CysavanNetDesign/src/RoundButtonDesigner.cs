@@ -54,6 +54,7 @@ namespace Cysavan.Net.Design
 					this.timer = null;
 				}
 			}
+			base.Dispose(disposing);
 		}
 
 		/// <summary>
