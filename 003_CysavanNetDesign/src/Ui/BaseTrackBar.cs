@@ -94,7 +94,8 @@ namespace Cysavan.Net.Design.Ui {
                 Rectangle bar = BarRectangle;
                 // The pointer offset is proportional to the position in the range. For example,
                 // range 0..1, value 0.5 and bar width 92 give 46.
-                var pointerOffset = (int) ((_value - _minValue)/(_maxValue - _minValue)*bar.Width);
+                double range = _maxValue - _minValue;
+                var pointerOffset = range > 0 ? (int) ((_value - _minValue)/range*bar.Width) : 0;
                 var pointer = new Rectangle(
                     bar.X - _pointerSize.Width/2 + pointerOffset,
                     bar.Bottom,
