@@ -99,9 +99,9 @@ namespace Cysavan.Net.Design.Ui
 
 		private void UpdateColors()
 		{
-			tbH.Text = String.Format("{0:0}", hueBar.Value);
+			tbH.Text = String.Format("{0:0}", (360 - hueBar.Value) % 360);
 			tbS.Text = String.Format("{0:0}", 100 * palette.S);
-			tbV.Text = String.Format("{0:0}", 100 * palette.V);
+			tbV.Text = String.Format("{0:0}", 100 * (1 - palette.V));
 
 			tbA.Text = String.Format("{0:0}", this.InternalColor.A);
 			tbR.Text = String.Format("{0:0}", this.InternalColor.R);
@@ -137,7 +137,7 @@ namespace Cysavan.Net.Design.Ui
 		{
 			if (_changing) return;
 			_changing = true;
-			hueBar.Value = tbH.Value;
+			hueBar.Value = (360 - tbH.Value) % 360;
 			this.UpdateColors();
 			_changing = false;
 		}
@@ -155,7 +155,7 @@ namespace Cysavan.Net.Design.Ui
 		{
 			if (_changing) return;
 			_changing = true;
-			palette.V = tbV.Value / 100D;
+			palette.V = 1 - tbV.Value / 100D;
 			UpdateColors();
 			_changing = false;
 		}
