@@ -32,7 +32,7 @@ namespace Cysavan.Net.Design.Ui
     {
       // The background is painted before the index check, so an index of -1 (no item) still clears
       // the box.
-      using (Brush brush = new SolidBrush(this.BackColor))
+      using (Brush brush = new SolidBrush(e.BackColor))
       {
         e.Graphics.FillRectangle(brush, e.Bounds);
       }
