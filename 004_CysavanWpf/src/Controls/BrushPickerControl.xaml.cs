@@ -181,7 +181,7 @@ namespace Cysavan.Wpf.Controls
             {
                 // With no gradient yet, seeds one whose only stop is the current solid colour at
                 // offset 0, so switching from Solid keeps the colour the user had.
-                if (!_tabGradientInitialized && InternalLinearGradientBrush == null)
+                if (!_tabGradientInitialized && (InternalLinearGradientBrush == null || InternalLinearGradientBrush.GradientStops.Count == 0))
                 {
                     var linearGradient = new LinearGradientBrush();
                     linearGradient.GradientStops.Add(new GradientStop(SolidColorPicker.SelectedColor, 0));
@@ -191,7 +191,7 @@ namespace Cysavan.Wpf.Controls
             }
             else if (Equals(TabControl.SelectedItem, TabRadial))
             {
-                if (!_tabRadialInitialized && InternalRadialGradientBrush == null)
+                if (!_tabRadialInitialized && (InternalRadialGradientBrush == null || InternalRadialGradientBrush.GradientStops.Count == 0))
                 {
                     var radialGradient = new RadialGradientBrush();
                     radialGradient.GradientStops.Add(new GradientStop(SolidColorPicker.SelectedColor, 0));
