@@ -269,6 +269,8 @@ namespace Cysavan.Wpf.Controls
 
 			if (_captured == true)
 			{
+				_td = DateTime.MinValue;
+				UpdateMarkerPosition(new Point(_markerTransform.X, _markerTransform.Y));
 				ReleaseMouseCapture();
 				_captured = false;
 			}
