@@ -102,15 +102,21 @@ namespace Cysavan.Wpf.Controls
 
             set
             {
-                // The replaced column is detached from the header and the new one attached. The id
-                // dictionary and the visible, grouped and sorted lists are left as they were.
+                // The replaced column is removed and the new one added, then moved to the same
+                // position, so the id dictionary and the visible, grouped and sorted lists follow.
                 var oldValue = _impl.AllColumns[index];
 
                 if ((object)oldValue != (object)value)
                 {
-                    _impl.AllColumns[index].Internal.Header = null;
-                    _impl.AllColumns[index] = value;
-                    _impl.AllColumns[index].Internal.Header = _impl.Header;
+                    _impl.Remove(oldValue);
+                    _impl.Add(value, -1);
+                    _impl.AllColumns.RemoveAt(_impl.AllColumns.Count - 1);
+                    _impl.AllColumns.Insert(index, value);
+                    for (var i = 0; i < _impl.AllColumns.Count; i++)
+                    {
+                        _impl.AllColumns[i].Internal.Index = i;
+                    }
+                    _impl.RebuildSort();
                 }
             }
         }
@@ -172,14 +178,7 @@ namespace Cysavan.Wpf.Controls
 
             set
             {
-                var oldValue = ((IList) _impl.AllColumns)[index];
-
-                if (oldValue != value)
-                {
-                    _impl.AllColumns[index].Internal.Header = null;
-                    ((IList) _impl.AllColumns)[index] = value;
-                    _impl.AllColumns[index].Internal.Header = _impl.Header;
-                }
+                this[index] = (Column) value;
             }
         }
 
@@ -296,7 +295,7 @@ namespace Cysavan.Wpf.Controls
             }
 
             /// <summary>
-            /// Grouped and sorted lists and the focused column are not reset here, and _version is
+            /// Grouped and sorted lists and the focused column are reset as well, but _version is
             /// not bumped.
             /// </summary>
             public void Clear()
@@ -306,6 +305,10 @@ namespace Cysavan.Wpf.Controls
                 _allColumns.Clear();
                 _dicoColumns.Clear();
                 _visibleColumns.Clear();
+                _groupedColumns.Clear();
+                _sortedColumns.Clear();
+                SetFocusedColumn(null);
+                RebuildSort();
 
                 foreach (var column in tempColumns)
                 {
@@ -345,6 +348,11 @@ namespace Cysavan.Wpf.Controls
 
                 _visibleColumns.Remove(column);
 
+                if (Equals(column, _focusedColumn))
+                {
+                    SetFocusedColumn(null);
+                }
+
                 // The visible, group and sort positions are renumbered densely after the removal,
                 // so they never have gaps.
                 for (var index = 0; index < _visibleColumns.Count; index++)
@@ -365,6 +373,8 @@ namespace Cysavan.Wpf.Controls
                 {
                     _sortedColumns[index].Internal.UpdateSortLevel(index, _sortedColumns[index].Internal.SortDirection);
                 }
+
+                RebuildSort();
 
                 if (sortChanged)
                 {
