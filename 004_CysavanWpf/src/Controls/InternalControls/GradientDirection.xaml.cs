@@ -249,8 +249,8 @@ namespace Cysavan.Wpf.Controls.InternalControls
             state = !posx && !posy && !posx2 && posy2 || posx && !posy && posx2 && posy2 ? State.BC : state;
             state = posx && !posy && !posx2 && posy2 ? State.BL : state;
 
-            state = !posx && !posy && posx2 && !posy2 || !posx && posy && posx2 && posy2 ? State.ML : state;
-            state = posx && !posy && !posx2 && !posy2 || posx && posy && !posx2 && posy2 ? State.MR : state;
+            state = !posx && !posy && posx2 && !posy2 || !posx && posy && posx2 && posy2 ? State.MR : state;
+            state = posx && !posy && !posx2 && !posy2 || posx && posy && !posx2 && posy2 ? State.ML : state;
 
             state = !posx && posy && posx2 && !posy2 ? State.TR : state;
             state = !posx && posy && !posx2 && !posy2 || posx && posy && posx2 && !posy2 ? State.TC : state;
