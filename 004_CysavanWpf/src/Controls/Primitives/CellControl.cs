@@ -104,6 +104,7 @@ namespace Cysavan.Wpf.Controls.Primitives
 			if (_rowControl != null)
 			{
 				_contentControl.ClearValue (ContentPresenter.ContentProperty);
+				_visualChildren.Remove (_contentControl);
 			}
 
 			_rowControl = newparent;
@@ -124,6 +125,11 @@ namespace Cysavan.Wpf.Controls.Primitives
 		/// </summary>
 		internal void UpdateDataContext ()
 		{
+			if (_rowControl == null)
+			{
+				return;
+			}
+
 			var oldCell = (Cell) _contentControl.Content;
 
 			var drv = oldCell;
