@@ -64,12 +64,16 @@ namespace Cysavan.Wpf.Controls.Primitives
 		{
 			using (var m = new MeasureLayoutChecher.ArrangeOverride())
 			{
-				// Only a BasePrimitiveControl child is arranged; any other child is left
-				// unarranged.
+				// A BasePrimitiveControl child is arranged here; any other child is
+				// arranged by the base decorator.
 				BasePrimitiveControl child = this.Child as BasePrimitiveControl;
 				if (child != null)
 				{
 					child.Arrange(new System.Windows.Rect(0, 0, finalSize.Width, finalSize.Height));
+				}
+				else
+				{
+					return base.ArrangeOverride(finalSize);
 				}
 				return finalSize;
 			}
