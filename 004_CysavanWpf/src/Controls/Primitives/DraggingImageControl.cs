@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
@@ -15,11 +16,27 @@ namespace Cysavan.Wpf.Controls.Primitives
 		{
 			DefaultStyleKeyProperty.OverrideMetadata(typeof(DraggingImageControl), new FrameworkPropertyMetadata(typeof(DraggingImageControl)));
 		}
-		private readonly BitmapSource _arrowLeft = Imaging.CreateBitmapSourceFromHBitmap(CommonResources.arrow_left.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-		private readonly BitmapSource _arrowRight = Imaging.CreateBitmapSourceFromHBitmap(CommonResources.arrow_right.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-		private readonly BitmapSource _arrowUp = Imaging.CreateBitmapSourceFromHBitmap(CommonResources.arrow_up.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-		private readonly BitmapSource _arrowDown = Imaging.CreateBitmapSourceFromHBitmap(CommonResources.arrow_down.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-		private readonly BitmapSource _imageDelete = Imaging.CreateBitmapSourceFromHBitmap(CommonResources.icon_delete.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+		private readonly BitmapSource _arrowLeft = CreateBitmapSource(CommonResources.arrow_left);
+		private readonly BitmapSource _arrowRight = CreateBitmapSource(CommonResources.arrow_right);
+		private readonly BitmapSource _arrowUp = CreateBitmapSource(CommonResources.arrow_up);
+		private readonly BitmapSource _arrowDown = CreateBitmapSource(CommonResources.arrow_down);
+		private readonly BitmapSource _imageDelete = CreateBitmapSource(CommonResources.icon_delete);
+
+		[DllImport("gdi32.dll")]
+		private static extern bool DeleteObject(IntPtr hObject);
+
+		private static BitmapSource CreateBitmapSource(System.Drawing.Bitmap bitmap)
+		{
+			IntPtr hBitmap = bitmap.GetHbitmap();
+			try
+			{
+				return Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+			}
+			finally
+			{
+				DeleteObject(hBitmap);
+			}
+		}
 
 		public DraggingImageControl()
 		{
