@@ -633,8 +633,8 @@ namespace Cysavan.Wpf.Controls.Primitives
 		protected override System.Windows.Size MeasureOverride(System.Windows.Size constraint)
 		{
 			System.Windows.Size desiredSize = new System.Windows.Size();
-			// Only the header and scrollable content are measured here; the footer's last
-			// DesiredSize is used as it stands.
+			// The header, the footer and the scrollable content are measured here; the content
+			// gets the height left after the header and footer.
 			using (var m = new MeasureLayoutChecher.MeasureOverride())
 			{
 				double ch = 0;
@@ -653,7 +653,8 @@ namespace Cysavan.Wpf.Controls.Primitives
 
                 if (!m.IsArranging)
                 {
-                    this._scrollableContentControl.Measure(new System.Windows.Size(desiredSize.Width, System.Math.Max(0, constraint.Height - ch)));
+                    this._footerControl.Measure(new System.Windows.Size(System.Math.Max(0, constraint.Width), System.Math.Max(0, constraint.Height - ch)));
+                    this._scrollableContentControl.Measure(new System.Windows.Size(desiredSize.Width, System.Math.Max(0, constraint.Height - ch - this._footerControl.DesiredSize.Height)));
                 }
 
                 if (this._designCover != null)
@@ -701,7 +702,10 @@ namespace Cysavan.Wpf.Controls.Primitives
                 rowSelectWidth = 0;
 				ch = h != null && h.Height > 0 && h.Visible ? h.Height : 0;
                 this._headerControl.Arrange(new System.Windows.Rect(rowSelectWidth, 0, System.Math.Max(0, arrangeBounds.Width - rowSelectWidth), ch));
-                this._scrollableContentControl.ArrangeInternal(new System.Windows.Rect(0, ch, arrangeBounds.Width, System.Math.Max(0, arrangeBounds.Height - ch))); 
+                double fh = this._footerControl.DesiredSize.Height;
+                double contentHeight = System.Math.Max(0, arrangeBounds.Height - ch - fh);
+                this._scrollableContentControl.ArrangeInternal(new System.Windows.Rect(0, ch, arrangeBounds.Width, contentHeight)); 
+                this._footerControl.Arrange(new System.Windows.Rect(0, ch + contentHeight, arrangeBounds.Width, fh));
 
 				
                 // Once arranged, InvalidateRows refreshes rows at once instead of deferring to the
