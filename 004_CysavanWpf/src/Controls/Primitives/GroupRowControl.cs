@@ -81,15 +81,19 @@ namespace Cysavan.Wpf.Controls.Primitives
 					InvalidateProperty(ForegroundProperty);
 					InvalidateProperty(BackgroundProperty);
 
-					// Children are added on every change to a non-null grid and never removed
-					// here, so the collection depends on the row being attached to a grid only
-					// once.
+					// Children are cleared and added again on every change to a non-null grid,
+					// so a row can be attached to a grid more than once.
+					_visualChildren.Clear();
 					_visualChildren.Add(_rowSelector);
 					_visualChildren.Add(_rowExpander);
 					_visualChildren.Add(_contentControl);
 					
 					_contentControl.ContentTemplate = _grid.TemplateGroupRow;
 				}
+			}
+			else
+			{
+				base.OnVisualParentChanged(oldParent);
 			}
 		}
 
@@ -243,6 +247,8 @@ namespace Cysavan.Wpf.Controls.Primitives
 					_visibleIndex = _node != null ? _node.RowIndex : -1;
                     
 					InvalidateMeasure();
+					InvalidateProperty(ForegroundProperty);
+					InvalidateProperty(BackgroundProperty);
 
 					if (_node != null)
 					{
