@@ -218,13 +218,13 @@ namespace Cysavan.Wpf.Controls.Primitives
             this.InvalidateMeasure();
 
             // Maps a row index range onto the rows now on screen. If the first visible index is 10
-            // and 5 data rows are pooled, the visible range is 10 to 14. A request for first 12,
+            // and 5 rows are visible, the visible range is 10 to 14. A request for first 12,
             // count 10 then invalidates 12 to 14.
             int visibleRowStartIndex = _visibleRows.Count > 0 ? _visibleRows[0].VisibleIndex : -1;
 
             if (visibleRowStartIndex >= 0)
             {
-                int visibleRowEndIndex = visibleRowStartIndex + _rowPoolHash.Count;
+                int visibleRowEndIndex = visibleRowStartIndex + _visibleRows.Count;
                 int start = Math.Max(visibleRowStartIndex, first);
                 int end = Math.Min(visibleRowEndIndex - 1, first + count - 1);
 
@@ -236,8 +236,7 @@ namespace Cysavan.Wpf.Controls.Primitives
 
                 for (int i = start; i <= end; i ++)
                 {
-                    // The pool count can exceed the number of visible rows, so the position is
-                    // bounds-checked.
+                    // The position is bounds-checked.
                     BaseRowControl control = (i - visibleRowStartIndex < _visibleRows.Count) ?
                         _visibleRows[i - visibleRowStartIndex]
                         : null;
