@@ -169,7 +169,17 @@ namespace Cysavan.Wpf.Data
 			public bool MoveNext()
 			{
 				_current = null;
-				return _enumerator.MoveNext();
+				// Entries whose string key was not present at construction have no position and are skipped.
+				while (_enumerator.MoveNext())
+				{
+					var key = ((DictionaryEntry)_enumerator.Current).Key as string;
+					if (key == null || (_dataAccessor._keyindexmap != null && _dataAccessor._keyindexmap.ContainsKey(key)))
+					{
+						return true;
+					}
+				}
+
+				return false;
 			}
 
 			public void Reset()
