@@ -198,9 +198,9 @@ namespace Cysavan.Wpf.Filters
                             var comparable = value as IComparable;
                             if (_cachedPattern != null)
                             {
-                                // A value whose runtime type differs from the cached type cannot
-                                // be compared with the pattern, so that row is hidden.
-                                if (comparable != null && comparable.GetType() == _cachedType)
+                                // A value whose runtime type differs from the converted pattern's
+                                // type cannot be compared with the pattern, so that row is hidden.
+                                if (comparable != null && comparable.GetType() == _cachedPattern.GetType())
                                 {
                                     var compareResult = comparable.CompareTo(_cachedPattern);
                                     switch(_condition)
