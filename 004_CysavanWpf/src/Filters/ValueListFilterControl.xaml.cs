@@ -125,8 +125,8 @@ namespace Cysavan.Wpf.Filters
                 {
                     Row incapsulated = row;
                     bool isGroup = false;
-                    // Follows first children down to the first non-group row. Its siblings are
-                    // then read in place of the group row.
+                    // Follows first children down to the first non-group row. All non-group rows
+                    // under the group row are then read in place of it.
                     while (incapsulated != null && incapsulated.IsGroup)
                     {
                         isGroup = true;
@@ -136,7 +136,7 @@ namespace Cysavan.Wpf.Filters
                     {
                         if (isGroup)
                         {
-                            foreach (Row enumerateRow in incapsulated.Parent.Children)
+                            foreach (Row enumerateRow in GetLeaves(row))
                             {
                                 // Rows hidden by the grid's current filter are skipped, so the
                                 // list offers only visible values.
@@ -216,6 +216,24 @@ namespace Cysavan.Wpf.Filters
                 }
 
                 control._suspendUpdates = false;
+            }
+        }
+
+        private static IEnumerable<Row> GetLeaves(Row group)
+        {
+            foreach (Row child in group.Children)
+            {
+                if (child.IsGroup)
+                {
+                    foreach (Row leaf in GetLeaves(child))
+                    {
+                        yield return leaf;
+                    }
+                }
+                else
+                {
+                    yield return child;
+                }
             }
         }
 
