@@ -30,7 +30,7 @@ namespace Cysavan.Wpf.Internal
 
 					// The custom sort receives the default result and may override it before
 					// direction is applied.
-					if (_customSort != null)
+					if (_customSort != null && i < sort.Count)
 					{
 						compareResult = _customSort.Compare(
 							x.Row, 

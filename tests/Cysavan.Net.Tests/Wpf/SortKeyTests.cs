@@ -36,12 +36,14 @@ namespace Cysavan.Net.Tests.Wpf
 			return node;
 		}
 
-		private static int Compare(object x, object y, params SortDirection[] directions)
+		private static int Compare(object x, object y, params SortDirection[] directions) => Compare(null, x, y, directions);
+
+		private static int Compare(ICustomSort customSort, object x, object y, SortDirection[] directions)
 		{
 			var sort = (IList)Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(SortInfoType));
 			for (var i = 0; i < directions.Length; i++)
 				sort.Add(Activator.CreateInstance(SortInfoType, "Id" + i, i, directions[i]));
-			var comparer = Activator.CreateInstance(ComparerType, new object[] { null });
+			var comparer = Activator.CreateInstance(ComparerType, new object[] { customSort });
 			return (int)ComparerType.GetMethod("Compare").Invoke(comparer, new[] { sort, x, y });
 		}
 
@@ -68,6 +70,21 @@ namespace Cysavan.Net.Tests.Wpf
 			Assert.True(Compare(a, c, SortDirection.Descending, SortDirection.Ascending) < 0);
 			Assert.True(Compare(a, c, SortDirection.Ascending, SortDirection.Ascending) > 0);
 			Assert.Equal(0, Compare(a, Row(1200, "A"), SortDirection.Descending, SortDirection.Ascending));
+		}
+
+		private sealed class DefaultSort : ICustomSort
+		{
+			public int Compare(Row row1, Row row2, string fieldId, object value1, object value2, int defaultResult) => defaultResult;
+		}
+
+		/// <summary>
+		/// A row may still hold values of a level that has left the sort list; with a custom sort
+		/// set, such a level is not compared.
+		/// </summary>
+		[Fact]
+		public void ACustomSortSeesOnlyTheLevelsOfTheSortList()
+		{
+			Assert.Equal(0, Compare(new DefaultSort(), Row(1200, "A"), Row(1200, "B"), new[] { SortDirection.Ascending }));
 		}
 	}
 }
