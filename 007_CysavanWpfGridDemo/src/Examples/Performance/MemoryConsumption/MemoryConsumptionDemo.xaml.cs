@@ -46,7 +46,7 @@ namespace Cysavan.Wpf.Grid.Demo.Examples.Performance.MemoryConsumption
             // Parsing here uses the invariant culture, so "10,000" reads as 10000.
             if (string.IsNullOrEmpty(tbAddRows.Text) == false
                 && int.TryParse(tbAddRows.Text, NumberStyles.Number, CultureInfo.InvariantCulture, out count)
-                && count >= 0)
+                && count > 0)
             {
                 var r = new Random();
                 // Collecting first keeps garbage from earlier work out of the baseline.
