@@ -16,10 +16,10 @@ namespace Cysavan.Wpf.Grid.Demo.Examples.Performance.RealTimeSorting
 		private readonly DispatcherTimer _timer = new DispatcherTimer();
 		private readonly Random _random = new Random();
 		/// <summary>
-		/// This starts at MinValue, so the first tick sees a huge elapsed time and makes one very
-		/// large batch of updates.
+		/// This starts at construction time, so the first tick sees only the time since the timer
+		/// was started.
 		/// </summary>
-		private DateTime _lastTimeStamp = DateTime.MinValue;
+		private DateTime _lastTimeStamp = DateTime.UtcNow;
 
 		internal int UpdatesCount
 		{
