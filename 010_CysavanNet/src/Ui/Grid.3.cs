@@ -177,7 +177,7 @@ namespace Cysavan.Net.Ui {
 									if(col.MergedColumn == null || pt.Y >= (y + col.MergedColumn.Height)) {
 										return HitTestInfo.ColumnFilterIcon;
 									} else if(col.MergedColumn != null) {
-										return HitTestInfo.ColumnFilterIcon;
+										return HitTestInfo.MergedColumn;
 									}
 								}
 
@@ -434,9 +434,9 @@ namespace Cysavan.Net.Ui {
 		/// </summary>
 		protected override void OnDragLeave(EventArgs e) {
 			// Leave is reported even when the cursor moves onto child areas; the indicator is
-			// cleared only when the cursor position hit-tests as Empty.
+			// cleared only when the cursor position hit-tests as Empty or outside the grid.
 			var hitInfo = HitTest(PointToClient(Cursor.Position));
-			if(hitInfo == HitTestInfo.Empty) {
+			if(hitInfo == HitTestInfo.Empty || hitInfo == HitTestInfo.OutsideGrid) {
 				_impl.DisposePositionIndicator();
 				if(Impl.LastTargedGrid != null && Impl.LastTargedGrid != this)
 					Impl.LastTargedGrid._impl.DisposePositionIndicator();
