@@ -379,12 +379,12 @@ namespace Cysavan.Net.Ui
 						}
 						else
 						{
-							// Removes the columns this slice could hold, starting from the parent
+							// Removes the columns this slice could hold, starting from the header
 							// level's indent. One column is always removed, even one wider than
 							// the page. For example, with a 700 margin width, indent 20 and widths
 							// 300, 300, 300: after two columns the width is 620, and 620 + 300 >
 							// 700, so the third column waits for the next page.
-							int width = this.HierarchicalIndent(pair.Key.Level - 1, printRowSelector);
+							int width = this.HierarchicalIndent(pair.Key.Level, printRowSelector);
 							while (pair.Value.Count > 0)
 							{
 								Column column = pair.Value[0];
