@@ -16,13 +16,15 @@ namespace Cysavan.Net.Grid.BasketViewer.BusinessLevel {
 		}
 		public decimal BasketValue {
 			get {
-				if (!_basketValue.HasValue) {
-					_basketValue = 0;
+				var basketValue = _basketValue;
+				if (!basketValue.HasValue) {
+					basketValue = 0;
 					foreach (var instrumentClass in _instrumentClasses) {
-						_basketValue += instrumentClass.MarketValue;
+						basketValue += instrumentClass.MarketValue;
 					}
+					_basketValue = basketValue;
 				}
-				return _basketValue.Value;
+				return basketValue.Value;
 			}
 		}
 
