@@ -125,6 +125,7 @@ namespace Cysavan.Net.Grid.Benchmark.DataUpdating
 		public void StopTest()
 		{
 			this.grid.StopLoadBalancingProcess();
+			this.updateScenarios.Clear();
 
 			this.updatesCount = 0;
 			this.measuring = true;
