@@ -121,18 +121,18 @@ namespace Cysavan.Net.Grid.Benchmark.Filtering
                     DataObject obj = new DataObject();
                     // Random.Next's upper bound is exclusive, and the range is widened by 10% on
                     // each side so that some values fall outside the filter. With 1000..9999 this
-                    // draws 900..10996, so some rows get hidden. Random.Next throws if
-                    // 0.9*minValue ends up greater than 1.1*maxValue.
-                    obj.Value0 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value1 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value2 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value3 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value4 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value5 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value6 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value7 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value8 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
-                    obj.Value9 = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
+                    // draws 900..10996, so some rows get hidden. If 0.9*minValue ends up
+                    // greater than 1.1*maxValue, the two bounds are swapped.
+                    obj.Value0 = NextRandomValue();
+                    obj.Value1 = NextRandomValue();
+                    obj.Value2 = NextRandomValue();
+                    obj.Value3 = NextRandomValue();
+                    obj.Value4 = NextRandomValue();
+                    obj.Value5 = NextRandomValue();
+                    obj.Value6 = NextRandomValue();
+                    obj.Value7 = NextRandomValue();
+                    obj.Value8 = NextRandomValue();
+                    obj.Value9 = NextRandomValue();
                     grid.Rows.Add(obj);
                 }
                 measuring         = false;
@@ -169,7 +169,7 @@ namespace Cysavan.Net.Grid.Benchmark.Filtering
             {
                 // Same widened range as the initial fill, so an update can move a row into or out
                 // of the filter range.
-                int value = random.Next((int) (0.9*minValue), (int) (1.1*maxValue));
+                int value = NextRandomValue();
 
                 if (cbNonGuiThread.Checked) {
                     // The lambda captures this particular cell and value, and the write happens
@@ -290,6 +290,13 @@ namespace Cysavan.Net.Grid.Benchmark.Filtering
                 }
             }
             return filteredOut;
+        }
+
+        private int NextRandomValue()
+        {
+            int low = (int) (0.9*minValue);
+            int high = (int) (1.1*maxValue);
+            return random.Next(Math.Min(low, high), Math.Max(low, high));
         }
 
         protected override void Dispose(bool disposing) {
