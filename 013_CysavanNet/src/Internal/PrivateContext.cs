@@ -176,8 +176,8 @@ namespace Cysavan.Net.Internal
 
 			// Even and odd rows share a -1 key into their own PropertyAppearance, with the grid
 			// preferences behind it; a change repaints the grid.
-			_cellEvenAppearance = new VirtualAppearance(-1L, new PropertyAppearance(), Preferences.Grid.EvenRowsAppearance, () => _grid.Invalidate());
-			_cellOddAppearance = new VirtualAppearance(-1L, new PropertyAppearance(), Preferences.Grid.OddRowsAppearance, () => _grid.Invalidate());
+			_cellEvenAppearance = new VirtualAppearance(-1L, new PropertyAppearance(), Preferences.Grid.EvenRowsAppearance, () => { if (_grid != null) _grid.Invalidate(); });
+			_cellOddAppearance = new VirtualAppearance(-1L, new PropertyAppearance(), Preferences.Grid.OddRowsAppearance, () => { if (_grid != null) _grid.Invalidate(); });
 		}
 
 		/// <summary>
