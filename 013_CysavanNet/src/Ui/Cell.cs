@@ -497,9 +497,8 @@ namespace Cysavan.Net.Ui {
         public override int GetHashCode() {
             unchecked {
                 int hashCode = (_column != null ? _column.impl._key.GetHashCode() : 0);
-                // Reads _row.node without a null check on _row, so it expects the cell to have a
-                // row.
-                hashCode = (hashCode*397) ^ (_row.node != null ? _row.node._key.GetHashCode() : 0);
+                // A cell without a row contributes zero for the row part.
+                hashCode = (hashCode*397) ^ (_row != null && _row.node != null ? _row.node._key.GetHashCode() : 0);
                 return hashCode;
             }
         }
