@@ -74,10 +74,10 @@ namespace Cysavan.Net.Ui
                 if (rtl)
                     hierBounds.X = pageBounds.Right - hierBounds.X - hierBounds.Width;
 
-                // The vertical extent comes from row.Bounds and not from rowBounds. The button
-                // therefore follows the row's own layout position.
-                hierBounds.Y = row.Bounds.Y;
-                hierBounds.Height = row.Bounds.Height;
+                // The vertical extent comes from rowBounds and not from row.Bounds. The button
+                // therefore follows the row's printed position.
+                hierBounds.Y = rowBounds.Y;
+                hierBounds.Height = rowBounds.Height;
 
                 if (hierBounds.Width > 0 && hierBounds.Height > 0)
                 {
