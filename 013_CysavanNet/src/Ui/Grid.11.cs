@@ -177,6 +177,10 @@ namespace Cysavan.Net.Ui
 						OnCurrentChanged(_currencyManager, EventArgs.Empty);
 					}
 				}
+				else
+				{
+					UpdateBindingListAddHandler(null, null);
+				}
 				// Sorting is re-enabled only after all handlers are built, then applied once if a
 				// sort is active.
 				_scrollableContext.SortDisabled = false;
@@ -855,7 +859,11 @@ namespace Cysavan.Net.Ui
 			internal void InternalRemoveSelection(Node node)
 			{
 				_fullSelection.Remove(node);
-				_visibleSelection.Remove(node);
+				if (_visibleSelection.Remove(node))
+				{
+					_sortedSelection = null;
+					_selectionVersion++;
+				}
 			}
 
 			internal void SelectionMove(Node node)
