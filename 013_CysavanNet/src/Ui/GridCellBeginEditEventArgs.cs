@@ -304,6 +304,7 @@ namespace Cysavan.Net.Ui
                         parent.Activated -= deactivate;
                     }
                     _grid._impl.editorService = null;
+                    _grid._impl._editingCell = null;
                 }
                 _grid.Tooltips.HideTooltip();
                 // The tooltip shows the last error text, or is cleared when the pass ended without
