@@ -475,7 +475,7 @@ namespace Cysavan.Net.Ui
                                 // A hidden column is not counted in the visible indices yet, so
                                 // one more position is added before it is shown.
                                 visibleIndex = visibleIndex + (this.draggingColumn.Visible ? 0 : 1);
-                                this.draggingColumn.Visible = true;
+                                this.draggingColumn.Visible = this.draggingColumn.Visible || flag;
                                 if (visibleIndex != this.draggingColumn.VisibleIndex && flag)
                                 {
                                     this.draggingColumn.VisibleIndex = visibleIndex;
