@@ -838,9 +838,8 @@ namespace Cysavan.Net.Ui
                                 }
                             }
                         }
-                        // For earlier rows the scan restarts at the last column. Count + 1 minus 1
-                        // gives the index Count, which row[] must accept.
-                        columnIndex = _column.Header.VisibleColumns.Count + 1;
+                        // For earlier rows the scan restarts at the last column, index Count - 1.
+                        columnIndex = _column.Header.VisibleColumns.Count;
                     }
                 }
                 return prevEditableCell;

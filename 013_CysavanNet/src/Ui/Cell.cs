@@ -513,6 +513,7 @@ namespace Cysavan.Net.Ui {
         /// bounds.
         /// </summary>
         internal Cell(Column column, Rectangle bounds) {
+            _column = column;
             _virtualBounds = bounds;
             _visibleBounds = bounds;
             _layoutVersion = 0;
