@@ -797,10 +797,8 @@ namespace Cysavan.Net.Ui
 
                     if (value.CaptionImage != null && value.CaptionImage.Length > 0)
                     {
-                        using (MemoryStream ms = new MemoryStream(value.CaptionImage))
-                        {
-                            CaptionImage = Image.FromStream(ms);
-                        }
+                        // Image.FromStream needs its stream open for the life of the image.
+                        CaptionImage = Image.FromStream(new MemoryStream(value.CaptionImage));
                     }
                     else
                     {
@@ -808,10 +806,7 @@ namespace Cysavan.Net.Ui
                     }
                     if (value.CellImage != null && value.CellImage.Length > 0)
                     {
-                        using (MemoryStream ms = new MemoryStream(value.CellImage))
-                        {
-                            CellImage = Image.FromStream(ms);
-                        }
+                        CellImage = Image.FromStream(new MemoryStream(value.CellImage));
                     }
                     else
                     {
@@ -1027,7 +1022,8 @@ namespace Cysavan.Net.Ui
                 {
                     using (MemoryStream ms = new MemoryStream())
                     {
-                        column.CaptionImage.Save(ms, column.CaptionImage.RawFormat);
+                        // An in-memory bitmap has no encoder and is saved as PNG.
+                        column.CaptionImage.Save(ms, System.Drawing.Imaging.ImageFormat.MemoryBmp.Equals(column.CaptionImage.RawFormat) ? System.Drawing.Imaging.ImageFormat.Png : column.CaptionImage.RawFormat);
                         _captionImage = ms.ToArray();
                     }
                 }
@@ -1035,7 +1031,7 @@ namespace Cysavan.Net.Ui
                 {
                     using (MemoryStream ms = new MemoryStream())
                     {
-                        column.CellImage.Save(ms, column.CellImage.RawFormat);
+                        column.CellImage.Save(ms, System.Drawing.Imaging.ImageFormat.MemoryBmp.Equals(column.CellImage.RawFormat) ? System.Drawing.Imaging.ImageFormat.Png : column.CellImage.RawFormat);
                         _cellImage = ms.ToArray();
                     }
                 }
