@@ -503,6 +503,11 @@ namespace Cysavan.Net.Ui
 			{
 				tooltipControl.Popup   -= OnInternalPopup;
 				tooltipControl.HideTip -= OnCanHideTooltip;
+				foreach (TooltipInfo info in new List<TooltipInfo>(tooltips.Values))
+				{
+					info.Remove();
+				}
+				tooltipControl.Dispose();
 			}
 
 			if (disposing && components != null)
@@ -753,12 +758,12 @@ namespace Cysavan.Net.Ui
 			{
 				get
 				{
-					return balloonPanel.Font;
+					return balloonPanel.TitleFont;
 				}
 
 				set
 				{
-					balloonPanel.Font = value;
+					balloonPanel.TitleFont = value;
 					balloonPanel.UpdateTitle();
 				}
 			}
@@ -1041,6 +1046,7 @@ namespace Cysavan.Net.Ui
 				{
 					isBalloon				= false;
 					UpdatePath();
+					UnhookMouseFromParent();
 					//
 					//Timers
 					//
@@ -1551,26 +1557,25 @@ namespace Cysavan.Net.Ui
 					}
 
 					Rectangle 		virtualScreen 		= SystemInformation.VirtualScreen;
-					Size			screenSize 			= virtualScreen.Size;
 
-					if (initialLocation.Y < 0)
+					if (initialLocation.Y < virtualScreen.Top)
 					{
-						initialLocation.Y 				= 0;
+						initialLocation.Y 				= virtualScreen.Top;
 					}
 
-					if (initialLocation.X < 0)
+					if (initialLocation.X < virtualScreen.Left)
 					{
-						initialLocation.X 				= 0;
+						initialLocation.X 				= virtualScreen.Left;
 					}
 
-					if (initialLocation.Y + tooltipSize.Height > screenSize.Height)
+					if (initialLocation.Y + tooltipSize.Height > virtualScreen.Bottom)
 					{
-						initialLocation.Y 				= screenSize.Height - tooltipSize.Height;
+						initialLocation.Y 				= virtualScreen.Bottom - tooltipSize.Height;
 					}
 
-					if (initialLocation.X + tooltipSize.Width > screenSize.Width)
+					if (initialLocation.X + tooltipSize.Width > virtualScreen.Right)
 					{
-						initialLocation.X 				= screenSize.Width - tooltipSize.Width;
+						initialLocation.X 				= virtualScreen.Right - tooltipSize.Width;
 					}
 
 					initialLocation 				= _parent.PointToClient(initialLocation);
