@@ -221,7 +221,7 @@ namespace Cysavan.Net.Ui
                                         if (column.MergedColumn == null || pt.Y >= y + column.MergedColumn.Height)
                                             return HitTestInfo.ColumnFilterIcon;
                                         else
-                                            return HitTestInfo.ColumnFilterIcon;
+                                            return HitTestInfo.MergedColumn;
                                     }
                                 }
                                 if (column.MergedColumn != null && pt.Y < y + column.MergedColumn.Height)
