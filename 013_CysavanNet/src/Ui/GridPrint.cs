@@ -162,7 +162,7 @@ namespace Cysavan.Net.Ui
 							continue;
 						}
 
-						int width = HierarchicalIndent(pair.Key.Level - 1, printRowSelector);
+						int width = HierarchicalIndent(pair.Key.Level, printRowSelector);
 						while (pair.Value.Count > 0)
 						{
 							Column column = pair.Value[0];
