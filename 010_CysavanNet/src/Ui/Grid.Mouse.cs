@@ -231,7 +231,7 @@ namespace Cysavan.Net.Ui {
 								// comparison with its VisibleIndex assumed.
 								index += draggingColumn.Visible ? 0 : 1;
 
-								draggingColumn.Visible = true;
+								draggingColumn.Visible = draggingColumn.Visible || canInsertAfter;
 								if (index != draggingColumn.VisibleIndex) {
 									if (canInsertAfter) {
 										draggingColumn.VisibleIndex = index;
