@@ -27,7 +27,7 @@ namespace Cysavan.Net.Internal
 
 		#region -- Свойства --
 
-		public int Version { get { return Interlocked.Exchange(ref version, version); } }
+		public int Version { get { return Interlocked.CompareExchange(ref version, 0, 0); } }
 
 		public int Count { get { return container.Count; } }
 

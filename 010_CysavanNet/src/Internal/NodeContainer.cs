@@ -112,7 +112,7 @@ namespace Cysavan.Net.Internal
         /// <summary>
         /// Returns version of container, version changes when container structure is changed.
         /// </summary>
-        public int Version => Interlocked.Exchange(ref _version, _version);
+        public int Version => Interlocked.CompareExchange(ref _version, 0, 0);
 
         /// <summary>
         /// Returns count of elements in container.

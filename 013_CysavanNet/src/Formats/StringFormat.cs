@@ -16,6 +16,9 @@ namespace Cysavan.Net.Formats
         private string _resultingFormat;
         public StringFormat(StringFormat originalFormat)
         {
+            _format = originalFormat._format;
+            _prefix = originalFormat._prefix;
+            _suffix = originalFormat._suffix;
             _resultingFormat = originalFormat._resultingFormat;
             _formatProvider = originalFormat._formatProvider;
 

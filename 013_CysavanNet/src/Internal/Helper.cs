@@ -316,7 +316,7 @@ namespace Cysavan.Net.Internal
 					}
 					else
 					{
-						panel = Rectangle.Empty;
+						return Rectangle.Empty;
 					}
 				}
 

@@ -1525,7 +1525,7 @@ namespace Cysavan.Net.Internal
 
 						if (grid != null)
 						{
-							grid._impl.InternalRemoveSelection(node);
+							grid._impl.InternalRemoveSelection(child);
 							grid._impl.FireRowRemoved(child.Row);
 						}
 					}

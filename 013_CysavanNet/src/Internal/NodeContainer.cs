@@ -21,7 +21,7 @@ namespace Cysavan.Net.Internal
         {
             get
             {
-                return Interlocked.Exchange(ref _version, _version);
+                return Interlocked.CompareExchange(ref _version, 0, 0);
             }
         }
 
