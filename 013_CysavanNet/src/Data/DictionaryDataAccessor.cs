@@ -205,7 +205,15 @@ namespace Cysavan.Net.Data
 			public bool MoveNext()
 			{
 				current = null;
-				return enumerator.MoveNext();
+				// Entries whose string key was not present at construction have no position and are skipped.
+				while (enumerator.MoveNext())
+				{
+					string key = ((DictionaryEntry)enumerator.Current).Key as string;
+					if (key == null || (dataAccessor.keyindexmap != null && dataAccessor.keyindexmap.ContainsKey(key)))
+						return true;
+				}
+
+				return false;
 			}
 
 			public void Reset()

@@ -17,7 +17,7 @@ internal sealed class RowComparer : ISortComparer {
     if (cx != null && cy != null) {
       for (Int32 i = 0; i < cx.Length && i < cy.Length; i++) {
         var diff = cx[i].CompareTo(cy[i]);
-        if (_customSort != null) {
+        if (_customSort != null && i < sort.Count) {
           diff = _customSort.Compare(x.Row, y.Row, sort[i].Id, cx[i].value, cy[i].value, diff);
         }
         if (diff != 0) {
