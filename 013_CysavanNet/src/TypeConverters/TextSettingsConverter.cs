@@ -61,11 +61,11 @@ namespace Cysavan.Net.TypeConverters
  
                     return new TextSettings()
                     {
-                        Padding = (Padding)pc.ConvertFromString(context, culture, values[0].Trim().Split('=')[1]),
-                        RightToLeft = (bool)bc.ConvertFromString(context, culture, values[1].Trim().Split('=')[1]),
-                        Trimming = (StringTrimming)tc.ConvertFromString(context, culture, values[2].Trim().Split('=')[1]),
-                        VerticalOrientation = (bool)bc.ConvertFromString(context, culture, values[3].Trim().Split('=')[1]),
-                        Wrapping = (bool)bc.ConvertFromString(context, culture, values[4].Trim().Split('=')[1])
+                        Padding = (Padding)pc.ConvertFromString(context, culture, values[0].Trim().Split('=', ':')[1]),
+                        RightToLeft = (bool)bc.ConvertFromString(context, culture, values[1].Trim().Split('=', ':')[1]),
+                        Trimming = (StringTrimming)tc.ConvertFromString(context, culture, values[2].Trim().Split('=', ':')[1]),
+                        VerticalOrientation = (bool)bc.ConvertFromString(context, culture, values[3].Trim().Split('=', ':')[1]),
+                        Wrapping = (bool)bc.ConvertFromString(context, culture, values[4].Trim().Split('=', ':')[1])
                     };
                 }
             }

@@ -34,6 +34,8 @@ namespace Cysavan.Net.Tests.Library
 			header["Price"].Format = new DecimalFormat(1, true, false);
 			var image = new ImageSettings { Padding = new Padding(3), Alignment = ContentAlignment.TopRight, Stretch = ImageStretch.BestFit };
 			header["Price"].Appearance.CellImageSettings = image;
+			var text = new TextSettings { Padding = new Padding(2), Wrapping = true };
+			header["Price"].Appearance.CaptionTextSettings = text;
 
 			var copy = new Header { SerializationState = FromXml<Header.HeaderSerializationState>(ToXml(header.SerializationState)) };
 
@@ -45,6 +47,7 @@ namespace Cysavan.Net.Tests.Library
 			var format = (DecimalFormat)copy["Price"].Format;
 			Assert.Equal((1, true, false), (format.Precision, format.ShortForm, format.ShowZero));
 			Assert.Equal(image, copy["Price"].Appearance.CellImageSettings);
+			Assert.Equal(text, copy["Price"].Appearance.CaptionTextSettings);
 		}
 
 		[Fact]
