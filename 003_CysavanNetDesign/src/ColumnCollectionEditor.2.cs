@@ -18,6 +18,8 @@ namespace Cysavan.Net.Design
         /// </summary>
         private Cysavan.Net.Ui.Header.ColumnCollection columnCollection;
 
+        private readonly List<string> issuedIds = new List<string>();
+
         public ColumnCollectionEditor()
             : base(typeof(List<Column>))
         {
@@ -25,6 +27,7 @@ namespace Cysavan.Net.Design
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
+            issuedIds.Clear();
             columnCollection = value is Cysavan.Net.Ui.Header.ColumnCollection ? (Cysavan.Net.Ui.Header.ColumnCollection)value : null;
             object ret = base.EditValue(context, provider, value);
             // Reports the change after the base editor returns so the designer records the edit.
@@ -44,8 +47,8 @@ namespace Cysavan.Net.Design
         protected override object CreateInstance(Type itemType)
         {
             // Uses the same scheme as the header designer: "Column N" from the count upward, at
-            // most 1000 tries. With no collection the id is "Column 0". Ids are checked only
-            // against the collection's current contents.
+            // most 1000 tries. With no collection the id is "Column 0". Ids are checked against
+            // the collection's current contents and the ids given earlier in this edit.
             int i = columnCollection != null ? columnCollection.Count : 0;
             string name = "Column " + i;
             
@@ -53,7 +56,7 @@ namespace Cysavan.Net.Design
             {
                 for (int j = 0; j < 1000; j++)
                 {
-                    bool found = false;
+                    bool found = issuedIds.Contains(name);
                     foreach (Column column in columnCollection)
                     {
                         if (Object.Equals(name, column.Id))
@@ -71,6 +74,7 @@ namespace Cysavan.Net.Design
                 }
             }
 
+            issuedIds.Add(name);
             return new Column(name);
         }
 

@@ -3,6 +3,7 @@ namespace Cysavan.Net.Tests.Design
 	using System;
 	using System.ComponentModel;
 	using System.ComponentModel.Design;
+	using System.Drawing;
 	using System.Drawing.Design;
 	using System.IO;
 	using System.Linq;
@@ -35,6 +36,49 @@ namespace Cysavan.Net.Tests.Design
 				editor.EditValue(service, service, header.Columns);
 
 				Assert.Equal(new[] { "Column 0", "Column 1" }, header.Columns.Cast<Column>().Select(c => c.Id));
+			}
+		}
+
+		/// <summary>
+		/// Two columns added in one session of the column editor get two ids, though neither is in
+		/// the header until OK.
+		/// </summary>
+		[Fact]
+		public void ColumnEditorGivesColumnsAddedTogetherTheirOwnIds()
+		{
+			using (new DesignHost())
+			{
+				var header = new Header();
+				header.Add(new Column("Column 0"));
+				var property = TypeDescriptor.GetProperties(header)["Columns"];
+				var editor = (UITypeEditor)property.GetEditor(typeof(UITypeEditor));
+
+				var service = new DesignHost.EditorService(header, property, form => DesignHost.Click(form, "Add"), form => DesignHost.Click(form, "Add"), form => DesignHost.Click(form, "OK"));
+				editor.EditValue(service, service, header.Columns);
+
+				Assert.Equal(new[] { "Column 0", "Column 1", "Column 2" }, header.Columns.Cast<Column>().Select(c => c.Id));
+			}
+		}
+
+		/// <summary>
+		/// The colour picker's H and V boxes show the colour's hue and brightness, and a hue typed
+		/// into the H box gives the colour that hue.
+		/// </summary>
+		[Fact]
+		public void ColorPickerShowsAndTakesHueAndBrightness()
+		{
+			var type = typeof(GridDesigner).Assembly.GetType("Cysavan.Net.Design.Ui.ColorPicker");
+			using (var picker = (Control)Activator.CreateInstance(type, true))
+			{
+				var color = type.GetProperty("Color");
+				color.SetValue(picker, Color.FromArgb(255, 0, 204, 0));
+				var hue = DesignHost.All(picker).First(c => c.Name == "tbH");
+
+				Assert.Equal("120", hue.Text);
+				Assert.Equal("80", DesignHost.All(picker).First(c => c.Name == "tbV").Text);
+
+				hue.Text = "240";
+				Assert.Equal(240f, ((Color)color.GetValue(picker)).GetHue(), 0);
 			}
 		}
 
