@@ -776,7 +776,7 @@ namespace Cysavan.Net.Design
 
             protected override void OnDrawItem(System.Windows.Forms.DrawItemEventArgs e)
             {
-                using (System.Drawing.Brush bkgBrush = new System.Drawing.SolidBrush(this.BackColor))
+                using (System.Drawing.Brush bkgBrush = new System.Drawing.SolidBrush(e.BackColor))
                 {
                     e.Graphics.FillRectangle(bkgBrush, e.Bounds);
                 }
