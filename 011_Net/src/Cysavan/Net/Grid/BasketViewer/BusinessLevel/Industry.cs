@@ -29,15 +29,17 @@ namespace Cysavan.Net.Grid.BasketViewer.BusinessLevel
 		{
 			get
 			{
-				if (!_marketValue.HasValue)
+				var marketValue = _marketValue;
+				if (!marketValue.HasValue)
 				{
-					_marketValue = 0;
+					marketValue = 0;
 					foreach (Share share in _shares)
 					{
-						_marketValue += share.MarketValue;
+						marketValue += share.MarketValue;
 					}
+					_marketValue = marketValue;
 				}
-				return _marketValue.Value;
+				return marketValue.Value;
 
 			}
 		}

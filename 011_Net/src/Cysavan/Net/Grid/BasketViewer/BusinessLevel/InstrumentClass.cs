@@ -33,13 +33,15 @@ namespace Cysavan.Net.Grid.BasketViewer.BusinessLevel {
 			// The value is recomputed lazily. It is reset when an industry is added or reports a
 			// MarketValue change.
 			get {
-				if (!_marketValue.HasValue) {
-					_marketValue = 0;
+				var marketValue = _marketValue;
+				if (!marketValue.HasValue) {
+					marketValue = 0;
 					foreach (var industry in _industries) {
-						_marketValue += industry.MarketValue;
+						marketValue += industry.MarketValue;
 					}
+					_marketValue = marketValue;
 				}
-				return _marketValue.Value;
+				return marketValue.Value;
 			}
 		}
 
