@@ -161,6 +161,7 @@ namespace Cysavan.Net.Grid.Benchmark.DataUpdating
         public void StopTest()
         {
             grid.StopLoadBalancingProcess();
+            updateScenarios.Clear();
 
             updatesCount = 0;
             measuring = true;

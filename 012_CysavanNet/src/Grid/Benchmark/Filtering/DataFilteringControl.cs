@@ -91,13 +91,14 @@ namespace Cysavan.Net.Grid.Benchmark.Filtering
         public void StopTest() 
         {
             grid.StopLoadBalancingProcess();
+            updateScenarios.Clear();
             updatesCount     = 0;
             measuring        = true;
             measureStart     = DateTime.UtcNow;
             lastStatCount    = 0;
             lastStat         = DateTime.UtcNow;
             gbStatistics.Visible = false;
-            // Counters are reset and rows cleared, but queued scenarios are left in place.
+            // Queued scenarios and counters are reset and rows cleared.
             grid.Rows.Clear();
             btnStart.Enabled = true;
         }
