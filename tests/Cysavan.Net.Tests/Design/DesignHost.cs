@@ -11,7 +11,7 @@ namespace Cysavan.Net.Tests.Design
 	using Cysavan.Net.Design;
 
 	/// <summary>
-	/// A designer host as in 003_CysavanNetDesign/HostExample: a design surface in the design-time
+	/// A designer host as in Cysavan.Net.Design/HostExample: a design surface in the design-time
 	/// licence context, with the design assembly resolving the signed name the grid's attributes
 	/// give. Disposing restores the licence context and the resolver.
 	/// </summary>

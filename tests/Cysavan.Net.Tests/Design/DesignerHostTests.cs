@@ -13,7 +13,7 @@ namespace Cysavan.Net.Tests.Design
 	using Xunit;
 
 	/// <summary>
-	/// Designer jobs through the host path of 003_CysavanNetDesign/HostExample.
+	/// Designer jobs through the host path of Cysavan.Net.Design/HostExample.
 	/// </summary>
 	public class DesignerHostTests
 	{
