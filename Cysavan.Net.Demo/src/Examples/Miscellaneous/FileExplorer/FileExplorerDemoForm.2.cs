@@ -1,20 +1,160 @@
-using Cysavan.Net;
-using Cysavan.Net.Demo.Internal;
+using System;
+using System.Drawing;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Cysavan.Net.Ui;
+
 namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer
 {
-    
-    
     /// <summary>
-    /// File explorer
+    /// Shows the logical drives as a grid tree. A folder's entries are read only when its row is
+    /// expanded.
     /// </summary>
-    public partial class FileExplorerDemoForm
+    [Internal.Example("File explorer", "Miscellaneous", "//content/FileExplorer")]
+    public class FileExplorerDemoForm : UserControl
     {
-        
-        /// <summary>
-        /// Required designer variable.
-        /// </summary>
         private System.ComponentModel.IContainer components = null;
-        
+        private Grid grid;
+
+        public FileExplorerDemoForm()
+        {
+            InitializeComponent();
+
+            string[] path = Environment.GetLogicalDrives();
+            foreach (string p in path)
+            {
+                Row row = grid.Rows.Add(new DriveObject(p));
+
+                // The comparison ignores case. Expanding here raises RowExpansionChanged, wired in
+                // InitializeComponent, which fills the drive's children.
+                if (string.Compare("c:\\", p, true) == 0)
+                    row.Expanded = true;
+            }
+        }
+
+        #region Event handlers.
+
+        private void OnPaintCell(object sender, PaintCellEventArgs e)
+        {
+            if (e.Cell.Column != null && e.Cell.Row != null
+                    && e.Cell.Column.Id == "Name")
+            {
+                IExplorable ie = (IExplorable) e.Cell.Row.DataObject;
+                // The icon bitmap is disposed when this block ends, so PaintAll must draw it
+                // inside the block.
+                using (Image image = (ie != null) ? GetIcon(ie.FullName) : null)
+                {
+                    e.Image = image;
+                    e.ImageSettings.Alignment = ContentAlignment.MiddleLeft;
+                    e.TextSettings.Padding =
+                        new System.Windows.Forms.Padding(6, 0, 0, 0);
+
+                    e.PaintAll();
+                    e.Handled = true;
+                }
+            }
+        }
+
+        private void OnPaintHierarchy(object sender, PaintHierarchyEventArgs e)
+        {
+            // Rows whose data object is null keep the default parts.
+            IExplorable exp = (e.Row != null) ? 
+                (IExplorable) e.Row.DataObject : null;
+
+            // File cannot be expanded.
+            if (exp != null)
+            {
+                // The else branch clears only the button bit. X & (X ^ B) keeps every other part
+                // and drops B, whether or not B was set.
+                if (exp.Expandable)
+                    e.Parts |= PaintPart.ExpansionButton;
+                else
+                    e.Parts &= e.Parts ^ PaintPart.ExpansionButton;
+            }
+        }
+
+        private void OnRowExpansionChanged(object sender, GridRowEventArgs e)
+        {
+            IExplorable exp = (e.Row != null)
+                                  ? e.Row.DataObject as IExplorable : null;
+            
+            // Explorable.
+            if (exp != null && e.Row.Children.Count == 0)
+            {
+                DirectoryInfo di = new DirectoryInfo(exp.FullName);
+                if (di.Exists)
+                {
+                    // Any failure, such as a denied folder, ends the listing silently. Entries
+                    // added before the failure stay.
+                    try
+                    {
+                        // Add directories.
+                        foreach (DirectoryInfo d in di.GetDirectories("*",
+                                                                      SearchOption.TopDirectoryOnly))
+                        {
+                            // Folders are added before files.
+                            e.Row.Add(new DirectoryObject(d.Name, exp));
+                        }
+
+                        // Add files.
+                        foreach (FileInfo f in di.GetFiles("*",
+                                                           SearchOption.TopDirectoryOnly))
+                        {
+                            e.Row.Add(new FileObject(
+                                           f.Name, f.CreationTime, f.Length, f.Attributes, exp));
+                        }
+                    }
+                    catch { }
+                }
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Returns null when the shell gives no icon. The caller owns and disposes the returned
+        /// bitmap.
+        /// </summary>
+        private static Image GetIcon(string path)
+        {
+            Image image = null;
+            NativeMethods.SHFILEINFO sh = new NativeMethods.SHFILEINFO();
+
+            // Get the first icon.
+            IntPtr size = NativeMethods.SHGetFileInfo(
+                                    path, 0, ref sh,
+                                    Marshal.SizeOf(sh), 0x100 | 0x1);
+                    
+            if (size.ToInt32() != 0 && sh.hIcon.ToInt32() != 0)
+            {
+                // Clone the image.
+                using (Icon icon = Icon.FromHandle(sh.hIcon))
+                {
+                    // The bitmap is a copy, so it stays valid after the native handle is destroyed
+                    // on the next line.
+                    image = icon.ToBitmap();
+                    NativeMethods.DestroyIcon(sh.hIcon);
+                }
+            }
+
+            return image;
+        }
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed and unmanaged resources
+        ///     should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Required method for Designer support - do not modify
         /// the contents of this method with the code editor.
@@ -25,17 +165,13 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer
             Cysavan.Net.Ui.Column column1 = new Cysavan.Net.Ui.Column();
             Cysavan.Net.Ui.Column column2 = new Cysavan.Net.Ui.Column();
             Cysavan.Net.Ui.Column column3 = new Cysavan.Net.Ui.Column();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FileExplorerDemoForm));
             this.grid = new Cysavan.Net.Ui.Grid();
-            this.pnlTop = new Cysavan.Net.Demo.Internal.ExampleDescription();
-            ((System.ComponentModel.ISupportInitialize)(this.grid)).BeginInit();
             this.SuspendLayout();
             // 
             // grid
             // 
-            this.grid.BackColor = System.Drawing.Color.White;
+            this.grid.BackColor = System.Drawing.SystemColors.Window;
             this.grid.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.grid.FocusSettings.Color = System.Drawing.Color.FromArgb(((int)(((byte)(10)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))), ((int)(((byte)(255)))));
             column1.Appearance.CaptionTextAlignment = System.Drawing.ContentAlignment.MiddleLeft;
             column1.Appearance.CellTextAlignment = System.Drawing.ContentAlignment.MiddleLeft;
             column1.Id = "Name";
@@ -57,47 +193,23 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.FileExplorer
             this.grid.Headers.Add(header1);
             this.grid.Hierarchy.ButtonBehaviour = Cysavan.Net.Ui.ExpansionButtonBehaviour.ShowAlways;
             this.grid.Highlighting.Interval = System.TimeSpan.Parse("00:00:01");
-            this.grid.Location = new System.Drawing.Point(0, 53);
+            this.grid.Location = new System.Drawing.Point(0, 0);
             this.grid.Name = "grid";
-            this.grid.Selection.Color = System.Drawing.Color.FromArgb(((int)(((byte)(80)))), ((int)(((byte)(51)))), ((int)(((byte)(153)))), ((int)(((byte)(255)))));
-            this.grid.Size = new System.Drawing.Size(715, 415);
+            this.grid.Size = new System.Drawing.Size(715, 468);
             this.grid.TabIndex = 2;
-            this.grid.Theme = Cysavan.Net.Theming.Theme.Default;
-            this.grid.PaintCell += this.OnPaintCell;
-            this.grid.PaintHierarchy += this.OnPaintHierarchy;
-            this.grid.RowExpansionChanged += this.OnRowExpansionChanged;
-            // 
-            // pnlTop
-            // 
-            this.pnlTop.Dock = System.Windows.Forms.DockStyle.Top;
-            this.pnlTop.HelpFile = "Miscellaneous/FileExplorer/index.html";
-            this.pnlTop.HelpTitle = "File explorer";
-            this.pnlTop.Location = new System.Drawing.Point(0, 0);
-            this.pnlTop.Name = "pnlTop";
-            this.pnlTop.Size = new System.Drawing.Size(715, 53);
-            this.pnlTop.TabIndex = 13;
-            this.pnlTop.Text = resources.GetString("pnlTop.Text");
+            this.grid.PaintCell += new System.EventHandler<Cysavan.Net.Ui.PaintCellEventArgs>(this.OnPaintCell);
+            this.grid.PaintHierarchy += new System.EventHandler<Cysavan.Net.Ui.PaintHierarchyEventArgs>(this.OnPaintHierarchy);
+            this.grid.RowExpansionChanged += new System.EventHandler<Cysavan.Net.Ui.GridRowEventArgs>(this.OnRowExpansionChanged);
             // 
             // FileExplorerDemoForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.grid);
-            this.Controls.Add(this.pnlTop);
             this.Name = "FileExplorerDemoForm";
             this.Size = new System.Drawing.Size(715, 468);
-            ((System.ComponentModel.ISupportInitialize)(this.grid)).EndInit();
             this.ResumeLayout(false);
+
         }
-        
-        #region Fields (2) 
-
-        /// <summary>
-        /// The column with Id "Name" is the one OnPaintCell matches to draw shell icons.
-        /// </summary>
-        private Ui.Grid grid;
-        private ExampleDescription pnlTop;
-
-        #endregion Fields 
     }
 }
