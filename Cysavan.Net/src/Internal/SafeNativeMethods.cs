@@ -55,7 +55,7 @@ namespace Cysavan.Net.Internal
 		/// Header of the region data (RGNDATAHEADER); nCount is the number of rectangles.
 		/// </summary>
 		[StructLayout(LayoutKind.Sequential)]
-		public struct cf
+		public struct RGNDATAHEADER
 		{
 			public int dwSize;
 			public int iType;
@@ -80,7 +80,7 @@ namespace Cysavan.Net.Internal
 		[StructLayout(LayoutKind.Sequential)]
 		public struct RgnData
 		{
-			public cf rdh;
+			public RGNDATAHEADER rdh;
 
 			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64 * 4)]
 			public int[] Buffer;

@@ -20,8 +20,8 @@ namespace Cysavan.Net.TypeConverters
    {
       #region Fields (2)
 
-      private static readonly TypeConverter cc = TypeDescriptor.GetConverter(typeof(Color));
-      private static readonly TypeConverter bc = TypeDescriptor.GetConverter(typeof(bool));
+      private static readonly TypeConverter _colorConverter = TypeDescriptor.GetConverter(typeof(Color));
+      private static readonly TypeConverter _boolConverter = TypeDescriptor.GetConverter(typeof(bool));
 
       #endregion Fields	
 
@@ -60,11 +60,11 @@ namespace Cysavan.Net.TypeConverters
             }
              
             return string.Format( Resources.AppearanceToStringFormat + description,
-                                   cc.ConvertToString(context, culture, appearance.ForeColor),
-                                   cc.ConvertToString(context, culture, appearance.BackColor),
-                                  bc.ConvertToString(context, culture, appearance.GradientEnabled),
+                                   _colorConverter.ConvertToString(context, culture, appearance.ForeColor),
+                                   _colorConverter.ConvertToString(context, culture, appearance.BackColor),
+                                  _boolConverter.ConvertToString(context, culture, appearance.GradientEnabled),
 												  appearance.GradientDirection,
-                                  cc.ConvertToString(context, culture, appearance.GradientEndBackColor) ) ;
+                                  _colorConverter.ConvertToString(context, culture, appearance.GradientEndBackColor) ) ;
          }
          return base.ConvertTo(context, culture, value, destinationType);
       }
@@ -86,11 +86,11 @@ namespace Cysavan.Net.TypeConverters
                }
 
                Appearance result = new Appearance();
-               result.ForeColor = (Color)cc.ConvertFromString(context, culture, splitted[0].Trim().Split('=')[1]);
-               result.BackColor = (Color)cc.ConvertFromString(context, culture, splitted[1].Trim().Split('=')[1]);
-               result.GradientEnabled = (bool)bc.ConvertFromString(context, culture, splitted[2].Trim().Split('=')[1]);
+               result.ForeColor = (Color)_colorConverter.ConvertFromString(context, culture, splitted[0].Trim().Split('=')[1]);
+               result.BackColor = (Color)_colorConverter.ConvertFromString(context, culture, splitted[1].Trim().Split('=')[1]);
+               result.GradientEnabled = (bool)_boolConverter.ConvertFromString(context, culture, splitted[2].Trim().Split('=')[1]);
                result.GradientDirection = (GradientDirection)Enum.Parse(typeof(GradientDirection), splitted[3].Trim().Split('=')[1]);
-               result.GradientEndBackColor = (Color)cc.ConvertFromString(context, culture, splitted[4].Trim().Split('=')[1]);
+               result.GradientEndBackColor = (Color)_colorConverter.ConvertFromString(context, culture, splitted[4].Trim().Split('=')[1]);
                if( splittedFlags.Length > 0 )
                {
                   result = new ProxyAppearance(result, null, flags);

@@ -15,9 +15,9 @@ namespace Cysavan.Net.TypeConverters
 	{
       #region Fields (3) 
 
-      private static readonly TypeConverter pc = TypeDescriptor.GetConverter(typeof(Padding));
-      private static readonly TypeConverter cc = TypeDescriptor.GetConverter(typeof(ContentAlignment));
-      private static readonly TypeConverter ic = TypeDescriptor.GetConverter(typeof(ImageStretch));
+      private static readonly TypeConverter _paddingConverter = TypeDescriptor.GetConverter(typeof(Padding));
+      private static readonly TypeConverter _alignmentConverter = TypeDescriptor.GetConverter(typeof(ContentAlignment));
+      private static readonly TypeConverter _stretchConverter = TypeDescriptor.GetConverter(typeof(ImageStretch));
 
       #endregion Fields 
 
@@ -58,9 +58,9 @@ namespace Cysavan.Net.TypeConverters
             ImageSettings settings = (ImageSettings)value;
 
             return string.Format( Resources.ImageSettingsToStringFormat,
-                                  pc.ConvertToString(context, culture, settings.Padding),
-                                  ( settings.Alignment != 0 ) ? cc.ConvertToString(context, culture, settings.Alignment) : string.Empty,
-                                  ic.ConvertToString( context, culture, settings.Stretch ) );
+                                  _paddingConverter.ConvertToString(context, culture, settings.Padding),
+                                  ( settings.Alignment != 0 ) ? _alignmentConverter.ConvertToString(context, culture, settings.Alignment) : string.Empty,
+                                  _stretchConverter.ConvertToString( context, culture, settings.Stretch ) );
          }
          return base.ConvertTo(context, culture, value, destinationType);
       }
@@ -75,10 +75,10 @@ namespace Cysavan.Net.TypeConverters
             if (splitted.Length == 3)
             {
                ImageSettings result = new ImageSettings();
-               result.Padding = (Padding)pc.ConvertFromString(context, culture, splitted[0].Trim().Split('=')[1]);
+               result.Padding = (Padding)_paddingConverter.ConvertFromString(context, culture, splitted[0].Trim().Split('=')[1]);
                string flags = splitted[1].Trim().Split( '=' )[ 1 ];
-               result.Alignment = ( flags.Length > 0 ) ? (ContentAlignment)cc.ConvertFromString(context, culture, flags) : ContentAlignment.MiddleCenter;
-               result.Stretch = (ImageStretch)ic.ConvertFromString(context, culture, splitted[2].Trim().Split('=')[1]);
+               result.Alignment = ( flags.Length > 0 ) ? (ContentAlignment)_alignmentConverter.ConvertFromString(context, culture, flags) : ContentAlignment.MiddleCenter;
+               result.Stretch = (ImageStretch)_stretchConverter.ConvertFromString(context, culture, splitted[2].Trim().Split('=')[1]);
                
                return result;
             }

@@ -9,9 +9,9 @@ namespace Cysavan.Net.TypeConverters
 {
     internal class TextSettingsConverter : TypeConverter
     {
-        private static readonly TypeConverter pc = TypeDescriptor.GetConverter(typeof(Padding));
-        private static readonly TypeConverter tc = TypeDescriptor.GetConverter(typeof(StringTrimming));
-        private static readonly TypeConverter bc = TypeDescriptor.GetConverter(typeof(bool));
+        private static readonly TypeConverter _paddingConverter = TypeDescriptor.GetConverter(typeof(Padding));
+        private static readonly TypeConverter _trimmingConverter = TypeDescriptor.GetConverter(typeof(StringTrimming));
+        private static readonly TypeConverter _boolConverter = TypeDescriptor.GetConverter(typeof(bool));
 
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {
@@ -27,11 +27,11 @@ namespace Cysavan.Net.TypeConverters
         {
             if (value is TextSettings && destinationType == typeof(string))
                 return string.Format("Padding: {0}; RightToLeft: {1}; Trimming: {2}; VerticalOrientation: {3}; Wrapping: {4}",
-                    pc.ConvertToString(context, culture, ((TextSettings)value).Padding),
-                    bc.ConvertToString(context,culture, ((TextSettings)value).RightToLeft),
-                    tc.ConvertToString(context,culture, ((TextSettings)value).Trimming),
-                    bc.ConvertToString(context,culture, ((TextSettings)value).VerticalOrientation),
-                    bc.ConvertToString(context,culture, ((TextSettings)value).Wrapping));
+                    _paddingConverter.ConvertToString(context, culture, ((TextSettings)value).Padding),
+                    _boolConverter.ConvertToString(context,culture, ((TextSettings)value).RightToLeft),
+                    _trimmingConverter.ConvertToString(context,culture, ((TextSettings)value).Trimming),
+                    _boolConverter.ConvertToString(context,culture, ((TextSettings)value).VerticalOrientation),
+                    _boolConverter.ConvertToString(context,culture, ((TextSettings)value).Wrapping));
 
             return base.ConvertTo(context, culture, value, destinationType);
         }
@@ -61,11 +61,11 @@ namespace Cysavan.Net.TypeConverters
  
                     return new TextSettings()
                     {
-                        Padding = (Padding)pc.ConvertFromString(context, culture, values[0].Trim().Split('=', ':')[1]),
-                        RightToLeft = (bool)bc.ConvertFromString(context, culture, values[1].Trim().Split('=', ':')[1]),
-                        Trimming = (StringTrimming)tc.ConvertFromString(context, culture, values[2].Trim().Split('=', ':')[1]),
-                        VerticalOrientation = (bool)bc.ConvertFromString(context, culture, values[3].Trim().Split('=', ':')[1]),
-                        Wrapping = (bool)bc.ConvertFromString(context, culture, values[4].Trim().Split('=', ':')[1])
+                        Padding = (Padding)_paddingConverter.ConvertFromString(context, culture, values[0].Trim().Split('=', ':')[1]),
+                        RightToLeft = (bool)_boolConverter.ConvertFromString(context, culture, values[1].Trim().Split('=', ':')[1]),
+                        Trimming = (StringTrimming)_trimmingConverter.ConvertFromString(context, culture, values[2].Trim().Split('=', ':')[1]),
+                        VerticalOrientation = (bool)_boolConverter.ConvertFromString(context, culture, values[3].Trim().Split('=', ':')[1]),
+                        Wrapping = (bool)_boolConverter.ConvertFromString(context, culture, values[4].Trim().Split('=', ':')[1])
                     };
                 }
             }

@@ -679,7 +679,7 @@ namespace Cysavan.Net.Ui
 						if ((type == SafeNativeMethods.SIMPLEREGION) || (type == SafeNativeMethods.COMPLEXREGION))
 						{
 							int size = SafeNativeMethods.GetRegionData(update_rgn, 0, IntPtr.Zero);
-							if (size <= SafeNativeMethods.cf.GetSize())
+							if (size <= SafeNativeMethods.RGNDATAHEADER.GetSize())
 							{
 								SafeNativeMethods.GetRegionData(update_rgn, size, ref _rgnData);
 								int j = _rgnData.rdh.nCount;

@@ -169,8 +169,8 @@ namespace Cysavan.Net.Ui
 
                         // The cell's own appearance is used only when one is stored under this row
                         // and column key. Otherwise the row's appearance applies.
-                        bool flag = _grid._impl.CellAppearance.IsSet(KeyBuilder.GetCellKey(cell._row.node, firstColumn.impl._key));
-                        ProxyAppearance appearance = new ProxyAppearance(flag ? cell.Appearance : args.Appearance, null);
+                        bool hasCellAppearance = _grid._impl.CellAppearance.IsSet(KeyBuilder.GetCellKey(cell._row.node, firstColumn.impl._key));
+                        ProxyAppearance appearance = new ProxyAppearance(hasCellAppearance ? cell.Appearance : args.Appearance, null);
 
                         // In right-to-left layout, cells that start left of zero are not painted.
                         // Their highlight state is still updated below.
@@ -425,8 +425,8 @@ namespace Cysavan.Net.Ui
                     paintPart, PaintGroupPanel, PaintColumnPanel);
 
                 // A handler can set Handled to take over the painting completely.
-                if (_grid.kn != null)
-                    _grid.kn(_grid, args);
+                if (_grid._paintHeader != null)
+                    _grid._paintHeader(_grid, args);
 
                 if (!args.Handled)
                     args.PaintAll();

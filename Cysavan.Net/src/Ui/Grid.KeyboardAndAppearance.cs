@@ -754,26 +754,26 @@ namespace Cysavan.Net.Ui
 				{
 					return false;
 				}
-				return object.Equals((object)gridAppearance.GroupRows, (object)GroupRows) && object.Equals((object)gridAppearance.GroupRowsImageSettings, (object)GroupRowsImageSettings) && object.Equals((object)gridAppearance.GroupRowsTextSettings, (object)GroupRowsTextSettings) && object.Equals((object)gridAppearance.GroupRowsTextAlignment, (object)GroupRowsTextAlignment) && object.Equals((object)gridAppearance.EvenRows, (object)EvenRows) && object.Equals((object)gridAppearance.OddRows, (object)OddRows) && object.Equals((object)gridAppearance.GroupPanel, (object)GroupPanel) && object.Equals((object)gridAppearance.ColumnPanel, (object)ColumnPanel) && gridAppearance._verticalLines.Equals(_verticalLines) && gridAppearance._horizontalLines.Equals(_horizontalLines) && gridAppearance._verticalLinesColor.Equals((object)_verticalLinesColor) && gridAppearance._horizontalLinesColor.Equals((object)_horizontalLinesColor) && gridAppearance._verticalFullSizeLines.Equals(_verticalFullSizeLines) && gridAppearance._horizontalFullSizeLines.Equals(_horizontalFullSizeLines);
+				return object.Equals(gridAppearance.GroupRows, GroupRows) && object.Equals(gridAppearance.GroupRowsImageSettings, GroupRowsImageSettings) && object.Equals(gridAppearance.GroupRowsTextSettings, GroupRowsTextSettings) && object.Equals(gridAppearance.GroupRowsTextAlignment, GroupRowsTextAlignment) && object.Equals(gridAppearance.EvenRows, EvenRows) && object.Equals(gridAppearance.OddRows, OddRows) && object.Equals(gridAppearance.GroupPanel, GroupPanel) && object.Equals(gridAppearance.ColumnPanel, ColumnPanel) && gridAppearance._verticalLines.Equals(_verticalLines) && gridAppearance._horizontalLines.Equals(_horizontalLines) && gridAppearance._verticalLinesColor.Equals((object)_verticalLinesColor) && gridAppearance._horizontalLinesColor.Equals((object)_horizontalLinesColor) && gridAppearance._verticalFullSizeLines.Equals(_verticalFullSizeLines) && gridAppearance._horizontalFullSizeLines.Equals(_horizontalFullSizeLines);
 			}
 
 			public override int GetHashCode()
 			{
-				int num = (_groupRowAppearance != null) ? _groupRowAppearance.GetHashCode() : 0;
-				num = (num * 397) ^ ((_groupRowImageSettings != null) ? _groupRowImageSettings.GetHashCode() : 0);
-				num = (num * 397) ^ ((_groupRowTextSettings != null) ? _groupRowTextSettings.GetHashCode() : 0);
-				num = (num * 397) ^ _groupRowTextAlignment.GetHashCode();
-				num = (num * 397) ^ ((_evenAppearance != null) ? _evenAppearance.GetHashCode() : 0);
-				num = (num * 397) ^ ((_oddAppearance != null) ? _oddAppearance.GetHashCode() : 0);
-				num = (num * 397) ^ ((_groupPanelAppearance != null) ? _groupPanelAppearance.GetHashCode() : 0);
-				num = (num * 397) ^ ((_columnPanelAppearance != null) ? _columnPanelAppearance.GetHashCode() : 0);
-				num = (num * 397) ^ _verticalLines.GetHashCode();
-				num = (num * 397) ^ _horizontalLines.GetHashCode();
-				num = (num * 397) ^ _verticalLinesColor.GetHashCode();
-				num = (num * 397) ^ _horizontalLinesColor.GetHashCode();
-				num = (num * 397) ^ _verticalFullSizeLines.GetHashCode();
-				num = (num * 397) ^ _horizontalFullSizeLines.GetHashCode();
-				return num;
+				int hashCode = (_groupRowAppearance != null) ? _groupRowAppearance.GetHashCode() : 0;
+				hashCode = (hashCode * 397) ^ ((_groupRowImageSettings != null) ? _groupRowImageSettings.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ ((_groupRowTextSettings != null) ? _groupRowTextSettings.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ _groupRowTextAlignment.GetHashCode();
+				hashCode = (hashCode * 397) ^ ((_evenAppearance != null) ? _evenAppearance.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ ((_oddAppearance != null) ? _oddAppearance.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ ((_groupPanelAppearance != null) ? _groupPanelAppearance.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ ((_columnPanelAppearance != null) ? _columnPanelAppearance.GetHashCode() : 0);
+				hashCode = (hashCode * 397) ^ _verticalLines.GetHashCode();
+				hashCode = (hashCode * 397) ^ _horizontalLines.GetHashCode();
+				hashCode = (hashCode * 397) ^ _verticalLinesColor.GetHashCode();
+				hashCode = (hashCode * 397) ^ _horizontalLinesColor.GetHashCode();
+				hashCode = (hashCode * 397) ^ _verticalFullSizeLines.GetHashCode();
+				hashCode = (hashCode * 397) ^ _horizontalFullSizeLines.GetHashCode();
+				return hashCode;
 			}
 		}
 	}

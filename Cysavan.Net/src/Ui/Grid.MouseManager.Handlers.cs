@@ -129,19 +129,19 @@ namespace Cysavan.Net.Ui
             private System.Windows.Forms.Timer _dragRowTimer;
             private Nullable<Point> _lastLassoPoint;
             private State _state;
-            private TransparentImageHolder arrowDown1;
-            private TransparentImageHolder arrowLeft1;
-            private TransparentImageHolder arrowRight1;
-            private TransparentImageHolder arrowUp1;
+            private TransparentImageHolder arrowDown;
+            private TransparentImageHolder arrowLeft;
+            private TransparentImageHolder arrowRight;
+            private TransparentImageHolder arrowUp;
             private Cell currentCell;
             private System.Windows.Forms.Timer dragColumnTimer;
             private Bitmap draggingBitmap;
             private Column draggingColumn;
-            private TransparentImageHolder draggingImage1;
+            private TransparentImageHolder draggingImage;
             private Rectangle draggingHeaderRectangle = Rectangle.Empty;
-            private Point draggingImageLocaion = Point.Empty;
+            private Point draggingImageLocation = Point.Empty;
             private Cell hotCell;
-            private TransparentImageHolder iconDelete1;
+            private TransparentImageHolder iconDelete;
             private System.Windows.Forms.Timer resizeColumnTimer;
             private Column resizingColumn;
             private Dictionary<Column, int> _initialWidths = new Dictionary<Column, int>();
@@ -254,43 +254,43 @@ namespace Cysavan.Net.Ui
             /// </summary>
             private void CancelColumnDragging()
             {
-                if (this.draggingImage1 != null)
+                if (this.draggingImage != null)
                 {
-                    this.draggingImage1.Dispose();
-                    this.draggingImage1 = null;
+                    this.draggingImage.Dispose();
+                    this.draggingImage = null;
                 }
 
-                if (this.arrowDown1 != null)
+                if (this.arrowDown != null)
                 {
-                    this.arrowDown1.Dispose();
-                    this.arrowDown1 = null;
+                    this.arrowDown.Dispose();
+                    this.arrowDown = null;
                 }
 
-                if (this.arrowUp1 != null)
+                if (this.arrowUp != null)
                 {
-                    this.arrowUp1.Dispose();
-                    this.arrowUp1 = null;
+                    this.arrowUp.Dispose();
+                    this.arrowUp = null;
                 }
 
-                if (this.arrowLeft1 != null)
+                if (this.arrowLeft != null)
                 {
-                    this.arrowLeft1.Dispose();
-                    this.arrowLeft1 = null;
+                    this.arrowLeft.Dispose();
+                    this.arrowLeft = null;
                 }
 
-                if (this.arrowRight1 != null)
+                if (this.arrowRight != null)
                 {
-                    this.arrowRight1.Dispose();
-                    this.arrowRight1 = null;
+                    this.arrowRight.Dispose();
+                    this.arrowRight = null;
                 }
 
-                if (this.iconDelete1 != null)
+                if (this.iconDelete != null)
                 {
-                    this.iconDelete1.Dispose();
-                    this.iconDelete1 = null;
+                    this.iconDelete.Dispose();
+                    this.iconDelete = null;
                 }
 
-                this.draggingImage1 = null;
+                this.draggingImage = null;
                 this.draggingColumn = null;
                 this.draggingHeaderRectangle = Rectangle.Empty;
 
@@ -300,7 +300,7 @@ namespace Cysavan.Net.Ui
                     this.draggingBitmap = null;
                 }
 
-                this.draggingImageLocaion = Point.Empty;
+                this.draggingImageLocation = Point.Empty;
 
                 if (this.dragColumnTimer != null)
                 {
@@ -393,55 +393,55 @@ namespace Cysavan.Net.Ui
                                         }
                                         break;
                                     case HitTestInfo.CellHorizontalSeparator:
-                                        var row1 = this.grid.HitTests.CellTest(e.Location);
+                                        var separatorCell = this.grid.HitTests.CellTest(e.Location);
                                         // On a horizontal cell separator, in-place editing wins
                                         // over row resizing when the cell is editable and no other
                                         // cell is being edited.
-                                        if ((row1 != null) && 
+                                        if ((separatorCell != null) && 
                                             this.grid.EditInPlace.Enabled &&
-                                            row1.Editable &&
+                                            separatorCell.Editable &&
                                             this.grid._impl._editingCell == null)
                                         {
                                             this._state = State.CellEdit;
-                                            row1.Edit(StartEditReason.LButtonClick, e.Location);
+                                            separatorCell.Edit(StartEditReason.LButtonClick, e.Location);
                                             this.Cancel();
                                         }
                                         else if (this.grid.RowSelector.Resizable
-                                            && row1 != null
-                                            && this.CanResizeCell(row1))
+                                            && separatorCell != null
+                                            && this.CanResizeCell(separatorCell))
                                         {
                                             Cursor.Current = System.Windows.Forms.Cursors.HSplit;
                                             Begin(State.RowResize);
-                                            this.resizingRow = row1._row;
+                                            this.resizingRow = separatorCell._row;
                                             // The starting height is kept so that ResizeRow can
                                             // apply the pointer's offset from startPoint to it.
-                                            this.resizingRowInitialHeight = row1._row.Height;
+                                            this.resizingRowInitialHeight = separatorCell._row.Height;
                                         }
                                         break;
                                     case HitTestInfo.RowSeparator:
-                                        var row2 = this.grid.HitTests.RowSeparatorTest(e.Location);
-                                        if (row2 != null
+                                        var separatorRow = this.grid.HitTests.RowSeparatorTest(e.Location);
+                                        if (separatorRow != null
                                             && this.grid.RowSelector.Resizable)
                                         {
                                             Cursor.Current = System.Windows.Forms.Cursors.HSplit;
                                             Begin(State.RowResize);
-                                            this.resizingRow = row2;
-                                            this.resizingRowInitialHeight = row2.Height;
+                                            this.resizingRow = separatorRow;
+                                            this.resizingRowInitialHeight = separatorRow.Height;
                                         }
                                         break;
 
                                     case HitTestInfo.GroupRow:
                                     case HitTestInfo.RowSelector:
-                                        var row3 = this.grid.HitTests.RowTest(e.Location);
+                                        var hitRow = this.grid.HitTests.RowTest(e.Location);
                                         // Rows backed by the add-row placeholder accessor are
                                         // excluded, so clicking their selector neither selects nor
                                         // starts a drag.
-                                        if ((row3 == null || row3.DataAccessor is global::Cysavan.Net.Ui.Grid.Impl.BindingListAddHandler.DataIndicatorAccessor) == false)
+                                        if ((hitRow == null || hitRow.DataAccessor is global::Cysavan.Net.Ui.Grid.Impl.BindingListAddHandler.DataIndicatorAccessor) == false)
                                         {
-                                            if (row3 != null)
+                                            if (hitRow != null)
                                             {
                                                 this._dragRowStartPoint = e.Location;
-                                                this.UpdateFocusAndSelection(new Cell(row3,null), false);
+                                                this.UpdateFocusAndSelection(new Cell(hitRow,null), false);
                                                 if (Object.Equals(hit, HitTestInfo.GroupRow))
                                                 {
                                                     // Only a group row press arms drag and drop here. A
@@ -497,17 +497,17 @@ namespace Cysavan.Net.Ui
 
                                         break;
                                     case HitTestInfo.ColumnSeparator:
-                                        var column1 = this.grid.HitTests.ColumnSeparatorTest(e.Location);
-                                        if (column1 != null
-                                            && (column1.Header != null)
-                                            && column1.Header.CanResizeColumns
-                                            && column1.Resizable)
+                                        var separatorColumn = this.grid.HitTests.ColumnSeparatorTest(e.Location);
+                                        if (separatorColumn != null
+                                            && (separatorColumn.Header != null)
+                                            && separatorColumn.Header.CanResizeColumns
+                                            && separatorColumn.Resizable)
                                         {
                                             Cursor.Current = (System.Windows.Forms.Cursors.VSplit);
                                             Begin(State.ColumnResize);
-                                            this.resizingColumn = column1;
-                                            this._resizingColumnInitialWidth = column1.Width;
-                                            foreach (Column item in column1.Header.VisibleColumns)
+                                            this.resizingColumn = separatorColumn;
+                                            this._resizingColumnInitialWidth = separatorColumn.Width;
+                                            foreach (Column item in separatorColumn.Header.VisibleColumns)
                                             {
                                                 this._initialWidths.Add(item, item.Width);
                                             }
@@ -523,23 +523,23 @@ namespace Cysavan.Net.Ui
                                         // already guarantees that nothing is captured.
                                         if (!this.IsCaptured)
                                         {
-                                            Column column2 = this.grid.HitTests.ColumnTest(e.Location);
+                                            Column filterColumn = this.grid.HitTests.ColumnTest(e.Location);
 
-                                            if (Internal.Helper.CanShowColumnFilter(column2))
+                                            if (Internal.Helper.CanShowColumnFilter(filterColumn))
                                             {
                                                 this._state = State.ColumnFilterEdit;
-                                                this.EditColumnFilter(column2, e.Location);
+                                                this.EditColumnFilter(filterColumn, e.Location);
                                                 this.Cancel();
                                             }
                                         }
                                         break;
                                     case HitTestInfo.RowEmptyRight:
-                                        var row4 = this.grid.HitTests.RowTest(e.Location);
+                                        var clickedRow = this.grid.HitTests.RowTest(e.Location);
                                         // A click to the right of the add-row placeholder starts a
                                         // new row instead of selecting anything.
-                                        if (row4 != null && row4.DataAccessor is Impl.BindingListAddHandler.DataIndicatorAccessor)
+                                        if (clickedRow != null && clickedRow.DataAccessor is Impl.BindingListAddHandler.DataIndicatorAccessor)
                                         {
-                                            var accessor = (Impl.BindingListAddHandler.DataIndicatorAccessor)row4.DataAccessor;
+                                            var accessor = (Impl.BindingListAddHandler.DataIndicatorAccessor)clickedRow.DataAccessor;
                                             accessor.BeginAddRow();    
                                         }
                                         else
@@ -820,11 +820,11 @@ namespace Cysavan.Net.Ui
                                     {
                                         if (!this.startPoint.IsEmpty)
                                         {
-                                            var column2 = this.grid.HitTests.ColumnTest(this.startPoint);
-                                            var column1 = this.grid.HitTests.ColumnTest(e.Location);
-                                            if ((column1 != null) && (column1 == column2) && column1.Sortable)
+                                            var pressedColumn = this.grid.HitTests.ColumnTest(this.startPoint);
+                                            var releasedColumn = this.grid.HitTests.ColumnTest(e.Location);
+                                            if ((releasedColumn != null) && (releasedColumn == pressedColumn) && releasedColumn.Sortable)
                                             {
-                                                GridSort.UpdateSort(column1);
+                                                GridSort.UpdateSort(releasedColumn);
                                             }
                                         }
                                     }
@@ -997,7 +997,7 @@ namespace Cysavan.Net.Ui
                         case State.ColumnButtonDown:
                             // Column drag starts at a move of exactly dragDistance, one pixel
                             // sooner than row drag, and only for a column marked Movable.
-                            if ((Math.Abs((int)(location.X - this.startPoint.X)) >= dragDistance) || (Math.Abs((int)(location.Y - this.startPoint.Y)) >= dragDistance))
+                            if ((Math.Abs(location.X - this.startPoint.X) >= dragDistance) || (Math.Abs(location.Y - this.startPoint.Y) >= dragDistance))
                             {
                                 var startColumn = this.grid.HitTests.ColumnTest(this.startPoint);
                                 if (startColumn != null && startColumn.Movable)

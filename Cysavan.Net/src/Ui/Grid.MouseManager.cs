@@ -50,15 +50,15 @@ namespace Cysavan.Net.Ui
                     var bounds = Helper.GetGroupedColumnBounds(grid, column, (node != null ? node.Row.Parent : null), grid.ClientRectangle);
                     if (bounds.Height > 0 && bounds.Width > 0)
                     {
-                        var n = grid._impl.IsRightToLeft;
-                        if (!n && location.X >= bounds.X - 9 && location.X <= bounds.X + bounds.Width / 2 || n && location.X < bounds.Right + 9 && location.X >= bounds.Right - bounds.Width / 2)
+                        var isRightToLeft = grid._impl.IsRightToLeft;
+                        if (!isRightToLeft && location.X >= bounds.X - 9 && location.X <= bounds.X + bounds.Width / 2 || isRightToLeft && location.X < bounds.Right + 9 && location.X >= bounds.Right - bounds.Width / 2)
                         {
                             var prevColumn = (i > 0) ? draggingColumn.Header.GroupedColumns[i - 1] : null;
                             if (prevColumn != draggingColumn && column != draggingColumn) resultGroupIndex = column.GroupIndex;
                             after = false;
                             break;
                         }
-                        if (!n && location.X > bounds.X + bounds.Width / 2 && location.X < bounds.Right + 9 || n && location.X < bounds.Right - bounds.Width / 2 && location.X > bounds.Left - 9)
+                        if (!isRightToLeft && location.X > bounds.X + bounds.Width / 2 && location.X < bounds.Right + 9 || isRightToLeft && location.X < bounds.Right - bounds.Width / 2 && location.X > bounds.Left - 9)
                         {
                             var nextColumn = (i < draggingColumn.Header.GroupedColumns.Count - 1) ? draggingColumn.Header.GroupedColumns[i + 1] : null;
                             if (nextColumn != draggingColumn && column != draggingColumn) resultGroupIndex = column.GroupIndex;

@@ -16,20 +16,20 @@ namespace Cysavan.Net.Ui
 {
     public partial class Grid : Control, ISupportInitialize
     {
-        private EventHandler<ValidateCellEventArgs> kj;
-        private EventHandler<EventArgs> kk;
-        private EventHandler<PrintGridPageEventArgs> kl;
-        private EventHandler<PaintBackgroundEventArgs> km;
-        private EventHandler<PaintHeaderEventArgs> kn;
-        private EventHandler<PaintRectangleEventArgs> ko;
-        private EventHandler<PaintColumnCaptionEventArgs> kp;
-        private EventHandler<PaintMergedColumnEventArgs> kq;
-        private EventHandler<PaintGroupPanelEventArgs> kr;
-        private EventHandler<PaintColumnPanelEventArgs> ks;
-        private EventHandler<PaintCellEventArgs> kt;
-        private EventHandler<PaintRowEventArgs> ku;
-        private EventHandler<PaintGroupRowEventArgs> kv;
-        private EventHandler<PaintHierarchyEventArgs> kw;
+        private EventHandler<ValidateCellEventArgs> _validateCell;
+        private EventHandler<EventArgs> _appearanceChanged;
+        private EventHandler<PrintGridPageEventArgs> _printPage;
+        private EventHandler<PaintBackgroundEventArgs> _paintBackground;
+        private EventHandler<PaintHeaderEventArgs> _paintHeader;
+        private EventHandler<PaintRectangleEventArgs> _paintRectangle;
+        private EventHandler<PaintColumnCaptionEventArgs> _paintColumnCaption;
+        private EventHandler<PaintMergedColumnEventArgs> _paintMergedColumn;
+        private EventHandler<PaintGroupPanelEventArgs> _paintGroupPanel;
+        private EventHandler<PaintColumnPanelEventArgs> _paintColumnPanel;
+        private EventHandler<PaintCellEventArgs> _paintCell;
+        private EventHandler<PaintRowEventArgs> _paintRow;
+        private EventHandler<PaintGroupRowEventArgs> _paintGroupRow;
+        private EventHandler<PaintHierarchyEventArgs> _paintHierarchy;
 
         /// <summary>
         /// Gets the hit test information.
@@ -305,8 +305,8 @@ namespace Cysavan.Net.Ui
         /// </summary>
         public event EventHandler<ValidateCellEventArgs> ValidateCell
         {
-            add { kj += value; }
-            remove { kj -= value; }
+            add { _validateCell += value; }
+            remove { _validateCell -= value; }
         }
 
         /// <summary>
@@ -315,8 +315,8 @@ namespace Cysavan.Net.Ui
         /// <param name="e">An EventArgs that contains the event data.</param>
         protected virtual void OnValidateCell(ValidateCellEventArgs e)
         {
-            if (kj != null)
-                kj(this, e);
+            if (_validateCell != null)
+                _validateCell(this, e);
         }
 
         private bool ShouldSerializeEditInPlace()
@@ -345,8 +345,8 @@ namespace Cysavan.Net.Ui
         /// </summary>
         protected virtual void OnAppearanceChanged()
         {
-            if (kk != null)
-                kk(this, EventArgs.Empty);
+            if (_appearanceChanged != null)
+                _appearanceChanged(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -355,8 +355,8 @@ namespace Cysavan.Net.Ui
         [Description("Occurs when the grid's appearance is changed.")]
         public event EventHandler<EventArgs> AppearanceChanged
         {
-            add { kk += value; }
-            remove { kk -= value; }
+            add { _appearanceChanged += value; }
+            remove { _appearanceChanged -= value; }
         }
 
         private bool ShouldSerializeAppearance()
@@ -369,8 +369,8 @@ namespace Cysavan.Net.Ui
         /// </summary>
         public event EventHandler<PrintGridPageEventArgs> PrintPage
         {
-            add { kl += value; }
-            remove { kl -= value; }
+            add { _printPage += value; }
+            remove { _printPage -= value; }
         }
 
         /// <summary>
@@ -379,8 +379,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Arguments for the event.</param>
         protected virtual void OnPrintPage(PrintGridPageEventArgs args)
         {
-            if (kl != null)
-                kl(this, args);
+            if (_printPage != null)
+                _printPage(this, args);
         }
 
         /// <summary>
@@ -421,88 +421,88 @@ namespace Cysavan.Net.Ui
         /// </summary>
         public event EventHandler<PaintBackgroundEventArgs> PaintBackground
         {
-            add { km += value; }
-            remove { km -= value; }
+            add { _paintBackground += value; }
+            remove { _paintBackground -= value; }
         }
         /// <summary>
         /// Occurs when header cell is about to paint.
         /// </summary>
         public event EventHandler<PaintHeaderEventArgs> PaintHeader
         {
-            add { kn += value; }
-            remove { kn -= value; }
+            add { _paintHeader += value; }
+            remove { _paintHeader -= value; }
         }
         /// <summary>
         /// Occurs when a rectangle area with the coordinates is about to paint.
         /// </summary>
         public event EventHandler<PaintRectangleEventArgs> PaintRectangle
         {
-            add { ko += value; }
-            remove { ko -= value; }
+            add { _paintRectangle += value; }
+            remove { _paintRectangle -= value; }
         }
         /// <summary>
         /// Occurs when a column header cell is about to paint.
         /// </summary>
         public event EventHandler<PaintColumnCaptionEventArgs> PaintColumnCaption
         {
-            add { kp += value; }
-            remove { kp -= value; }
+            add { _paintColumnCaption += value; }
+            remove { _paintColumnCaption -= value; }
         }
         /// <summary>
         /// Occurs when a merged column cell is about to paint.
         /// </summary>
         public event EventHandler<PaintMergedColumnEventArgs> PaintMergedColumn
         {
-            add { kq += value; }
-            remove { kq -= value; }
+            add { _paintMergedColumn += value; }
+            remove { _paintMergedColumn -= value; }
         }
         /// <summary>
         /// Occurs when a group panel cell is about to paint.
         /// </summary>
         public event EventHandler<PaintGroupPanelEventArgs> PaintGroupPanel
         {
-            add { kr += value; }
-            remove { kr -= value; }
+            add { _paintGroupPanel += value; }
+            remove { _paintGroupPanel -= value; }
         }
         /// <summary>
         /// Occurs when a column panel cell is about to paint.
         /// </summary>
         public event EventHandler<PaintColumnPanelEventArgs> PaintColumnPanel
         {
-            add { ks += value; }
-            remove { ks -= value; }
+            add { _paintColumnPanel += value; }
+            remove { _paintColumnPanel -= value; }
         }
         /// <summary>
         /// Occurs when regular cell is about to paint.
         /// </summary>
         public event EventHandler<PaintCellEventArgs> PaintCell
         {
-            add { kt += value; }
-            remove { kt -= value; }
+            add { _paintCell += value; }
+            remove { _paintCell -= value; }
         }
         /// <summary>
         /// Occurs when row cell is about to paint.
         /// </summary>
         public event EventHandler<PaintRowEventArgs> PaintRow
         {
-            add { ku += value; }
-            remove { ku -= value; }
+            add { _paintRow += value; }
+            remove { _paintRow -= value; }
         }
         /// <summary>
         /// Occurs when group row cell is about to paint.
         /// </summary>
         public event EventHandler<PaintGroupRowEventArgs> PaintGroupRow
         {
-            add { kv += value; }
-            remove { kv -= value; }
+            add { _paintGroupRow += value; }
+            remove { _paintGroupRow -= value; }
         }
         /// <summary>
         /// Occurs when hierarchical relation is about paint.
         /// </summary>
         public event EventHandler<PaintHierarchyEventArgs> PaintHierarchy
         {
-            add { kw += value; }
-            remove { kw -= value; }
+            add { _paintHierarchy += value; }
+            remove { _paintHierarchy -= value; }
         }
 
         /// <summary>
@@ -557,11 +557,11 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event Args</param>
         protected override void OnPaintBackground(PaintEventArgs args)
         {
-            if (km != null)
+            if (_paintBackground != null)
             {
                 var argsEx = new PaintBackgroundEventArgs(
                        args.ClipRectangle, this, args.Graphics, this.Render, args);
-                km(this, argsEx);
+                _paintBackground(this, argsEx);
                 if (!argsEx.Handled)
                     argsEx.PaintAll();
             }
@@ -580,8 +580,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Arguments for the event.</param>
         protected virtual void OnPaintRectangle(PaintRectangleEventArgs args)
         {
-            if (ko != null)
-                ko(this, args);
+            if (_paintRectangle != null)
+                _paintRectangle(this, args);
 
             if (!args.Handled)
                 args.PaintAll();
@@ -593,8 +593,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event args.</param>
         protected virtual void OnPaintGroupPanel(PaintGroupPanelEventArgs args)
         {
-            if (kr != null)
-                kr(this, args);
+            if (_paintGroupPanel != null)
+                _paintGroupPanel(this, args);
 
             if (!args.Handled)
                 args.PaintAll();
@@ -606,8 +606,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event arguments.</param>
         protected virtual void OnPaintColumnPanel(PaintColumnPanelEventArgs args)
         {
-            if (ks != null)
-                ks(this, args);
+            if (_paintColumnPanel != null)
+                _paintColumnPanel(this, args);
 
 
             if (!args.Handled)
@@ -620,8 +620,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event arguments.</param>
         protected virtual void OnPaintColumnCaption(PaintColumnCaptionEventArgs args)
         {
-            if (kp != null)
-                kp(this, args);
+            if (_paintColumnCaption != null)
+                _paintColumnCaption(this, args);
 
             if (!args.Handled)
                 args.PaintAll();
@@ -633,8 +633,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event arguments.</param>
         protected virtual void OnPaintMergedColumn(PaintMergedColumnEventArgs args)
         {
-            if (kq != null)
-                kq(this, args);
+            if (_paintMergedColumn != null)
+                _paintMergedColumn(this, args);
 
             if (!args.Handled)
                 args.PaintAll();
@@ -646,8 +646,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event arguments.</param>
         protected virtual void OnPaintRow(PaintRowEventArgs args)
         {
-            if (ku != null)
-                ku(this, args);
+            if (_paintRow != null)
+                _paintRow(this, args);
 
             if (!args.Handled)
                 args.PaintAll();
@@ -659,8 +659,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event arguments.</param>
         protected virtual void OnPaintGroupRow(PaintGroupRowEventArgs args)
         {
-            if (kv != null)
-                kv(this, args);
+            if (_paintGroupRow != null)
+                _paintGroupRow(this, args);
 
             if (!args.Handled)
                 args.PaintAll();
@@ -672,8 +672,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event arguments.</param>
         protected virtual void OnPaintCell(PaintCellEventArgs args)
         {
-            if (kt != null)
-                kt(this, args);
+            if (_paintCell != null)
+                _paintCell(this, args);
 
 
             if (!args.Handled)
@@ -693,8 +693,8 @@ namespace Cysavan.Net.Ui
         /// <param name="args">Event arguments.</param>
         protected virtual void OnPaintHierarchy(PaintHierarchyEventArgs args)
         {
-            if (kw != null)
-                kw(this, args);
+            if (_paintHierarchy != null)
+                _paintHierarchy(this, args);
 
 
             if (!args.Handled)

@@ -196,7 +196,7 @@ namespace Cysavan.Net.Ui
                     Impl.DragAllowedEffects = e.AllowedEffects;
 
                     _impl.ExpandAndScrollTimer = new Timer();
-                    _impl.ExpandAndScrollTimer.Interval = 50;
+                    _impl.ExpandAndScrollTimer.Interval = Impl.ExpandAndScrollTimerInterval;
                     _impl.ExpandAndScrollTimer.Tick += _impl.OnExpandAndScrollTimerTick;
                     _impl.ExpandAndScrollTimer.Start();
 

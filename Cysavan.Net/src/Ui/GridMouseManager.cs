@@ -23,32 +23,32 @@ namespace Cysavan.Net.Ui
                     else
                     {
                         Rectangle lassoBounds = this.GetLassoBounds(pt);
-                        Rectangle lassoBounds1 = this.GetLassoBounds(this._lastLassoPoint.Value);
+                        Rectangle lastLassoBounds = this.GetLassoBounds(this._lastLassoPoint.Value);
                         // The old and new lasso rectangles are united and inflated by 1 so the
                         // repaint also covers the 1 pixel border of the shrinking lasso.
-                        Rectangle rectangle = Rectangle.Union(lassoBounds, lassoBounds1);
+                        Rectangle rectangle = Rectangle.Union(lassoBounds, lastLassoBounds);
                         rectangle.Inflate(1, 1);
                         this.grid.Invalidate(rectangle);
                         // When a handler of the lasso event reports the selection as handled, row
                         // selection and auto-scroll are skipped.
                         if (!this.grid._impl.FireLassoSelection(this.GetLassoBounds(pt)))
                         {
-                            Node node = null;
+                            Node previousNode = null;
                             // Every pixel row in the union of the old and new lasso is hit-tested,
                             // so rows the lasso just left are deselected as well as new rows
                             // selected. Consecutive pixels on the same node are skipped.
                             for (int i = rectangle.Top; i <= rectangle.Bottom; i++)
                             {
-                                Node node1 = this.grid._impl.ScrollableContext.Layout.HitTest(i);
-                                if (node != node1)
+                                Node hitNode = this.grid._impl.ScrollableContext.Layout.HitTest(i);
+                                if (previousNode != hitNode)
                                 {
-                                    Row row = (node1 != null ? node1.Row : null);
+                                    Row row = (hitNode != null ? hitNode.Row : null);
                                     if (row != null)
                                     {
                                         row.Selected = row.Bounds.IntersectsWith(lassoBounds);
                                     }
                                 }
-                                node = node1;
+                                previousNode = hitNode;
                             }
                             // Auto-scroll runs only while the cursor is outside the client area.
                             // Coming back inside disposes the timer.
@@ -71,8 +71,7 @@ namespace Cysavan.Net.Ui
                                 {
                                     Interval = 2000
                                 };
-                                Timer timer = this._scrollTimer;
-                                timer.Tick += (object e, EventArgs g) => {
+                                this._scrollTimer.Tick += (object e, EventArgs g) => {
                                     this.DoLassoScroll();
                                 };
                                 this._scrollTimer.Start();
@@ -92,30 +91,23 @@ namespace Cysavan.Net.Ui
             private void DoLassoScroll()
             {
                 Point point = this.grid.PointToClient(Cursor.Position);
-                int y = point.Y;
                 Rectangle clientRectangle = this.grid.ClientRectangle;
-                if (y < clientRectangle.Top)
+                if (point.Y < clientRectangle.Top)
                 {
                     // Scroll speed builds up by one step per tick while the cursor stays outside.
                     // It is capped at 200 vertically, in steps of 1, and at 60 horizontally, in
                     // steps of 5. Speeds are never reset here while the timer runs.
                     this._lassoYScroll = Math.Max(-200, this._lassoYScroll - 1);
                 }
-                int x = point.X;
-                Rectangle rectangle = this.grid.ClientRectangle;
-                if (x < rectangle.Left)
+                if (point.X < clientRectangle.Left)
                 {
                     this._lassoXScroll = Math.Max(-60, this._lassoXScroll - 5);
                 }
-                int num = point.Y;
-                Rectangle rectangle1 = this.grid.ClientRectangle;
-                if (num > rectangle1.Bottom)
+                if (point.Y > clientRectangle.Bottom)
                 {
                     this._lassoYScroll = Math.Min(200, this._lassoYScroll + 1);
                 }
-                int x1 = point.X;
-                Rectangle rectangle2 = this.grid.ClientRectangle;
-                if (x1 > rectangle2.Right)
+                if (point.X > clientRectangle.Right)
                 {
                     this._lassoXScroll = Math.Min(60, this._lassoXScroll + 5);
                 }
@@ -126,11 +118,11 @@ namespace Cysavan.Net.Ui
                 int bottomVisibleIndex = this.grid._impl.ScrollableContext.Layout.BottomVisibleIndex;
                 this.grid.ScrollManager.VerticalPosition = this.grid.ScrollManager.VerticalPosition + this._lassoYScroll;
                 this.grid.ScrollManager.HorizontalPosition = this.grid.ScrollManager.HorizontalPosition + this._lassoXScroll;
-                int firstVisibleIndex1 = this.grid._impl.ScrollableContext.Layout.FirstVisibleIndex;
-                int bottomVisibleIndex1 = this.grid._impl.ScrollableContext.Layout.BottomVisibleIndex;
-                if (firstVisibleIndex1 < firstVisibleIndex)
+                int newFirstVisibleIndex = this.grid._impl.ScrollableContext.Layout.FirstVisibleIndex;
+                int newBottomVisibleIndex = this.grid._impl.ScrollableContext.Layout.BottomVisibleIndex;
+                if (newFirstVisibleIndex < firstVisibleIndex)
                 {
-                    for (int i = firstVisibleIndex1; i < firstVisibleIndex; i++)
+                    for (int i = newFirstVisibleIndex; i < firstVisibleIndex; i++)
                     {
                         Row item = this.grid.Rows[i];
                         if (item != null)
@@ -142,11 +134,11 @@ namespace Cysavan.Net.Ui
                     // ranges changed.
                     return;
                 }
-                if (bottomVisibleIndex < bottomVisibleIndex1)
+                if (bottomVisibleIndex < newBottomVisibleIndex)
                 {
                     // The bound is inclusive, so the old bottom row and the new bottom row are
                     // both selected.
-                    for (int j = bottomVisibleIndex; j <= bottomVisibleIndex1; j++)
+                    for (int j = bottomVisibleIndex; j <= newBottomVisibleIndex; j++)
                     {
                         Row row = this.grid.Rows[j];
                         if (row != null)
@@ -270,22 +262,22 @@ namespace Cysavan.Net.Ui
                         }
                         case HitTestInfo.CellHorizontalSeparator:
                         {
-                            Cell cell1 = this.grid.HitTests.CellTest(e.Location);
-                            if (!this.grid.RowSelector.Resizable || !this.CanResizeCell(cell1) || cell1._row == null)
+                            Cell separatorCell = this.grid.HitTests.CellTest(e.Location);
+                            if (!this.grid.RowSelector.Resizable || !this.CanResizeCell(separatorCell) || separatorCell._row == null)
                             {
                                 break;
                             }
-                            cell1._row.Adjust();
+                            separatorCell._row.Adjust();
                             break;
                         }
                         case HitTestInfo.RowSeparator:
                         {
                             if (this.grid.RowSelector.Resizable && this.grid._impl._editingCell == null)
                             {
-                                Row row1 = this.grid.HitTests.RowSeparatorTest(e.Location);
-                                if (row1 != null)
+                                Row separatorRow = this.grid.HitTests.RowSeparatorTest(e.Location);
+                                if (separatorRow != null)
                                 {
-                                    row1.Adjust();
+                                    separatorRow.Adjust();
                                 }
                             }
                             break;
@@ -307,69 +299,69 @@ namespace Cysavan.Net.Ui
                 if (this.draggingColumn != null && this.draggingColumn.Header != null && rectangle.Width > 0 && rectangle.Height > 0)
                 {
                     this.draggingHeaderRectangle = this.grid.HitTests.HeaderVisibleBoundsTest(this.startPoint);
-                    int num = PaintHelper.HierarchicalIndent(this.grid, this.draggingColumn.Header.Level);
+                    int indent = PaintHelper.HierarchicalIndent(this.grid, this.draggingColumn.Header.Level);
                     // The arrow and delete holders are created once and reused for later drags.
-                    if (this.arrowUp1 == null)
+                    if (this.arrowUp == null)
                     {
-                        this.arrowUp1 = new TransparentImageHolder()
+                        this.arrowUp = new TransparentImageHolder()
                         {
                             BackgroundImage = Resources.arrow_up
                         };
                     }
-                    if (this.arrowDown1 == null)
+                    if (this.arrowDown == null)
                     {
-                        this.arrowDown1 = new TransparentImageHolder()
+                        this.arrowDown = new TransparentImageHolder()
                         {
                             BackgroundImage = Resources.arrow_down
                         };
                     }
-                    if (this.arrowLeft1 == null)
+                    if (this.arrowLeft == null)
                     {
-                        this.arrowLeft1 = new TransparentImageHolder()
+                        this.arrowLeft = new TransparentImageHolder()
                         {
                             BackgroundImage = Resources.arrow_left
                         };
                     }
-                    if (this.arrowRight1 == null)
+                    if (this.arrowRight == null)
                     {
-                        this.arrowRight1 = new TransparentImageHolder()
+                        this.arrowRight = new TransparentImageHolder()
                         {
                             BackgroundImage = Resources.arrow_right
                         };
                     }
-                    if (this.iconDelete1 == null)
+                    if (this.iconDelete == null)
                     {
-                        this.iconDelete1 = new TransparentImageHolder()
+                        this.iconDelete = new TransparentImageHolder()
                         {
                             BackgroundImage = Resources.icon_delete
                         };
                     }
                     int bottom = this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight;
-                    this.arrowLeft1.Location = this.grid.PointToScreen(new Point(num, bottom + (this.draggingColumn.Header.ColumnPanelHeight - this.arrowLeft1.Height) / 2));
-                    this.arrowRight1.Location = this.grid.PointToScreen(new Point(this.grid.ClientRectangle.Right - this.arrowRight1.Width, bottom + (this.draggingColumn.Header.ColumnPanelHeight - this.arrowRight1.Height) / 2));
+                    this.arrowLeft.Location = this.grid.PointToScreen(new Point(indent, bottom + (this.draggingColumn.Header.ColumnPanelHeight - this.arrowLeft.Height) / 2));
+                    this.arrowRight.Location = this.grid.PointToScreen(new Point(this.grid.ClientRectangle.Right - this.arrowRight.Width, bottom + (this.draggingColumn.Header.ColumnPanelHeight - this.arrowRight.Height) / 2));
                     this.draggingBitmap = new Bitmap(rectangle.Size.Width, rectangle.Size.Height);
                     using (Graphics graphic = Graphics.FromImage(this.draggingBitmap))
                     {
                         Rectangle bounds = new Rectangle(0, 0, rectangle.Size.Width, rectangle.Size.Height);
-                        Rectangle size = bounds;
+                        Rectangle virtualBounds = bounds;
                         // For a column that is partly scrolled out of view, the caption is drawn
                         // at its full virtual width, offset to the left, so the clipped bitmap
                         // matches what is on screen.
                         if (this.draggingColumn.Visible)
                         {
-                            Header.Impl.XVector xVector = this.draggingColumn.Header._impl.GetVisibleXVector(this.draggingColumn);
-                            Header.Impl.XVector xVector1 = this.draggingColumn.Header._impl.GetVirtualXVector(this.draggingColumn);
-                            size.X = size.X + (xVector1.X - xVector.X);
-                            size.Width = xVector1.Width;
+                            Header.Impl.XVector visibleXVector = this.draggingColumn.Header._impl.GetVisibleXVector(this.draggingColumn);
+                            Header.Impl.XVector virtualXVector = this.draggingColumn.Header._impl.GetVirtualXVector(this.draggingColumn);
+                            virtualBounds.X = virtualBounds.X + (virtualXVector.X - visibleXVector.X);
+                            virtualBounds.Width = virtualXVector.Width;
                         }
-                        PaintColumnCaptionEventArgs paintColumnCaptionEventArg = new PaintColumnCaptionEventArgs(this.grid, this.draggingColumn.Header, this.draggingColumn, new ProxyAppearance(this.draggingColumn.Appearance.GetFinalCaptionAppearance(), null), new ProxyTextSettings(this.draggingColumn.Appearance.CaptionTextSettings, null), this.draggingColumn.Appearance.CaptionTextAlignment, new ImageSettings(this.draggingColumn.Appearance.CaptionImageSettings), this.draggingColumn.Name, this.draggingColumn.CaptionImage, this.draggingColumn.Appearance.CaptionFont, size, bounds, bounds, graphic, PaintPart.All, this.grid._impl.Render);
+                        PaintColumnCaptionEventArgs paintColumnCaptionEventArg = new PaintColumnCaptionEventArgs(this.grid, this.draggingColumn.Header, this.draggingColumn, new ProxyAppearance(this.draggingColumn.Appearance.GetFinalCaptionAppearance(), null), new ProxyTextSettings(this.draggingColumn.Appearance.CaptionTextSettings, null), this.draggingColumn.Appearance.CaptionTextAlignment, new ImageSettings(this.draggingColumn.Appearance.CaptionImageSettings), this.draggingColumn.Name, this.draggingColumn.CaptionImage, this.draggingColumn.Appearance.CaptionFont, virtualBounds, bounds, bounds, graphic, PaintPart.All, this.grid._impl.Render);
                         this.grid.OnPaintColumnCaption(paintColumnCaptionEventArg);
                     }
-                    this.draggingImage1 = new TransparentImageHolder();
-                    this.draggingImage1.Location = this.grid.PointToScreen(rectangle.Location);
-                    this.draggingImageLocaion = rectangle.Location;
-                    this.draggingImage1.BackgroundImage = this.draggingBitmap;
-                    this.draggingImage1.ShowNonActive();
+                    this.draggingImage = new TransparentImageHolder();
+                    this.draggingImage.Location = this.grid.PointToScreen(rectangle.Location);
+                    this.draggingImageLocation = rectangle.Location;
+                    this.draggingImage.BackgroundImage = this.draggingBitmap;
+                    this.draggingImage.ShowNonActive();
                     this.dragColumnTimer = new Timer();
                     // The timer keeps running while the mouse is still. Each tick auto-scrolls the
                     // header when the cursor is left of the indent or right of the client, then
@@ -393,12 +385,12 @@ namespace Cysavan.Net.Ui
                                     column.EnsureVisible();
                                 }
                             }
-                            else if (point.X < num)
+                            else if (point.X < indent)
                             {
-                                Column column1 = this.LeftDraggingColumnToEnsureVisible();
-                                if (column1 != null)
+                                Column column = this.LeftDraggingColumnToEnsureVisible();
+                                if (column != null)
                                 {
-                                    column1.EnsureVisible();
+                                    column.EnsureVisible();
                                 }
                             }
                         }
@@ -413,17 +405,17 @@ namespace Cysavan.Net.Ui
 
             private void DoDragColumn(Point newLocation)
             {
-                if (this.draggingImage1 != null && this.draggingColumn != null)
+                if (this.draggingImage != null && this.draggingColumn != null)
                 {
-                    this.draggingImage1.Location = this.grid.PointToScreen(new Point(this.draggingImageLocaion.X + (newLocation.X - this.startPoint.X), this.draggingImageLocaion.Y + (newLocation.Y - this.startPoint.Y)));
-                    this.iconDelete1.Location = new Point(this.draggingImage1.Left + (this.draggingImage1.Width - this.iconDelete1.Width) / 2, this.draggingImage1.Top + (this.draggingImage1.Height - this.iconDelete1.Height) / 2);
+                    this.draggingImage.Location = this.grid.PointToScreen(new Point(this.draggingImageLocation.X + (newLocation.X - this.startPoint.X), this.draggingImageLocation.Y + (newLocation.Y - this.startPoint.Y)));
+                    this.iconDelete.Location = new Point(this.draggingImage.Left + (this.draggingImage.Width - this.iconDelete.Width) / 2, this.draggingImage.Top + (this.draggingImage.Height - this.iconDelete.Height) / 2);
                     if (this.MakeColumnInvisible())
                     {
-                        this.iconDelete1.ShowNonActive();
+                        this.iconDelete.ShowNonActive();
                     }
                     else
                     {
-                        this.iconDelete1.Visible = false;
+                        this.iconDelete.Visible = false;
                     }
                     // Disabling and re-enabling the timer restarts its countdown, so auto-scroll
                     // waits initialTimerInterval after every mouse move.
@@ -446,22 +438,21 @@ namespace Cysavan.Net.Ui
                         this.draggingColumn.Grouped = false;
                     }
                     bool isRightToLeft = this.grid._impl.IsRightToLeft;
-                    bool flag = true;
-                    Rectangle rectangle = this.draggingHeaderRectangle;
+                    bool canInsert = true;
                     // A drop on the column panel reorders the column. The left or right half of
                     // the target column picks after or before, mirrored in right-to-left layout.
-                    if (rectangle.Contains(newLocation) && newLocation.Y >= this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight)
+                    if (this.draggingHeaderRectangle.Contains(newLocation) && newLocation.Y >= this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight)
                     {
                         if (this.draggingColumn.Header.VisibleColumns.Count == 0 || this.CanShowInsertionArrows())
                         {
-                            Rectangle rectangle1 = this.grid.HitTests.ColumnVisibleBoundsTest(new Point(newLocation.X, newLocation.Y));
-                            Column column = this.grid.HitTests.ColumnTest(new Point(newLocation.X, newLocation.Y));
-                            if (column != null && rectangle1.Width > 0 && rectangle1.Height > 0)
+                            Rectangle columnBounds = this.grid.HitTests.ColumnVisibleBoundsTest(newLocation);
+                            Column column = this.grid.HitTests.ColumnTest(newLocation);
+                            if (column != null && columnBounds.Width > 0 && columnBounds.Height > 0)
                             {
                                 int visibleIndex;
-                                if (!isRightToLeft && newLocation.X >= rectangle1.X + rectangle1.Width / 2 || isRightToLeft && newLocation.X <= rectangle1.X + rectangle1.Width / 2)
+                                if (!isRightToLeft && newLocation.X >= columnBounds.X + columnBounds.Width / 2 || isRightToLeft && newLocation.X <= columnBounds.X + columnBounds.Width / 2)
                                 {
-                                    flag = this.CanInsertAfter(column);
+                                    canInsert = this.CanInsertAfter(column);
                                     // When the target is left of the dragged column, the dragged
                                     // column's own slot is not in front of it, so inserting after
                                     // needs +1. On the right the removal cancels the shift.
@@ -469,21 +460,21 @@ namespace Cysavan.Net.Ui
                                 }
                                 else
                                 {
-                                    flag = this.CanInsertBefore(column);
+                                    canInsert = this.CanInsertBefore(column);
                                     visibleIndex = column.VisibleIndex - (column.VisibleIndex > this.draggingColumn.VisibleIndex ? 1 : 0);
                                 }
                                 // A hidden column is not counted in the visible indices yet, so
                                 // one more position is added before it is shown.
                                 visibleIndex = visibleIndex + (this.draggingColumn.Visible ? 0 : 1);
-                                this.draggingColumn.Visible = this.draggingColumn.Visible || flag;
-                                if (visibleIndex != this.draggingColumn.VisibleIndex && flag)
+                                this.draggingColumn.Visible = this.draggingColumn.Visible || canInsert;
+                                if (visibleIndex != this.draggingColumn.VisibleIndex && canInsert)
                                 {
                                     this.draggingColumn.VisibleIndex = visibleIndex;
                                 }
                             }
                             // When the insert is not allowed, the column stays hidden, or keeps
                             // its state.
-                            if (flag)
+                            if (canInsert)
                             {
                                 this.draggingColumn.Visible = true;
                                 this.draggingColumn.Grouped = false;
@@ -491,43 +482,42 @@ namespace Cysavan.Net.Ui
                             return;
                         }
                     }
-                    rectangle = this.draggingHeaderRectangle;
-                    if (rectangle.Contains(newLocation))
+                    if (this.draggingHeaderRectangle.Contains(newLocation))
                     {
                         // A drop above the column panel, on the group panel, groups the column.
                         // Merged columns are never grouped.
                         if (newLocation.Y < this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight && this.draggingColumn.MergedColumn == null)
                         {
-                            bool flag1 = false;
-                            int num = this.HitGroupIndexTest(newLocation, out flag1);
-                            if (num >= 0)
+                            bool insertAfter = false;
+                            int groupIndex = this.HitGroupIndexTest(newLocation, out insertAfter);
+                            if (groupIndex >= 0)
                             {
                                 if (this.draggingColumn.Grouped)
                                 {
                                     // When the column is moved within the grouping, its removal
                                     // from the old index shifts the targets, so the index is
                                     // corrected by one.
-                                    if (!flag1 && this.draggingColumn.GroupIndex < num)
+                                    if (!insertAfter && this.draggingColumn.GroupIndex < groupIndex)
                                     {
-                                        num--;
+                                        groupIndex--;
                                     }
-                                    else if (flag1 && this.draggingColumn.GroupIndex > num)
+                                    else if (insertAfter && this.draggingColumn.GroupIndex > groupIndex)
                                     {
-                                        num++;
+                                        groupIndex++;
                                     }
                                 }
                                 // Inserting after a group that the column is not yet part of means
                                 // the next index.
-                                num = num + (this.draggingColumn.Grouped || !flag1 ? 0 : 1);
-                                num = Math.Max(0, num);
+                                groupIndex = groupIndex + (this.draggingColumn.Grouped || !insertAfter ? 0 : 1);
+                                groupIndex = Math.Max(0, groupIndex);
                             }
                             if (this.draggingColumn.Groupable)
                             {
                                 // Grouped columns are hidden from the column panel.
                                 this.draggingColumn.Grouped = true;
-                                if (num >= 0)
+                                if (groupIndex >= 0)
                                 {
-                                    this.draggingColumn.GroupIndex = num;
+                                    this.draggingColumn.GroupIndex = groupIndex;
                                 }
                                 this.draggingColumn.Visible = false;
                             }
@@ -574,51 +564,51 @@ namespace Cysavan.Net.Ui
                 Point position = this.grid.PointToClient(Cursor.Position);
                 // The indent marks the left edge of the column area. The left scroll arrow shows
                 // when the cursor is left of it.
-                int num = PaintHelper.HierarchicalIndent(this.grid, this.draggingColumn.Header.Level);
-                if (this.draggingColumn != null && this.draggingColumn.Header != null && this.draggingHeaderRectangle.Width > 0 && this.draggingHeaderRectangle.Height > 0 && position.Y >= this.draggingHeaderRectangle.Y + (this.draggingColumn.Header.GroupingEnabled ? this.draggingColumn.Header.GroupPanelHeight : 0) && position.X < num && this.LeftDraggingColumnToEnsureVisible() != null)
+                int indent = PaintHelper.HierarchicalIndent(this.grid, this.draggingColumn.Header.Level);
+                if (this.draggingColumn != null && this.draggingColumn.Header != null && this.draggingHeaderRectangle.Width > 0 && this.draggingHeaderRectangle.Height > 0 && position.Y >= this.draggingHeaderRectangle.Y + (this.draggingColumn.Header.GroupingEnabled ? this.draggingColumn.Header.GroupPanelHeight : 0) && position.X < indent && this.LeftDraggingColumnToEnsureVisible() != null)
                 {
-                    this.arrowLeft1.ShowNonActive();
+                    this.arrowLeft.ShowNonActive();
                 }
                 else
                 {
-                    this.arrowLeft1.Visible = false;
+                    this.arrowLeft.Visible = false;
                 }
                 if (this.draggingColumn != null && this.draggingColumn.Header != null && this.draggingHeaderRectangle.Width > 0 && this.draggingHeaderRectangle.Height > 0 && position.Y >= this.draggingHeaderRectangle.Y + (this.draggingColumn.Header.GroupingEnabled ? this.draggingColumn.Header.GroupPanelHeight : 0) && position.X > this.grid.ClientRectangle.Width && this.RightDraggingColumnToEnsureVisible() != null)
                 {
-                    this.arrowRight1.ShowNonActive();
+                    this.arrowRight.ShowNonActive();
                 }
                 else
                 {
-                    this.arrowRight1.Visible = false;
+                    this.arrowRight.Visible = false;
                 }
                 if (this.CanShowInsertionArrows())
                 {
                     bool isRightToLeft = this.grid._impl.IsRightToLeft;
-                    Rectangle rectangle = this.grid.HitTests.ColumnVisibleBoundsTest(new Point(position.X, position.Y));
-                    Column column = this.grid.HitTests.ColumnTest(new Point(position.X, position.Y));
+                    Rectangle rectangle = this.grid.HitTests.ColumnVisibleBoundsTest(position);
+                    Column column = this.grid.HitTests.ColumnTest(position);
                     if (column != null && rectangle.Width > 0 && rectangle.Height > 0)
                     {
-                        bool flag = false;
+                        bool canInsert = false;
                         if (this.draggingColumn != null && this.draggingColumn.Header != null && this.draggingHeaderRectangle.Width > 0 && this.draggingHeaderRectangle.Height > 0 && position.Y >= this.draggingHeaderRectangle.Y + (this.draggingColumn.Header.GroupingEnabled ? this.draggingColumn.Header.GroupPanelHeight : 0) && position.X >= rectangle.X + rectangle.Width / 2)
                         {
-                            flag = (isRightToLeft ? this.CanInsertBefore(column) : this.CanInsertAfter(column));
-                            this.arrowDown1.Location = this.grid.PointToScreen(new Point(rectangle.Right - this.arrowDown1.Width / 2, rectangle.Top - this.arrowDown1.Height));
-                            this.arrowUp1.Location = this.grid.PointToScreen(new Point(rectangle.Right - this.arrowUp1.Width / 2, rectangle.Bottom));
+                            canInsert = (isRightToLeft ? this.CanInsertBefore(column) : this.CanInsertAfter(column));
+                            this.arrowDown.Location = this.grid.PointToScreen(new Point(rectangle.Right - this.arrowDown.Width / 2, rectangle.Top - this.arrowDown.Height));
+                            this.arrowUp.Location = this.grid.PointToScreen(new Point(rectangle.Right - this.arrowUp.Width / 2, rectangle.Bottom));
                         }
                         else if (this.draggingColumn != null && this.draggingColumn.Header != null && this.draggingHeaderRectangle.Width > 0 && this.draggingHeaderRectangle.Height > 0 && position.Y >= this.draggingHeaderRectangle.Y + (this.draggingColumn.Header.GroupingEnabled ? this.draggingColumn.Header.GroupPanelHeight : 0) && position.X < rectangle.X + rectangle.Width / 2)
                         {
-                            flag = (isRightToLeft ? this.CanInsertAfter(column) : this.CanInsertBefore(column));
-                            this.arrowDown1.Location = this.grid.PointToScreen(new Point(rectangle.Left - this.arrowDown1.Width / 2, rectangle.Top - this.arrowDown1.Height));
-                            this.arrowUp1.Location = this.grid.PointToScreen(new Point(rectangle.Left - this.arrowUp1.Width / 2, rectangle.Bottom));
+                            canInsert = (isRightToLeft ? this.CanInsertAfter(column) : this.CanInsertBefore(column));
+                            this.arrowDown.Location = this.grid.PointToScreen(new Point(rectangle.Left - this.arrowDown.Width / 2, rectangle.Top - this.arrowDown.Height));
+                            this.arrowUp.Location = this.grid.PointToScreen(new Point(rectangle.Left - this.arrowUp.Width / 2, rectangle.Bottom));
                         }
                         else if (this.draggingColumn != null && this.draggingColumn.Header != null && this.draggingColumn.MergedColumn == null)
                         {
-                            flag = true;
-                            bool flag1 = false;
-                            int num1 = this.HitGroupIndexTest(position, out flag1);
-                            if (num1 >= 0 && num1 < this.draggingColumn.Header.GroupedColumns.Count && num1 != this.draggingColumn.GroupIndex)
+                            canInsert = true;
+                            bool insertAfter = false;
+                            int groupIndex = this.HitGroupIndexTest(position, out insertAfter);
+                            if (groupIndex >= 0 && groupIndex < this.draggingColumn.Header.GroupedColumns.Count && groupIndex != this.draggingColumn.GroupIndex)
                             {
-                                Column item = this.draggingColumn.Header.GroupedColumns[num1];
+                                Column item = this.draggingColumn.Header.GroupedColumns[groupIndex];
                                 if (item != null && this.draggingHeaderRectangle.Width > 0 && this.draggingHeaderRectangle.Height > 0)
                                 {
                                     int width = 0;
@@ -627,33 +617,33 @@ namespace Cysavan.Net.Ui
                                         // Group-panel arrows sit 4 pixels beyond the hovered
                                         // column's edge, plus 1 more on the left-hand side,
                                         // centred on the arrow width.
-                                        width = (flag1 ? rectangle.Right + 4 : rectangle.Left - 4 - 1) - this.arrowDown1.Width / 2;
+                                        width = (insertAfter ? rectangle.Right + 4 : rectangle.Left - 4 - 1) - this.arrowDown.Width / 2;
                                     }
                                     else
                                     {
-                                        width = (flag1 ? rectangle.Left - 4 : rectangle.Right + 4 + 1) - this.arrowDown1.Width / 2;
+                                        width = (insertAfter ? rectangle.Left - 4 : rectangle.Right + 4 + 1) - this.arrowDown.Width / 2;
                                     }
-                                    this.arrowDown1.Location = this.grid.PointToScreen(new Point(width, this.draggingHeaderRectangle.Top - this.arrowDown1.Height));
-                                    this.arrowUp1.Location = this.grid.PointToScreen(new Point(width, this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight));
+                                    this.arrowDown.Location = this.grid.PointToScreen(new Point(width, this.draggingHeaderRectangle.Top - this.arrowDown.Height));
+                                    this.arrowUp.Location = this.grid.PointToScreen(new Point(width, this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight));
                                 }
                             }
                         }
-                        if (flag)
+                        if (canInsert)
                         {
-                            this.arrowDown1.ShowNonActive();
-                            this.arrowUp1.ShowNonActive();
+                            this.arrowDown.ShowNonActive();
+                            this.arrowUp.ShowNonActive();
                         }
                         else
                         {
-                            this.arrowUp1.Visible = false;
-                            this.arrowDown1.Visible = false;
+                            this.arrowUp.Visible = false;
+                            this.arrowDown.Visible = false;
                         }
                     }
                 }
                 else
                 {
-                    this.arrowUp1.Visible = false;
-                    this.arrowDown1.Visible = false;
+                    this.arrowUp.Visible = false;
+                    this.arrowDown.Visible = false;
                 }
             }
 
@@ -705,13 +695,13 @@ namespace Cysavan.Net.Ui
                     {
                         // Shrinking is floored at 0. The scroll values are read before Width is
                         // set because the new width changes them.
-                        int num = Math.Max(0, this._resizingColumnInitialWidth - Math.Abs(this.startPoint.X - point.X));
-                        if (num != this.resizingColumn.Width)
+                        int newWidth = Math.Max(0, this._resizingColumnInitialWidth - Math.Abs(this.startPoint.X - point.X));
+                        if (newWidth != this.resizingColumn.Width)
                         {
                             int horizontalMaxRange = this.grid._impl.ScrollManager.HorizontalMaxRange;
                             int horizontalPosition = this.grid._impl.ScrollManager.HorizontalPosition;
                             int horizontalPageSize = this.grid._impl.ScrollManager.HorizontalPageSize;
-                            this.resizingColumn.Width = num;
+                            this.resizingColumn.Width = newWidth;
                             // Shrinking a column while scrolled fully to the right, with the
                             // scroll position above 0, starts a repeating timer. While the full
                             // column width plus indent is wider than the client, each tick lowers
@@ -723,15 +713,14 @@ namespace Cysavan.Net.Ui
                                 {
                                     Interval = GridMouseManager.resizeInterval
                                 };
-                                Timer timer = this.resizeColumnTimer;
-                                timer.Tick += (object e, EventArgs g) => {
+                                this.resizeColumnTimer.Tick += (object e, EventArgs g) => {
                                     this.grid.PointToClient(Cursor.Position);
                                     if (this.resizingColumn != null)
                                     {
                                         int fullColumnWidth = this.resizingColumn.Header._impl.FullColumnWidth + PaintHelper.HierarchicalIndent(this.grid, this.resizingColumn.Header.Level);
                                         if (fullColumnWidth > this.grid.ClientRectangle.Width)
                                         {
-                                            this._resizingColumnInitialWidth = this._resizingColumnInitialWidth - 5;
+                                            this._resizingColumnInitialWidth = this._resizingColumnInitialWidth - GridMouseManager.resizeStep;
                                             this._resizingColumnInitialWidth = Math.Max(Preferences.Grid.ColumnMinimalWidth, this._resizingColumnInitialWidth);
                                             ResizeColumn();
                                         }
@@ -749,28 +738,25 @@ namespace Cysavan.Net.Ui
                 else if (object.Equals(ColumnStretchMode.All, this.resizingColumn.Header.StretchMode))
                 {
                     Header header = this.resizingColumn.Header;
-                    bool flag = this.grid._impl.IsRightToLeft;
+                    bool isRightToLeft = this.grid._impl.IsRightToLeft;
                     int x = point.X;
-                    int num1 = PaintHelper.HierarchicalIndent(this.grid, header.Level);
+                    int indent = PaintHelper.HierarchicalIndent(this.grid, header.Level);
                     // The cursor x is kept between the hierarchical indent and the client's right
-                    // edge, or between 0 and bounds.Right minus the indent in right-to-left
-                    // layout. Dragging past the edge therefore stops growing the column.
-                    if (!flag)
+                    // edge, or between 0 and the scrollable area's right edge minus the indent in
+                    // right-to-left layout. Dragging past the edge therefore stops growing the
+                    // column.
+                    if (!isRightToLeft)
                     {
-                        x = Math.Max(x, num1);
-                        int num2 = x;
-                        Rectangle clientRectangle = this.grid.ClientRectangle;
-                        x = Math.Min(num2, clientRectangle.Right);
+                        x = Math.Max(x, indent);
+                        x = Math.Min(x, this.grid.ClientRectangle.Right);
                     }
                     else
                     {
-                        int num3 = x;
-                        Rectangle bounds = this.grid._impl.ScrollableContext.Bounds;
-                        x = Math.Min(num3, bounds.Right - num1);
+                        x = Math.Min(x, this.grid._impl.ScrollableContext.Bounds.Right - indent);
                         x = Math.Max(0, x);
                     }
                     int visibleWidth = 0;
-                    double num4 = 1;
+                    double widthRatio = 1;
                     foreach (Column visibleColumn in header.VisibleColumns)
                     {
                         visibleWidth = visibleWidth + visibleColumn.Width;
@@ -779,36 +765,37 @@ namespace Cysavan.Net.Ui
                     {
                         // The ratio stays 1 when the header reports no visible width, which avoids
                         // a division by zero.
-                        num4 = (double)visibleWidth / header._impl.VisibleWidth;
+                        widthRatio = (double)visibleWidth / header._impl.VisibleWidth;
                     }
-                    if (!flag && x > this.startPoint.X || flag && x < this.startPoint.X)
+                    if (!isRightToLeft && x > this.startPoint.X || isRightToLeft && x < this.startPoint.X)
                     {
                         // In All stretch mode the mouse delta is scaled by the ratio of summed
                         // column widths to the header's visible width, because column widths and
                         // on-screen pixels can differ. Example: widths summing 1200 shown in 600
                         // pixels give a ratio of 2.0, so a 10 pixel drag adds 20.
-                        visibleWidth = this._resizingColumnInitialWidth + (int)(num4 * Math.Abs(x - this.startPoint.X));
+                        visibleWidth = this._resizingColumnInitialWidth + (int)(widthRatio * Math.Abs(x - this.startPoint.X));
                     }
                     else
                     {
-                        visibleWidth = Math.Max(0, this._resizingColumnInitialWidth - (int)(num4 * Math.Abs(this.startPoint.X - x)));
+                        visibleWidth = Math.Max(0, this._resizingColumnInitialWidth - (int)(widthRatio * Math.Abs(this.startPoint.X - x)));
                     }
-                    int num5 = Math.Max(0, Preferences.Grid.ColumnMinimalWidth * (header.VisibleColumns.Count - (this.resizingColumn.VisibleIndex + 1)));
+                    int minWidthOfFollowing = Math.Max(0, Preferences.Grid.ColumnMinimalWidth * (header.VisibleColumns.Count - (this.resizingColumn.VisibleIndex + 1)));
                     if (this.resizingColumn.Visible)
                     {
-                        int num6 = 0;
+                        int initialWidthFromHere = 0;
                         for (int i = this.resizingColumn.VisibleIndex; i < header.VisibleColumns.Count; i++)
                         {
                             if (this._initialWidths.TryGetValue(header.VisibleColumns[i], out int item))
                             {
-                                num6 = num6 + item;
+                                initialWidthFromHere = initialWidthFromHere + item;
                             }
                         }
                         // Clamp the new width so the columns from this one to the last, at their
                         // initial widths, still leave ColumnMinimalWidth for every column to its
                         // right. Example: initial widths 100, 80, 80 from this column on, two
-                        // columns after it and a minimum of 20 give num6 260, num5 40, cap 220.
-                        visibleWidth = Math.Min(num6 - num5, visibleWidth);
+                        // columns after it and a minimum of 20 give initialWidthFromHere 260,
+                        // minWidthOfFollowing 40, cap 220.
+                        visibleWidth = Math.Min(initialWidthFromHere - minWidthOfFollowing, visibleWidth);
                     }
                     this.resizingColumn.Width = visibleWidth;
                     if (this.resizingColumn.Visible)
@@ -822,8 +809,8 @@ namespace Cysavan.Net.Ui
                             // total. Example: shrink by 100 across three columns gives 33, 33,
                             // then 100 - 66 = 34.
                             int width = this._resizingColumnInitialWidth - visibleWidth;
-                            double visibleColumns = (double)1 / (header.VisibleColumns.Count - (this.resizingColumn.VisibleIndex + 1));
-                            int num7 = 0;
+                            double shareRatio = 1.0 / (header.VisibleColumns.Count - (this.resizingColumn.VisibleIndex + 1));
+                            int distributed = 0;
                             for (int j = this.resizingColumn.VisibleIndex + 1; j < header.VisibleColumns.Count; j++)
                             {
                                 Column column = header.VisibleColumns[j];
@@ -831,14 +818,13 @@ namespace Cysavan.Net.Ui
                                 {
                                     if (column.VisibleIndex + 1 == header.VisibleColumns.Count)
                                     {
-                                        column.Width = initialWidth + width - num7;
+                                        column.Width = initialWidth + width - distributed;
                                     }
                                     else
                                     {
-                                        int num;
-                                        num = (int)(visibleColumns * width);
-                                        num7 = num7 + num;
-                                        column.Width = num + initialWidth;
+                                        int share = (int)(shareRatio * width);
+                                        distributed = distributed + share;
+                                        column.Width = share + initialWidth;
                                     }
                                 }
                             }
@@ -853,26 +839,26 @@ namespace Cysavan.Net.Ui
             /// </summary>
             private Column LeftDraggingColumnToEnsureVisible()
             {
-                Column visibleIndex = null;
+                Column result = null;
                 if (this.draggingColumn != null)
                 {
-                    int num = PaintHelper.HierarchicalIndent(this.grid, this.draggingColumn.Header.Level);
-                    Column visibleColumns = this.grid.HitTests.ColumnTest(new Point(num, this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight));
-                    if (visibleColumns != null)
+                    int indent = PaintHelper.HierarchicalIndent(this.grid, this.draggingColumn.Header.Level);
+                    Column firstColumn = this.grid.HitTests.ColumnTest(new Point(indent, this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight));
+                    if (firstColumn != null)
                     {
-                        Header.Impl.XVector visibleXVector = visibleColumns.Header._impl.GetVisibleXVector(visibleColumns);
-                        Header.Impl.XVector xVector = visibleColumns.Header._impl.GetVirtualXVector(visibleColumns);
+                        Header.Impl.XVector visibleXVector = firstColumn.Header._impl.GetVisibleXVector(firstColumn);
+                        Header.Impl.XVector xVector = firstColumn.Header._impl.GetVirtualXVector(firstColumn);
                         if (visibleXVector != null && xVector != null && visibleXVector.X != xVector.X)
                         {
-                            visibleIndex = visibleColumns;
+                            result = firstColumn;
                         }
-                        else if (visibleColumns.VisibleIndex > 0)
+                        else if (firstColumn.VisibleIndex > 0)
                         {
-                            visibleIndex = visibleColumns.Header.VisibleColumns[visibleColumns.VisibleIndex - 1];
+                            result = firstColumn.Header.VisibleColumns[firstColumn.VisibleIndex - 1];
                         }
                     }
                 }
-                return visibleIndex;
+                return result;
             }
 
             /// <summary>
@@ -881,9 +867,8 @@ namespace Cysavan.Net.Ui
             /// </summary>
             private Column RightDraggingColumnToEnsureVisible()
             {
-                Column visibleIndex = null;
-                Point empty = this.startPoint;
-                if (!empty.IsEmpty)
+                Column result = null;
+                if (!this.startPoint.IsEmpty)
                 {
                     int bottom = this.draggingHeaderRectangle.Bottom - this.draggingColumn.Header.ColumnPanelHeight;
                     Rectangle rectangle = this.grid.HitTests.ColumnVirtualBoundsTest(new Point(this.grid.ClientRectangle.Width - 1, bottom));
@@ -892,15 +877,15 @@ namespace Cysavan.Net.Ui
                     {
                         if (rectangle.Right > this.grid.ClientRectangle.Right)
                         {
-                            visibleIndex = column;
+                            result = column;
                         }
                         else if (column.VisibleIndex + 1 < column.Header.VisibleColumns.Count)
                         {
-                            visibleIndex = column.Header.VisibleColumns[column.VisibleIndex + 1];
+                            result = column.Header.VisibleColumns[column.VisibleIndex + 1];
                         }
                     }
                 }
-                return visibleIndex;
+                return result;
             }
         }
     }

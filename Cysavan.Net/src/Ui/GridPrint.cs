@@ -397,9 +397,9 @@ namespace Cysavan.Net.Ui
 					new PaintHeaderHandler(headerArgs => PrintGroupPanel(headerArgs, pageBounds)),
 					new PaintHeaderHandler(headerArgs => PrintColumnPanel(headerArgs, columnsToPrint, printRowSelector)));
 
-				if (_grid.kn != null)
+				if (_grid._paintHeader != null)
 				{
-					_grid.kn.Invoke(_grid, args);
+					_grid._paintHeader.Invoke(_grid, args);
 				}
 				if (!args.Handled)
 				{

@@ -262,7 +262,7 @@ namespace Cysavan.Net.Ui
 						if (columnBounds.Width > 0 && columnBounds.Height > 0)
 						{
 							Point point1 = new Point(columnBounds.Right, columnBounds.Top + columnBounds.Height / 2 - 3);
-							Point point2 = new Point(columnBounds.Right + 9 - 1, columnBounds.Top + columnBounds.Height / 2 + 4);
+							Point point2 = new Point(columnBounds.Right + Helper.spaceBetweenGroupedColumns - 1, columnBounds.Top + columnBounds.Height / 2 + 4);
 
 							int xDirect = 4;
 
