@@ -56,40 +56,40 @@ namespace Cysavan.Wpf.Controls
 
         private static void OnInternalSelectedBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var d2 = (BrushComboBox)d;
+            var comboBox = (BrushComboBox)d;
             // Exactly one flag ends up true. The template shows the "None" text only while IsNone
             // is set.
             if (e.NewValue is SolidColorBrush)
             {
-                d2.IsNone = false;
-                d2.IsLinearGradientBrush = false;
-                d2.IsRadialGradientBrush = false;
-                d2.IsSolidBrush = true;
+                comboBox.IsNone = false;
+                comboBox.IsLinearGradientBrush = false;
+                comboBox.IsRadialGradientBrush = false;
+                comboBox.IsSolidBrush = true;
                 return;
             }
             else if (e.NewValue is LinearGradientBrush)
             {
-                d2.IsNone = false;
-                d2.IsSolidBrush = false;
-                d2.IsRadialGradientBrush = false;
-                d2.IsLinearGradientBrush = true;
+                comboBox.IsNone = false;
+                comboBox.IsSolidBrush = false;
+                comboBox.IsRadialGradientBrush = false;
+                comboBox.IsLinearGradientBrush = true;
                 return;
             }
             else if (e.NewValue is RadialGradientBrush)
             {
-                d2.IsNone = false;
-                d2.IsSolidBrush = false;
-                d2.IsRadialGradientBrush = true;
-                d2.IsLinearGradientBrush = false;
+                comboBox.IsNone = false;
+                comboBox.IsSolidBrush = false;
+                comboBox.IsRadialGradientBrush = true;
+                comboBox.IsLinearGradientBrush = false;
                 return;
             }
             else
             {
                 // Null and any other brush type, such as ImageBrush, count as "none".
-                d2.IsSolidBrush = false;
-                d2.IsLinearGradientBrush = false;
-                d2.IsRadialGradientBrush = false;
-                d2.IsNone = true;
+                comboBox.IsSolidBrush = false;
+                comboBox.IsLinearGradientBrush = false;
+                comboBox.IsRadialGradientBrush = false;
+                comboBox.IsNone = true;
             }
         }
 
@@ -101,14 +101,14 @@ namespace Cysavan.Wpf.Controls
 
         private static void OnSelectedBrushChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var d2 = (BrushComboBox)d;
+            var comboBox = (BrushComboBox)d;
             // When a change comes from the outside, the new value is pushed into the edit copy.
             // While this class is itself writing SelectedBrush, that push is skipped.
-            if (!d2._changing)
+            if (!comboBox._changing)
             {
-                d2._changing = true;
-                d2.InternalSelectedBrush = (Brush)e.NewValue;
-                d2._changing = false;
+                comboBox._changing = true;
+                comboBox.InternalSelectedBrush = (Brush)e.NewValue;
+                comboBox._changing = false;
             }
         }
 

@@ -62,7 +62,7 @@ namespace Cysavan.Wpf.Controls
 		/// Time of the last accepted drag update, used to throttle property writes to one per 30
 		/// ms.
 		/// </summary>
-		private DateTime _td = DateTime.UtcNow;
+		private DateTime _lastDragUpdate = DateTime.UtcNow;
 
 		#endregion
 
@@ -215,9 +215,9 @@ namespace Cysavan.Wpf.Controls
 			_internalChanging = true;
 			// Within 30 ms of the last write the new saturation and brightness are dropped, and
 			// the colour below is rebuilt from the previous values.
-			if (DateTime.UtcNow - _td > TimeSpan.FromMilliseconds(30))
+			if (DateTime.UtcNow - _lastDragUpdate > TimeSpan.FromMilliseconds(30))
 			{
-				_td = DateTime.UtcNow;
+				_lastDragUpdate = DateTime.UtcNow;
 				SetValue(SaturationProperty, saturation);
 				SetValue(BrightnessProperty, brightness);
 			}
@@ -269,7 +269,7 @@ namespace Cysavan.Wpf.Controls
 
 			if (_captured == true)
 			{
-				_td = DateTime.MinValue;
+				_lastDragUpdate = DateTime.MinValue;
 				UpdateMarkerPosition(new Point(_markerTransform.X, _markerTransform.Y));
 				ReleaseMouseCapture();
 				_captured = false;

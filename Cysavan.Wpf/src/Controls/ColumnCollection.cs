@@ -106,7 +106,7 @@ namespace Cysavan.Wpf.Controls
                 // position, so the id dictionary and the visible, grouped and sorted lists follow.
                 var oldValue = _impl.AllColumns[index];
 
-                if ((object)oldValue != (object)value)
+                if (oldValue != value)
                 {
                     _impl.Remove(oldValue);
                     _impl.Add(value, -1);
@@ -512,7 +512,7 @@ namespace Cysavan.Wpf.Controls
 
                     // Only a visible column can be focused. Assigning a hidden one clears focus
                     // instead.
-                    if ((object)oldValue != (object)value)
+                    if (oldValue != value)
                     {
                         if (value != null && value.Visible)
                         {
@@ -530,7 +530,7 @@ namespace Cysavan.Wpf.Controls
             {
                 var oldValue = _focusedColumn;
 
-                if ((object)oldValue != (object)column)
+                if (oldValue != column)
                 {
                     _focusedColumn = column;
                     OnFocusedColumnChanged();

@@ -58,7 +58,7 @@ namespace Cysavan.Wpf.Controls
                             // pointer has moved 7 device-independent units or more on either axis
                             // from the press point. A smaller jitter stays a click, so the column
                             // can still be sorted on mouse up.
-                            if (Math.Abs(location.X - _startResizePoint.X) >= 7 || Math.Abs(location.Y - _startResizePoint.Y) >= 7)
+                            if (Math.Abs(location.X - _startResizePoint.X) >= DragDistance || Math.Abs(location.Y - _startResizePoint.Y) >= DragDistance)
                             {
                                 // The column is hit-tested at the original press point, not at the
                                 // current pointer. This way the drag picks up the header the user
@@ -120,8 +120,8 @@ namespace Cysavan.Wpf.Controls
                             if (_dragRowStartPoint != null && e.LeftButton == MouseButtonState.Pressed &&
                                 e.MiddleButton == MouseButtonState.Released &&
                                 e.RightButton == MouseButtonState.Released &&
-                                (Math.Abs(_dragRowStartPoint.Value.X - location.X) > 7 ||
-                                 Math.Abs(_dragRowStartPoint.Value.Y - location.Y) > 7))
+                                (Math.Abs(_dragRowStartPoint.Value.X - location.X) > DragDistance ||
+                                 Math.Abs(_dragRowStartPoint.Value.Y - location.Y) > DragDistance))
                             {
                                 // The checks run in priority order. Drag-and-drop wins when the
                                 // press began on a selected row. Lasso is used next, but only if
@@ -762,7 +762,7 @@ namespace Cysavan.Wpf.Controls
                         var pt = Mouse.GetPosition(_grid);
                         var headerWidthRectangle = _draggingHeaderRectangle.Height > 0 && _draggingHeaderRectangle.Width > 0 &&
                                                    pt.Y >= _draggingHeaderRectangle.Y &&
-                                                   pt.Y <= _draggingHeaderRectangle.Bottom + 50 &&
+                                                   pt.Y <= _draggingHeaderRectangle.Bottom + removeDistance &&
                                                    pt.X >= _draggingHeaderRectangle.X &&
                                                    pt.X <= _draggingHeaderRectangle.Right;
                         if (headerWidthRectangle)
@@ -852,7 +852,7 @@ namespace Cysavan.Wpf.Controls
                             if (horizontal && _draggingHeaderRectangle.Height > 0)
                             {
                                 var pt = Mouse.GetPosition(_grid);
-                                var result = (pt.Y - _draggingHeaderRectangle.Bottom) > 50;
+                                var result = (pt.Y - _draggingHeaderRectangle.Bottom) > removeDistance;
                                 return result;
                             }
                         }

@@ -869,7 +869,7 @@ namespace Cysavan.Wpf.Controls
             /// </summary>
             public Brush FireRowForeground(Row row, bool isAlternating, bool isGroup, Brush brush)
             {
-                var handler = _grid.bt;
+                var handler = _grid._rowForegroundHandler;
                 if (handler == null)
                 {
                     return brush;

@@ -223,14 +223,14 @@ namespace Cysavan.Wpf.Controls
 				// Whether the filter popup was open, and for which column, is read before
 				// CloseFilter runs. The filter-icon branch uses these values after the popup has
 				// already been closed.
-				bool flag2 = this._columnFilter != null && this._columnFilter.IsOpen;
+				bool filterWasOpen = this._columnFilter != null && this._columnFilter.IsOpen;
 
 				Column currentFilterColumn = this._columnFilterPresenter == null ? null : this._columnFilterPresenter.Content as Column;
 
 				this.CloseFilter();
 
 				HitTestInfo hitTest = this._grid.HitTest(position);
-				int i1;
+				int levelsLeft;
 				UIElement parent;
 				ColumnControl columnControl;
 				bool shiftPressed, processColumnFilter;
@@ -255,15 +255,15 @@ namespace Cysavan.Wpf.Controls
 							this._startResizePoint = position;
 							this._state = State.ColumnButtonDown;
 
-							i1 = 7;
+							levelsLeft = 7;
 							parent = this._grid.InputHitTest(position) as UIElement;
 							columnControl = null;
 							// Walks up the visual tree from the element under the pointer,
 							// checking at most seven elements. If no ColumnControl turns up,
 							// columnControl stays null and no filter action happens.
-							while (parent != null && i1 > 0)
+							while (parent != null && levelsLeft > 0)
 							{
-								i1--;
+								levelsLeft--;
 								columnControl = parent as Cysavan.Wpf.Controls.Primitives.ColumnControl;
 								if (columnControl != null)
 								{
@@ -276,7 +276,7 @@ namespace Cysavan.Wpf.Controls
 							// column's Filter and Tag instead.
 							if (!shiftPressed)
 							{
-								processColumnFilter = !flag2;
+								processColumnFilter = !filterWasOpen;
 								// The popup toggles. A second click on the icon of the column
 								// whose filter was open leaves it closed. A click on another
 								// column's icon while a popup is open reopens it for that column.
@@ -298,7 +298,7 @@ namespace Cysavan.Wpf.Controls
 									this._columnFilterPresenter.Content = columnControl.Column;
 									this._columnFilterPresenter.ContentTemplate = columnControl.Column.FilterTemplate;
 									this._columnFilter.PlacementTarget = columnControl;
-									FilterAlignment alignment1 = columnControl.Column.FilterAlignment;
+									FilterAlignment alignment = columnControl.Column.FilterAlignment;
 									// The popup is opened first. The presenter's first child and
 									// its ActualWidth are only read after that.
 									this._columnFilter.IsOpen = true;
@@ -312,7 +312,7 @@ namespace Cysavan.Wpf.Controls
 										this._columnFilterPresenter.MinHeight = container.MinHeight;
 										this._columnFilterPresenter.MaxHeight = container.MaxHeight;
 									}
-									switch (alignment1)
+									switch (alignment)
 									{
 										case FilterAlignment.Stretch:
 											// If the column is wider than the presenter's
@@ -387,34 +387,34 @@ namespace Cysavan.Wpf.Controls
 							// dictionary is cleared first, and Add throws if VisibleColumns yields
 							// the same column twice.
 							this._initialWidths.Clear();
-							foreach (Column column1 in column.Header.VisibleColumns)
+							foreach (Column visibleColumn in column.Header.VisibleColumns)
 							{
-								this._initialWidths.Add(column1, column1.Width);
+								this._initialWidths.Add(visibleColumn, visibleColumn.Width);
 							}
 						}
 						break;
 					case HitTestInfo.CellVerticalSeparator:
 						this._grid.CommitEdit();
 
-						Cell cell2 = this._grid.HitTests.CellTest(position);
+						Cell verticalSeparatorCell = this._grid.HitTests.CellTest(position);
 						// When the column header is visible, a vertical cell separator acts like a
 						// cell press. Resizing from it happens only when the header is hidden.
-						if (((cell2 != null) && ((cell2.Column != null) && ((cell2.Column.Header != null) && cell2.Column.Header.Visible))))
+						if (((verticalSeparatorCell != null) && ((verticalSeparatorCell.Column != null) && ((verticalSeparatorCell.Column.Header != null) && verticalSeparatorCell.Column.Header.Visible))))
 						{
-							this.DoCellLButtonDown(e, cell2, position);
+							this.DoCellLButtonDown(e, verticalSeparatorCell, position);
 						}
 						else
 						{
-							if (((cell2 != null) && ((cell2.Column != null) && ((cell2.Column.Header != null) && (this.CanResizeCell(cell2) && (cell2.Column.Resizable && cell2.Column.Header.CanResizeColumns))))))
+							if (((verticalSeparatorCell != null) && ((verticalSeparatorCell.Column != null) && ((verticalSeparatorCell.Column.Header != null) && (this.CanResizeCell(verticalSeparatorCell) && (verticalSeparatorCell.Column.Resizable && verticalSeparatorCell.Column.Header.CanResizeColumns))))))
 							{
 								this.OverrideCursor(Cursors.SizeWE);
 								this.BeginResize(State.ColumnResize);
-								this._resizingColumn = cell2.Column;
-								this._resizingColumnInitialWidth = cell2.Column.Width;
+								this._resizingColumn = verticalSeparatorCell.Column;
+								this._resizingColumnInitialWidth = verticalSeparatorCell.Column.Width;
 								this._initialWidths.Clear();
-								foreach (Column column3 in cell2.Column.Header.VisibleColumns)
+								foreach (Column visibleColumn in verticalSeparatorCell.Column.Header.VisibleColumns)
 								{
-									this._initialWidths.Add(column3, column3.Width);
+									this._initialWidths.Add(visibleColumn, visibleColumn.Width);
 								}
 							}
 						}
@@ -422,16 +422,16 @@ namespace Cysavan.Wpf.Controls
 					case HitTestInfo.CellHorizontalSeparator:
 						this._grid.CommitEdit();
 
-						Cell cell3 = this._grid.HitTests.CellTest(position);
+						Cell horizontalSeparatorCell = this._grid.HitTests.CellTest(position);
 						// Row resizing from a cell's horizontal separator needs
 						// RowSelectorResizable and CanResizeCell. The row being resized is the
 						// cell's own row.
-						if (this._grid.RowSelectorResizable && ((cell3 != null) && this.CanResizeCell(cell3)))
+						if (this._grid.RowSelectorResizable && ((horizontalSeparatorCell != null) && this.CanResizeCell(horizontalSeparatorCell)))
 						{
 							this.OverrideCursor(Cursors.SizeNS);
 							this.BeginResize(State.RowResize);
-							this._resizingRow = cell3._row;
-							this._resizingRowInitialHeight = cell3._row.Height;
+							this._resizingRow = horizontalSeparatorCell._row;
+							this._resizingRowInitialHeight = horizontalSeparatorCell._row.Height;
 						}
 						break;
 					case HitTestInfo.ExpansionButton:
@@ -446,13 +446,13 @@ namespace Cysavan.Wpf.Controls
 					case HitTestInfo.RowSeparator:
 						this._grid.CommitEdit();
 
-						Row row1 = this._grid.HitTests.RowTest(position);
-						if ((row1 != null) && this._grid.RowSelectorResizable)
+						Row separatorRow = this._grid.HitTests.RowTest(position);
+						if ((separatorRow != null) && this._grid.RowSelectorResizable)
 						{
 							this.OverrideCursor(Cursors.SizeNS);
 							this.BeginResize(State.RowResize);
-							this._resizingRow = row1;
-							this._resizingRowInitialHeight = row1.Height;
+							this._resizingRow = separatorRow;
+							this._resizingRowInitialHeight = separatorRow.Height;
 						}
 						break;
 					case HitTestInfo.RowSelector:
@@ -470,12 +470,12 @@ namespace Cysavan.Wpf.Controls
 					case HitTestInfo.RowEmptyFar:
 						this._grid.CommitEdit();
 
-						Row row2 = this._grid.HitTests.RowTest(position);
+						Row farAreaRow = this._grid.HitTests.RowTest(position);
                         // A press in the far area of the add-new indicator row starts adding a row
                         // and stops here, with no selection or drag.
-                        if (row2 != null && row2.DataAccessor is Impl.BindingListAddHandler.DataIndicatorAccessor )
+                        if (farAreaRow != null && farAreaRow.DataAccessor is Impl.BindingListAddHandler.DataIndicatorAccessor )
                         {
-                            var accessor = (Impl.BindingListAddHandler.DataIndicatorAccessor)row2.DataAccessor;
+                            var accessor = (Impl.BindingListAddHandler.DataIndicatorAccessor)farAreaRow.DataAccessor;
                             
                             accessor.BeginAddRow();
 

@@ -247,44 +247,44 @@ namespace Cysavan.Wpf.Controls
 
         public event EventHandler<GridControlRowEventArgs> RowHeightChanged
         {
-            add { bl += value; }
-            remove { bl -= value; }
+            add { _rowHeightChangedHandler += value; }
+            remove { _rowHeightChangedHandler -= value; }
         }
         /// <summary>
-        /// Raised through the bl backing field; nothing is sent while no handler is attached.
+        /// Raised through the _rowHeightChangedHandler backing field; nothing is sent while no handler is attached.
         /// </summary>
         protected virtual void OnRowHeightChanged(Row row)
         {
-            if (bl != null)
-                bl(this, new GridControlRowEventArgs(this, row));
+            if (_rowHeightChangedHandler != null)
+                _rowHeightChangedHandler(this, new GridControlRowEventArgs(this, row));
         }
 
         public event EventHandler<GridControlRowEventArgs> RowVisibilityChanged
         {
-            add { bm += value; }
-            remove { bm -= value; }
+            add { _rowVisibilityChangedHandler += value; }
+            remove { _rowVisibilityChangedHandler -= value; }
         }
         protected virtual void OnRowVisibilityChanged(Row row)
         {
-            if (bm != null)
-                bm(this, new GridControlRowEventArgs(this, row));
+            if (_rowVisibilityChangedHandler != null)
+                _rowVisibilityChangedHandler(this, new GridControlRowEventArgs(this, row));
         }
 
         public event EventHandler<GridControlRowEventArgs> RowExpansionChanged
         {
-            add { bn += value; }
-            remove { bn -= value; }
+            add { _rowExpansionChangedHandler += value; }
+            remove { _rowExpansionChangedHandler -= value; }
         }
         protected virtual void OnRowExpansionChanged(Row row)
         {
-            if (bn != null)
-                bn(this, new GridControlRowEventArgs(this, row));
+            if (_rowExpansionChangedHandler != null)
+                _rowExpansionChangedHandler(this, new GridControlRowEventArgs(this, row));
         }
 
         public event EventHandler<GridControlRowExpansionEventArgs> RowExpansionChanging
         {
-            add { bo += value; }
-            remove { bo -= value; }
+            add { _rowExpansionChangingHandler += value; }
+            remove { _rowExpansionChangingHandler -= value; }
         }
         /// <summary>
         /// Returns the Cancel flag, so true means the expansion change should not happen. With no
@@ -292,16 +292,16 @@ namespace Cysavan.Wpf.Controls
         /// </summary>
         protected virtual bool OnRowExpansionChanging(Row row, bool newValue)
         {
-            if (bo == null) return false;
+            if (_rowExpansionChangingHandler == null) return false;
             var args = new GridControlRowExpansionEventArgs(this, row, newValue);
-            bo(this, args);
+            _rowExpansionChangingHandler(this, args);
             return args.Cancel;
         }
 
         public event EventHandler<GridControlExpansionButtonStateEventArgs> ExpansionButtonState
         {
-            add { bp += value; }
-            remove { bp -= value; }
+            add { _expansionButtonStateHandler += value; }
+            remove { _expansionButtonStateHandler -= value; }
         }
         /// <summary>
         /// All handlers share one args object, so each handler sees the state left by the previous
@@ -309,10 +309,10 @@ namespace Cysavan.Wpf.Controls
         /// </summary>
         protected virtual ExpansionButtonState OnExpansionButtonState(Row row, ExpansionButtonState state)
         {
-            if (bp != null)
+            if (_expansionButtonStateHandler != null)
             {
                 var args = new GridControlExpansionButtonStateEventArgs(this, row, state);
-                bp(this, args);
+                _expansionButtonStateHandler(this, args);
                 state = args.State;
             }
             return state;
@@ -320,8 +320,8 @@ namespace Cysavan.Wpf.Controls
 
         public event EventHandler<GridControlRowSelectionEventArgs> RowSelectionChanging
         {
-            add { bq += value; }
-            remove { bq -= value; }
+            add { _rowSelectionChangingHandler += value; }
+            remove { _rowSelectionChangingHandler -= value; }
         }
         /// <summary>
         /// Unlike OnRowExpansionChanging, this returns the resulting selection state rather than a
@@ -329,10 +329,10 @@ namespace Cysavan.Wpf.Controls
         /// </summary>
         protected virtual bool OnSelectionChanging(Row row, bool newState)
         {
-            if (bq != null)
+            if (_rowSelectionChangingHandler != null)
             {
                 var args = new GridControlRowSelectionEventArgs(this, row, newState);
-                bq(this, args);
+                _rowSelectionChangingHandler(this, args);
                 newState = args.NewSelectionState;
             }
             return newState;
@@ -340,21 +340,21 @@ namespace Cysavan.Wpf.Controls
 
         public event EventHandler<GridControlRowEventArgs> RowSelectionChanged
         {
-            add { br += value; }
-            remove { br -= value; }
+            add { _rowSelectionChangedHandler += value; }
+            remove { _rowSelectionChangedHandler -= value; }
         }
         protected virtual void OnSelectionChanged(Row row)
         {
-            if (br != null)
+            if (_rowSelectionChangedHandler != null)
             {
-                br(this, new GridControlRowEventArgs(this, row));
+                _rowSelectionChangedHandler(this, new GridControlRowEventArgs(this, row));
             }
         }
 
         public event EventHandler<GridControlRowBrushEventArgs> RowBackground
         {
-            add { bs += value; }
-            remove { bs -= value; }
+            add { _rowBackgroundHandler += value; }
+            remove { _rowBackgroundHandler -= value; }
         }
         /// <summary>
         /// Once any handler is attached, the result is whatever args.Brush holds after the handlers
@@ -362,10 +362,10 @@ namespace Cysavan.Wpf.Controls
         /// </summary>
         protected virtual Brush OnRowBackground(Row row, bool isAlternating, bool isGroup, Brush defaultColor)
         {
-            if (bs != null)
+            if (_rowBackgroundHandler != null)
             {
                 var args = new GridControlRowBrushEventArgs(this, row, isAlternating, isGroup, defaultColor);
-                bs(this, args);
+                _rowBackgroundHandler(this, args);
                 return args.Brush;
             }
             return defaultColor;
@@ -373,8 +373,8 @@ namespace Cysavan.Wpf.Controls
 
         public event EventHandler<GridControlRowBrushEventArgs> RowForeground
         {
-            add { bt += value; }
-            remove { bt -= value; }
+            add { _rowForegroundHandler += value; }
+            remove { _rowForegroundHandler -= value; }
         }
 
         #endregion

@@ -1231,23 +1231,23 @@ namespace Cysavan.Wpf.Controls
         /// These are delegate fields that hold the subscribers for each grid event. Each stays null
         /// until something subscribes, so any code that raises an event must check for null first.
         /// </summary>
-        private EventHandler<GridControlRowEventArgs> bl;
+        private EventHandler<GridControlRowEventArgs> _rowHeightChangedHandler;
 
-        private EventHandler<GridControlRowEventArgs> bm;
+        private EventHandler<GridControlRowEventArgs> _rowVisibilityChangedHandler;
 
-        private EventHandler<GridControlRowEventArgs> bn;
+        private EventHandler<GridControlRowEventArgs> _rowExpansionChangedHandler;
 
-        private EventHandler<GridControlRowExpansionEventArgs> bo;
+        private EventHandler<GridControlRowExpansionEventArgs> _rowExpansionChangingHandler;
 
-        private EventHandler<GridControlExpansionButtonStateEventArgs> bp;
+        private EventHandler<GridControlExpansionButtonStateEventArgs> _expansionButtonStateHandler;
 
-        private EventHandler<GridControlRowSelectionEventArgs> bq;
+        private EventHandler<GridControlRowSelectionEventArgs> _rowSelectionChangingHandler;
 
-        private EventHandler<GridControlRowEventArgs> br;
+        private EventHandler<GridControlRowEventArgs> _rowSelectionChangedHandler;
 
-        private EventHandler<GridControlRowBrushEventArgs> bs;
+        private EventHandler<GridControlRowBrushEventArgs> _rowBackgroundHandler;
 
-        private EventHandler<GridControlRowBrushEventArgs> bt;
+        private EventHandler<GridControlRowBrushEventArgs> _rowForegroundHandler;
 
         private EventHandler<GridControlRowAddingEventArgs> _rowAddingHandler;
 

@@ -22,7 +22,7 @@ namespace Cysavan.Wpf.Controls.Primitives
         protected override void OnVisualParentChanged(System.Windows.DependencyObject oldParent)
         {
             GridControl grid = Cysavan.Wpf.Internal.VisualTreeHelper<Cysavan.Wpf.Controls.GridControl>.GetParent(this, 100);
-            if (!((object)grid == (object)this._grid))
+            if (!(grid == this._grid))
             {
                 this._grid = grid;
                 base.OnVisualParentChanged(oldParent);
@@ -40,7 +40,7 @@ namespace Cysavan.Wpf.Controls.Primitives
             {
                 if (this.ActualWidth > 10.0)
                 {
-                    if (column.Header != null && ((object)column.Header.Grid != (object)null))
+                    if (column.Header != null && column.Header.Grid != null)
                     {
                         System.Windows.Media.Brush filterBrush = column.Filter != null ? column.Header.Grid.AppearanceColumnActiveFilter : column.Header.Grid.AppearanceColumnInactiveFilter;
                         System.Windows.Media.Brush borderBrush = column.Header.Grid.AppearanceColumnFilterBorder;

@@ -212,9 +212,9 @@ namespace Cysavan.Wpf.Controls.Primitives
 					Cysavan.Wpf.Internal.Node setN = node;
 					for (int i = node.RowIndex; i >= 0; i--)
 					{
-						Cysavan.Wpf.Internal.Node n1 = this._grid.Internal.ScrollableContext.GetVisibleNodeAt(i);
-						ch += n1.Height;
-						var header = n1.Level > 0 ? n1.Header : null;
+						Cysavan.Wpf.Internal.Node visibleNode = this._grid.Internal.ScrollableContext.GetVisibleNodeAt(i);
+						ch += visibleNode.Height;
+						var header = visibleNode.Level > 0 ? visibleNode.Header : null;
 
 						double headerHeight = 0;
 						if (header != null && header.Level > 0 && header.Visible)
@@ -224,13 +224,13 @@ namespace Cysavan.Wpf.Controls.Primitives
 
 						// A nested header is counted once above the first visible child. For other
 						// nested rows it is added only for the fit test and then taken off again.
-						if (n1.IsFirstVisibleChild)
+						if (visibleNode.IsFirstVisibleChild)
 						{
 							ch += headerHeight;
 							headerHeight = 0;
 						}
 
-						if (n1.Level > 0)
+						if (visibleNode.Level > 0)
 						{
 							ch += headerHeight;
 						}
@@ -240,11 +240,11 @@ namespace Cysavan.Wpf.Controls.Primitives
 							break;
 						}
 
-						if (n1.Level > 0)
+						if (visibleNode.Level > 0)
 						{
 							ch -= headerHeight;
 						}
-						setN = n1;
+						setN = visibleNode;
 					}
 
 					this.SetVerticalOffset(setN.RowIndex); 
@@ -430,9 +430,9 @@ namespace Cysavan.Wpf.Controls.Primitives
 
 			for (int i = index; i >= 0; i--)
 			{
-				Cysavan.Wpf.Internal.Node n1 = this._grid.Internal.ScrollableContext.GetVisibleNodeAt(i);
-				ch += n1.Height;
-				var header = n1.Level > 0 ? n1.Header : null;
+				Cysavan.Wpf.Internal.Node visibleNode = this._grid.Internal.ScrollableContext.GetVisibleNodeAt(i);
+				ch += visibleNode.Height;
+				var header = visibleNode.Level > 0 ? visibleNode.Header : null;
 
                 double headerHeight = 0;
                 if (header != null && header.Level > 0 && header.Visible)
@@ -440,13 +440,13 @@ namespace Cysavan.Wpf.Controls.Primitives
                     headerHeight = header.Height;
                 }
 
-                if (n1.IsFirstVisibleChild)
+                if (visibleNode.IsFirstVisibleChild)
                 {
                     ch += headerHeight;
                     headerHeight = 0;
                 }
 
-                if (n1.Level > 0)
+                if (visibleNode.Level > 0)
                 {
                     ch += headerHeight;
                 }
@@ -456,11 +456,11 @@ namespace Cysavan.Wpf.Controls.Primitives
 					break;
 				}
 
-                if (n1.Level > 0)
+                if (visibleNode.Level > 0)
                 {
                     ch -= headerHeight;
                 }
-				setN = n1;
+				setN = visibleNode;
 			}
 
 			if (setN != null)
@@ -484,9 +484,9 @@ namespace Cysavan.Wpf.Controls.Primitives
 
 			for (int i = index; i < this._grid.Rows.Count; i++)
 			{
-				Cysavan.Wpf.Internal.Node n1 = this._grid.Internal.ScrollableContext.GetVisibleNodeAt(i);
-				ch += n1.Height;
-				var header = n1.Level > 0 ? n1.Header : null;
+				Cysavan.Wpf.Internal.Node visibleNode = this._grid.Internal.ScrollableContext.GetVisibleNodeAt(i);
+				ch += visibleNode.Height;
+				var header = visibleNode.Level > 0 ? visibleNode.Header : null;
 
                 double headerHeight = 0;
                 if (header != null && header.Level > 0 && header.Visible)
@@ -494,13 +494,13 @@ namespace Cysavan.Wpf.Controls.Primitives
                     headerHeight = header.Height;
                 }
 
-                if (n1.IsFirstVisibleChild)
+                if (visibleNode.IsFirstVisibleChild)
                 {
                     ch += headerHeight;
                     headerHeight = 0;
                 }
 
-                if (n1.Level > 0)
+                if (visibleNode.Level > 0)
                 {
                     ch += headerHeight;
                 }
@@ -510,11 +510,11 @@ namespace Cysavan.Wpf.Controls.Primitives
 					break;
 				}
 
-                if (n1.Level > 0)
+                if (visibleNode.Level > 0)
                 {
                     ch -= headerHeight;
                 }
-                setN = n1;
+                setN = visibleNode;
 			}
 			if (setN != null)
 			{
