@@ -80,38 +80,38 @@ namespace Cysavan.Net.Design
 
         protected override object SetItems(object editValue, object[] value)
         {
-            Cysavan.Net.Ui.Header.ColumnCollection newSymbol = editValue as Cysavan.Net.Ui.Header.ColumnCollection;
-            if (newSymbol != null)
+            Cysavan.Net.Ui.Header.ColumnCollection columns = editValue as Cysavan.Net.Ui.Header.ColumnCollection;
+            if (columns != null)
             {
                 if (columnCollection == null)
                 {
-                    columnCollection = newSymbol;
+                    columnCollection = columns;
                 }
                 // The collection is cleared and refilled in editor order. When editValue is not a
                 // ColumnCollection, null is returned.
-                newSymbol.Clear();
+                columns.Clear();
                 foreach (Column item in value)
                 {
-                    newSymbol.Add(item);
+                    columns.Add(item);
                 }
             }
-            return newSymbol;
+            return columns;
         }
 
         protected override object[] GetItems(object editValue)
         {
-            Cysavan.Net.Ui.Header.ColumnCollection symbol = editValue as Cysavan.Net.Ui.Header.ColumnCollection;
+            Cysavan.Net.Ui.Header.ColumnCollection columns = editValue as Cysavan.Net.Ui.Header.ColumnCollection;
             object[] items = new object[0];
-            if (symbol != null)
+            if (columns != null)
             {
                 // Keeps this collection if none is set yet.
                 if (columnCollection == null)
                 {
-                    columnCollection = symbol;
+                    columnCollection = columns;
                 }
-                items = new object[symbol.Count];
+                items = new object[columns.Count];
                 int i = 0;
-                foreach (Column column in symbol)
+                foreach (Column column in columns)
                 {
                     items[i++] = column;
                 }

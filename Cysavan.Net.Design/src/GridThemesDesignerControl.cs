@@ -241,7 +241,7 @@ namespace Cysavan.Net.Design
                         // Compares references, not values, so an entry is selected only when the
                         // grid holds the very instance FromKnownTheme returns; otherwise the
                         // earlier selection stays.
-                        if ((Object)_grid.Theme == (Object)t)
+                        if (_grid.Theme == t)
                         {
                             cbTheme.SelectedItem = theme;
                             break;

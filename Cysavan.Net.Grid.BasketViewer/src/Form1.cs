@@ -176,14 +176,14 @@ namespace Cysavan.Net.Grid.BasketViewer {
 						// at mid-height.
 						var y = deltaPerPixel > 0 ? (int) ((value - minimum)/deltaPerPixel) - 1 : cell.VirtualBounds.Height/2;
 						y = Math.Max(0, y);
-						int x1 = cell.VirtualBounds.Y + y;
+						int pointY = cell.VirtualBounds.Y + y;
 						// Each point steps width/40 to the left, so 40 history entries span the
 						// cell. One extra point at the right edge starts the curve.
-						int x2 = cell.VirtualBounds.Right - (i+1)*cell.VirtualBounds.Width/40;
+						int pointX = cell.VirtualBounds.Right - (i+1)*cell.VirtualBounds.Width/40;
 						if (points.Count == 0) {
-							points.Add (new Point (cell.VirtualBounds.Right, x1));
+							points.Add (new Point (cell.VirtualBounds.Right, pointY));
 						}
-						points.Add (new Point (x2, x1));
+						points.Add (new Point (pointX, pointY));
 					}
 					using (var pen = new Pen (Color.Blue)) {
 						graphics.DrawLines (pen, points.ToArray ());

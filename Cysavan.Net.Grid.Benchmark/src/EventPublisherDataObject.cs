@@ -178,16 +178,16 @@ namespace Cysavan.Net.Grid.Benchmark
         /// <summary>
         /// Holds all subscribers; null while none is attached.
         /// </summary>
-        PropertyChangedEventHandler eh;
+        PropertyChangedEventHandler _propertyChanged;
 
         public event PropertyChangedEventHandler PropertyChanged
         {
             // Synchronized on an instance accessor locks this object, so add and remove never
             // interleave on one instance.
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { eh += value; }
+            add { _propertyChanged += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { eh -= value; }
+            remove { _propertyChanged -= value; }
         }
         /// <summary>
         /// Handlers run synchronously on the setter's thread, with field as the event's
@@ -195,8 +195,8 @@ namespace Cysavan.Net.Grid.Benchmark
         /// </summary>
         void NotifyUpdate(string field)
         {
-            if (eh != null)
-                eh(this, new PropertyChangedEventArgs(field));
+            if (_propertyChanged != null)
+                _propertyChanged(this, new PropertyChangedEventArgs(field));
         }
     }
 

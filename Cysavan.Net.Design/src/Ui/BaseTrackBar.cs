@@ -81,8 +81,7 @@ namespace Cysavan.Net.Design.Ui {
         protected Rectangle BarRectangle {
             get {
                 Rectangle rectangle = ClientRectangle;
-                Size pointerSize = _pointerSize;
-                rectangle.Inflate(-pointerSize.Width / 2, 0);
+                rectangle.Inflate(-_pointerSize.Width / 2, 0);
                 rectangle.Height = rectangle.Height - _pointerSize.Height;
                 rectangle.Height = Math.Max(0, rectangle.Height);
                 return rectangle;

@@ -71,7 +71,7 @@ namespace Cysavan.Net.Design.Ui
 			get
 			{
 				return Color.FromArgb(
-					(int)transparencyBar.AlphaValue,
+					transparencyBar.AlphaValue,
 					HsvColor.ToRgb(360 - hueBar.Value, palette.S, 1-palette.V)
 					);
 			}

@@ -81,10 +81,8 @@ namespace Cysavan.Wpf.Grid.Demo.GenericControls
 
 				foreach (var quote in quotes)
 				{
-					var dbl = (double) quote;
-
-					min = !min.HasValue ? dbl : Math.Min(min.Value, dbl);
-					max = !max.HasValue ? dbl : Math.Max(max.Value, dbl);
+					min = !min.HasValue ? quote : Math.Min(min.Value, quote);
+					max = !max.HasValue ? quote : Math.Max(max.Value, quote);
 				}
 
 				var geometry = new PathGeometry();

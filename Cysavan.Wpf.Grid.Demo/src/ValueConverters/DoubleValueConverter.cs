@@ -18,8 +18,7 @@ namespace Cysavan.Wpf.Grid.Demo.ValueConverters
 			// An empty or null string turns into 0. Other text goes through double.Parse with the
 			// current culture and throws if it does not parse.
 			var val = (string)value;
-			var val2 = string.IsNullOrEmpty(val) ? 0 : double.Parse(val);
-			return val2;
+			return string.IsNullOrEmpty(val) ? 0 : double.Parse(val);
 		}
 	}
 }

@@ -86,7 +86,7 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomEditors
                     t.Value = (int)cell.Value; // extract value
 
                     // Releasing the mouse closes the control, so one click or drag ends the edit.
-                    t.MouseUp += (param0, param1) => service.CloseCellControl(StopEditReason.Undefined);
+                    t.MouseUp += (sender, args) => service.CloseCellControl(StopEditReason.Undefined);
 
                     // t.Value is read back only after this call returns, so the cell gets one
                     // write per edit.

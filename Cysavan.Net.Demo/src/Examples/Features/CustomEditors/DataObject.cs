@@ -15,7 +15,7 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomEditors
 	public class DataObject
 	{
 		// --
-		private Color color1;
+		private Color color;
 		private int plusMinusValue;
 		private int rating;
 		private int trackValue;
@@ -49,7 +49,7 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomEditors
 
 				// FromArgb(255, ...) forces full opacity. The index r.Next() % l.Count is always
 				// within the list.
-				color1 = Color.FromArgb(255, l[r.Next() % l.Count]);
+				color = Color.FromArgb(255, l[r.Next() % l.Count]);
 			}
 		}
 
@@ -83,8 +83,8 @@ namespace Cysavan.Net.Demo.Examples.Features.CustomEditors
 		[Format(typeof(CustomColorFormat))]
 		public Color Color
 		{
-			get { return color1; }
-			set { color1 = value; }
+			get { return color; }
+			set { color = value; }
 		}
 
 		// --

@@ -216,21 +216,21 @@ namespace Cysavan.Net.Demo.Examples.Features.RealTimeGrouping
         {
             if (e.DataField != null)
             {
-                InstrumentFeed row;
+                InstrumentFeed feed;
                 if (e.DataField.Id == "Last" || e.DataField.Id == "LastQty")
                 {
-                    row = e.Row != null ? (InstrumentFeed) e.Row.DataObject : null;
+                    feed = e.Row != null ? (InstrumentFeed) e.Row.DataObject : null;
                     // Rows whose last price did not move get no highlight.
-                    if (row != null && row.PrevLast < row.Last)
+                    if (feed != null && feed.PrevLast < feed.Last)
                         e.Row[e.DataField.Id].Highlight(grid.Highlighting.Interval, Color.FromArgb(128, Color.Green));
-                    else if (row != null && row.PrevLast > row.Last)
+                    else if (feed != null && feed.PrevLast > feed.Last)
                         e.Row[e.DataField.Id].Highlight(grid.Highlighting.Interval, Color.FromArgb(128, Color.Red));
                 }
 
                 if (e.DataField.Id == "Change")
                 {
-                    row = e.Row != null ? (InstrumentFeed) e.Row.DataObject : null;
-                    if (row != null)
+                    feed = e.Row != null ? (InstrumentFeed) e.Row.DataObject : null;
+                    if (feed != null)
                     {
                         var val = (double) e.Row[e.DataField.Id].Value;
                         // A change of exactly zero is highlighted red, as the test is only for
@@ -241,8 +241,8 @@ namespace Cysavan.Net.Demo.Examples.Features.RealTimeGrouping
 
                 if (e.DataField.Id == "State")
                 {
-                    var row2 = e.Row != null ? (InstrumentFeed) e.Row.DataObject : null;
-                    if (row2 != null)
+                    var stateFeed = e.Row != null ? (InstrumentFeed) e.Row.DataObject : null;
+                    if (stateFeed != null)
                     {
                         // Green is the fallback for any state value outside the three cases.
                         var c = Color.FromArgb(128, Color.DarkGreen);

@@ -39,7 +39,7 @@ public partial class HighlightingForm : UserControl
         cbEnabled.Checked = grid.Highlighting.Enabled;
         cbFading.Checked = grid.Highlighting.Fading;
         // Seconds is the 0–59 component, matching udInterval's range; whole minutes are dropped.
-        udInterval.Value = (decimal)grid.Highlighting.Interval.Seconds;
+        udInterval.Value = grid.Highlighting.Interval.Seconds;
         // Must lie in 1–999, udRefresh's range, or the setter throws.
         udRefresh.Value = (decimal)grid.Highlighting.RefreshInterval.TotalMilliseconds;
 

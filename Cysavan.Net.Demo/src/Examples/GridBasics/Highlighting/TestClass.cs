@@ -21,7 +21,7 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.Highlighting
 		/// <summary>
 		/// Backing delegate for the explicit event accessors below.
 		/// </summary>
-		private System.ComponentModel.PropertyChangedEventHandler cl;
+		private System.ComponentModel.PropertyChangedEventHandler propertyChanged;
 
 		public int Field1
 		{
@@ -119,8 +119,8 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.Highlighting
 
 		public event PropertyChangedEventHandler PropertyChanged
 		{
-			add { cl += value; }
-			remove { cl -= value; }
+			add { propertyChanged += value; }
+			remove { propertyChanged -= value; }
 		}
 
 		#endregion
@@ -131,7 +131,7 @@ namespace Cysavan.Net.Demo.Examples.GridBasics.Highlighting
 		/// </summary>
 		void NotifyUpdate(string fieldName)
 		{
-			if (cl != null)cl(this, new System.ComponentModel.PropertyChangedEventArgs(fieldName));
+			if (propertyChanged != null)propertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(fieldName));
 		}
 	}
 }

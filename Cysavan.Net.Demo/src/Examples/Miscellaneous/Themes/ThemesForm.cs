@@ -112,7 +112,7 @@ namespace Cysavan.Net.Demo.Examples.Miscellaneous.Themes {
                 string modelName = cars[man][rand.Next(cars[man].Count)];
                 var car = new object[] {
                     man, modelName, rand.Next(1, 50), (double) rand.Next(10000, 25000),
-                    DateTime.Now - TimeSpan.FromDays(730) + TimeSpan.FromDays((double)(rand.Next(1460) + 1)),
+                    DateTime.Now - TimeSpan.FromDays(730) + TimeSpan.FromDays(rand.Next(1460) + 1),
                     rand.Next(100), rand.Next(1, 6)
                 };
                 data.Add(car);

@@ -70,8 +70,8 @@ namespace Cysavan.Net.Demo.Examples.Performance.HierarchicalUpdates
 			{
 				if (grid.Nodes.Count < value)
 				{
-					long num = value - grid.Nodes.Count;
-					for (int j = 0; j < num; j++)
+					long addCount = value - grid.Nodes.Count;
+					for (int j = 0; j < addCount; j++)
 					{
 						// Each new top-level row gets ten child rows.
 						RootDataObject dataObject = new RootDataObject(String.Format("Node {0}: To expand the node double click on the row.", grid.Nodes.Count));
@@ -86,8 +86,8 @@ namespace Cysavan.Net.Demo.Examples.Performance.HierarchicalUpdates
 				}
 				else if (value < grid.Nodes.Count)
 				{
-					int num = grid.Nodes.Count - value;
-					for (int j = 0; j < num; j++)
+					int removeCount = grid.Nodes.Count - value;
+					for (int j = 0; j < removeCount; j++)
 					{
 						grid.Nodes[grid.Nodes.Count - 1].Expanded = false;
 						grid.Rows.RemoveAt(grid.Rows.Count - 1);
@@ -266,15 +266,15 @@ namespace Cysavan.Net.Demo.Examples.Performance.HierarchicalUpdates
 
 		private int GetRandom(int max)
 		{
-			int num = _random.Next();
+			int randomValue = _random.Next();
 			// When Next returns 0, a new generator replaces this one. The 0 is still used for this
 			// call.
-			if (num == 0)
+			if (randomValue == 0)
 			{
 				_random = new Random();
 			}
 			// The result is in 0..max-1, or 0 when max is zero or negative.
-			return max > 0 ? num % max : 0;
+			return max > 0 ? randomValue % max : 0;
 		}
 		#endregion Internal
 

@@ -472,7 +472,7 @@ namespace Cysavan.Net.Demo.Examples.Performance.RealtimeSort
 
             if (_updatesPerSecond > 0 && grid.Rows.Count > 0)
             {
-                var updatesCount = (int)((double)span.TotalMilliseconds*_updatesPerSecond/1000.0);
+                var updatesCount = (int)(span.TotalMilliseconds*_updatesPerSecond/1000.0);
                 updatesCount = Math.Max(1, updatesCount);
                 for (var i = 0; i < updatesCount; ++i)
                 {
