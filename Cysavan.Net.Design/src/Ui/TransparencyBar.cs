@@ -13,7 +13,7 @@ namespace Cysavan.Net.Design.Ui {
     internal class TransparencyBar : BaseTrackBar {
 
         public byte AlphaValue {
-            get { return MaxValue > MinValue ? (byte) Math.Round((Value - MinValue)/(MaxValue - MinValue)*255) : (byte) 0; }
+            get { return (byte) Math.Round((Value - MinValue)/(MaxValue - MinValue)*255); }
             set { Value = MinValue + value/255d*(MaxValue - MinValue); }
         }
 

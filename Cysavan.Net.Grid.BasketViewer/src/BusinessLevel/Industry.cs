@@ -29,17 +29,15 @@ namespace Cysavan.Net.Grid.BasketViewer.BusinessLevel
 		{
 			get
 			{
-				var marketValue = _marketValue;
-				if (!marketValue.HasValue)
+				if (!_marketValue.HasValue)
 				{
-					marketValue = 0;
+					_marketValue = 0;
 					foreach (Share share in _shares)
 					{
-						marketValue += share.MarketValue;
+						_marketValue += share.MarketValue;
 					}
-					_marketValue = marketValue;
 				}
-				return marketValue.Value;
+				return _marketValue.Value;
 
 			}
 		}

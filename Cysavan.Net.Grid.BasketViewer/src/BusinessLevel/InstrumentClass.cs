@@ -33,15 +33,13 @@ namespace Cysavan.Net.Grid.BasketViewer.BusinessLevel {
 			// The value is recomputed lazily. It is reset when an industry is added or reports a
 			// MarketValue change.
 			get {
-				var marketValue = _marketValue;
-				if (!marketValue.HasValue) {
-					marketValue = 0;
+				if (!_marketValue.HasValue) {
+					_marketValue = 0;
 					foreach (var industry in _industries) {
-						marketValue += industry.MarketValue;
+						_marketValue += industry.MarketValue;
 					}
-					_marketValue = marketValue;
 				}
-				return marketValue.Value;
+				return _marketValue.Value;
 			}
 		}
 
