@@ -21,6 +21,9 @@ namespace Cysavan.Net.Formats
 	
 		public StringFormat(StringFormat originalFormat)
 		{
+			this._format = originalFormat._format;
+			this._prefix = originalFormat._prefix;
+			this._suffix = originalFormat._suffix;
 			this._resultingFormat = originalFormat._resultingFormat;
 			this._formatProvider = originalFormat._formatProvider;
 		}
@@ -128,18 +131,21 @@ namespace Cysavan.Net.Formats
 
 		void BuildFormat(string format, string prefix, string suffix)
 		{
+			this._format = format;
+			this._prefix = prefix;
+			this._suffix = suffix;
 			var sb = new StringBuilder();
 
 			if (!string.IsNullOrEmpty(prefix))
 			{
-				sb.Append(prefix);
+				sb.Append(prefix.Replace("{", "{{").Replace("}", "}}"));
 			}
 
 			sb.Append(string.IsNullOrEmpty(format) ? "{0}" : String.Format("{{0:{0}}}", format));
 
 			if (!string.IsNullOrEmpty(suffix))
 			{
-				sb.Append(suffix);
+				sb.Append(suffix.Replace("{", "{{").Replace("}", "}}"));
 			}
 
 			this._resultingFormat = sb.ToString();

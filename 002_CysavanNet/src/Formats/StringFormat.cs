@@ -190,14 +190,13 @@ namespace Cysavan.Net.Formats
 			var sb = new StringBuilder();
 			if (!string.IsNullOrEmpty(prefix))
 			{
-				sb.Append(prefix);
+				sb.Append(prefix.Replace("{", "{{").Replace("}", "}}"));
 			}
-			// Prefix and suffix are appended as written, so a brace in them is read by
-			// string.Format as part of the pattern.
+			// Braces in the prefix and suffix are doubled, so string.Format shows them as written.
 			sb.Append(string.IsNullOrEmpty(format) ? "{0}" : string.Format("{{0:{0}}}", format));
 			if (!string.IsNullOrEmpty(suffix))
 			{
-				sb.Append(suffix);
+				sb.Append(suffix.Replace("{", "{{").Replace("}", "}}"));
 			}
 
 			_resultingFormat = sb.ToString();

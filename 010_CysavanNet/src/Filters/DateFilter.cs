@@ -93,6 +93,11 @@ namespace Cysavan.Net.Filters {
             _date1 = DateTime.Now;
             _date2 = DateTime.Now;
             _date2Enabled = false;
+            _deserializedCondition1 = null;
+            _deserializedCondition2 = null;
+            _deserializedDate1 = null;
+            _deserializedDate2 = null;
+            _deserializedEnableDate2 = null;
         }
 
         #endregion
@@ -151,11 +156,11 @@ namespace Cysavan.Net.Filters {
         }
 
         public void WriteXml(XmlWriter writer) {
-            writer.WriteAttributeString("Date1", string.Format(CultureInfo.InvariantCulture, "{0}", _date1));
-            writer.WriteAttributeString("Date2", string.Format(CultureInfo.InvariantCulture, "{0}", _date2));
-            writer.WriteAttributeString("Condition1", string.Format(CultureInfo.InvariantCulture, "{0}", _condition1));
-            writer.WriteAttributeString("Condition2", string.Format(CultureInfo.InvariantCulture, "{0}", _condition2));
-            writer.WriteAttributeString("EnableDate2", string.Format(CultureInfo.InvariantCulture, "{0}", _date2Enabled));
+            writer.WriteAttributeString("Date1", _deserializedDate1 ?? string.Format(CultureInfo.InvariantCulture, "{0}", _date1));
+            writer.WriteAttributeString("Date2", _deserializedDate2 ?? string.Format(CultureInfo.InvariantCulture, "{0}", _date2));
+            writer.WriteAttributeString("Condition1", _deserializedCondition1 ?? string.Format(CultureInfo.InvariantCulture, "{0}", _condition1));
+            writer.WriteAttributeString("Condition2", _deserializedCondition2 ?? string.Format(CultureInfo.InvariantCulture, "{0}", _condition2));
+            writer.WriteAttributeString("EnableDate2", _deserializedEnableDate2 ?? string.Format(CultureInfo.InvariantCulture, "{0}", _date2Enabled));
         }
 
         #endregion

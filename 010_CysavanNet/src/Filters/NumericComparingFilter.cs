@@ -61,6 +61,8 @@ namespace Cysavan.Net.Filters {
       _column = null;
       _condition = Condition.None;
       _text = string.Empty;
+      _deserializedText = null;
+      _deserializedCondition = null;
     }
 
     public XmlSchema GetSchema() {
@@ -75,9 +77,9 @@ namespace Cysavan.Net.Filters {
 
     public void WriteXml(XmlWriter writer) {
       if (_text != null) {
-        writer.WriteAttributeString(BabelEncrypt.DecryptString("", 61797), _text);
+        writer.WriteAttributeString(BabelEncrypt.DecryptString("", 61797), _deserializedText ?? _text);
       }
-      writer.WriteAttributeString(BabelEncrypt.DecryptString("", 59536), string.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("", 60060), _condition));
+      writer.WriteAttributeString(BabelEncrypt.DecryptString("", 59536), _deserializedCondition ?? string.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("", 60060), _condition));
     }
 
     private enum Condition {

@@ -58,6 +58,7 @@ namespace Cysavan.Net.Filters {
     public void Reset() {
       _lowerText = string.Empty;
       _text = string.Empty;
+      _deserializedString = null;
     }
 
     public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) {
@@ -128,7 +129,7 @@ namespace Cysavan.Net.Filters {
 
     public void WriteXml(XmlWriter writer) {
       if (_text != null) {
-        writer.WriteAttributeString(BabelEncrypt.DecryptString("", 61797), _text);
+        writer.WriteAttributeString(BabelEncrypt.DecryptString("", 61797), _deserializedString ?? _text);
       }
     }
   }

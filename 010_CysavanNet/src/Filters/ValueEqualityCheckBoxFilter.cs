@@ -126,6 +126,7 @@ namespace Cysavan.Net.Filters
         {
             this._values = null;
             this._stringValues = null;
+            this._deserializedStrings = null;
             this._column = null;
         }
 
@@ -262,7 +263,8 @@ namespace Cysavan.Net.Filters
                             vi = new ValueInfo(isChecked, objValue);
 
                             objectValues.Add(objValue, sValue);
-                            stringValues.Add(sValue, vi);
+                            // values shown with the same text share one entry
+                            stringValues[sValue] = vi;
                         }
                     }
                 }
@@ -318,6 +320,13 @@ namespace Cysavan.Net.Filters
                         writer.WriteValue(string.Format(CultureInfo.InvariantCulture, "{0}", kvp.Value.RawValue));
                         writer.WriteEndElement();
                     }
+                }
+            }
+            else if (this._deserializedStrings != null)
+            {
+                foreach (var v in this._deserializedStrings)
+                {
+                    writer.WriteElementString("OperatorFilter", v);
                 }
             }
         }

@@ -239,12 +239,12 @@ namespace Cysavan.Net.Formats
 
             var formatBuilder = new StringBuilder();
             if (!string.IsNullOrEmpty(prefix))
-                formatBuilder.Append(prefix);
+                formatBuilder.Append(prefix.Replace("{", "{{").Replace("}", "}}"));
 
             formatBuilder.Append(string.IsNullOrEmpty(format) ? "{0}" : string.Format("{{0:{0}}}", format));
 
             if (!string.IsNullOrEmpty(suffix))
-                formatBuilder.Append(suffix);
+                formatBuilder.Append(suffix.Replace("{", "{{").Replace("}", "}}"));
 
             _resultingFormat = formatBuilder.ToString();
         }

@@ -201,11 +201,11 @@ namespace Cysavan.Net.Filters
 
     public void WriteXml(XmlWriter writer)
     {
-      writer.WriteAttributeString(BabelEncrypt.DecryptString("",62336), String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _date1));
-      writer.WriteAttributeString(BabelEncrypt.DecryptString("",60798), String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _date2));
-      writer.WriteAttributeString(BabelEncrypt.DecryptString("",57635), String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _condition1));
-      writer.WriteAttributeString(BabelEncrypt.DecryptString("",61521), String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _condition2));
-      writer.WriteAttributeString(BabelEncrypt.DecryptString("",62088), String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _date2Enabled));
+      writer.WriteAttributeString(BabelEncrypt.DecryptString("",62336), _deserializedDate1 ?? String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _date1));
+      writer.WriteAttributeString(BabelEncrypt.DecryptString("",60798), _deserializedDate2 ?? String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _date2));
+      writer.WriteAttributeString(BabelEncrypt.DecryptString("",57635), _deserializedCondition1 ?? String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _condition1));
+      writer.WriteAttributeString(BabelEncrypt.DecryptString("",61521), _deserializedCondition2 ?? String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _condition2));
+      writer.WriteAttributeString(BabelEncrypt.DecryptString("",62088), _deserializedEnableDate2 ?? String.Format(CultureInfo.InvariantCulture, BabelEncrypt.DecryptString("",61546), _date2Enabled));
     }
 
     #endregion

@@ -473,8 +473,8 @@ namespace Cysavan.Net.Filters
         public void WriteXml(XmlWriter writer)
         {
             if (_text != null)
-                writer.WriteAttributeString("Text", _text);
-            writer.WriteAttributeString("Condition", String.Format(CultureInfo.InvariantCulture, "{0:G}", _condition));
+                writer.WriteAttributeString("Text", _deserializedText ?? _text);
+            writer.WriteAttributeString("Condition", _deserializedCondition ?? String.Format(CultureInfo.InvariantCulture, "{0:G}", _condition));
         }
 
         #endregion

@@ -133,7 +133,7 @@ namespace Cysavan.Net.Filters
         public void WriteXml(XmlWriter writer)
         {
             if (_text != null)
-                writer.WriteAttributeString("Text", _text);
+                writer.WriteAttributeString("Text", _deserializedString ?? _text);
         }
 
         #endregion

@@ -202,7 +202,8 @@ namespace Cysavan.Net.Filters
               // assign and continue
               info = new ValueInfo(status, value);
               objectValues.Add(value, s);
-              stringValues.Add(s, info);
+              // values shown with the same text share one entry
+              stringValues[s] = info;
             }
           }
         }
@@ -256,6 +257,13 @@ namespace Cysavan.Net.Filters
             writer.WriteValue(string.Format(CultureInfo.InvariantCulture, "<#{0}#>", item.Value.RawValue));
             writer.WriteEndElement();
           }
+        }
+      }
+      else if (_deserializedStrings != null)
+      {
+        foreach (string text in _deserializedStrings)
+        {
+          writer.WriteElementString("Item", text);
         }
       }
     }

@@ -217,9 +217,9 @@ namespace Cysavan.Net.Filters
 
     public void WriteXml(System.Xml.XmlWriter writer)
     {
-      if (_selectedText != null)
+      if (_selectedText != null || _deserializedText != null)
       {
-        writer.WriteAttributeString("text", _selectedText);
+        writer.WriteAttributeString("text", _deserializedText ?? _selectedText);
       }
     }
     #endregion

@@ -123,10 +123,10 @@ namespace Cysavan.Net.Formats
             _format = format;
             var sb = new StringBuilder();
             if(!string.IsNullOrEmpty(prefix))
-                sb.Append(prefix);
+                sb.Append(prefix.Replace("{", "{{").Replace("}", "}}"));
             sb.Append(string.IsNullOrEmpty(format) ? "{0}" : string.Format("{{0:{0}}}", format));
             if(!string.IsNullOrEmpty(suffix))
-                sb.Append(suffix);
+                sb.Append(suffix.Replace("{", "{{").Replace("}", "}}"));
             _resultingFormat = sb.ToString();
         }
 

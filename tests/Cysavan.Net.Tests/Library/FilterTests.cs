@@ -1,6 +1,8 @@
 namespace Cysavan.Net.Tests.Library
 {
 	using System;
+	using System.Collections;
+	using System.Collections.Generic;
 	using System.Linq;
 	using System.Reflection;
 	using System.Windows.Forms;
@@ -12,7 +14,8 @@ namespace Cysavan.Net.Tests.Library
 	/// <summary>
 	/// The column filters' rules on rows of a grid context. ValueEqualityCheckBoxFilter and
 	/// ValueEqualityDropdownFilter collect their choices from header.Grid.Nodes, so without a
-	/// Grid (licence) they never make a filter and are not tested here.
+	/// Grid (licence) they never make a filter; only their settings and how the check box list
+	/// is built are tested here.
 	/// </summary>
 	public class FilterTests
 	{
@@ -39,6 +42,38 @@ namespace Cysavan.Net.Tests.Library
 			Assert.Same(filter, result);
 			Assert.Equal(1, updates);
 			Assert.Equal(new[] { false, true, false }, Filtered(filter, rows));
+		}
+
+		[Fact]
+		public void FilterSettingsSurviveASecondSaveBeforeTheFilterIsOpened()
+		{
+			var text = SerializationTests.FromXml<StringFilter>("<StringFilter Text='al' />");
+			var items = SerializationTests.FromXml<ValueEqualityCheckBoxFilter>("<ValueEqualityCheckBoxFilter><Item>&lt;#1#&gt;</Item></ValueEqualityCheckBoxFilter>");
+			var number = SerializationTests.FromXml<NumericComparingFilter>("<NumericComparingFilter Text='10' Condition='Greater' />");
+			var choice = SerializationTests.FromXml<ValueEqualityDropdownFilter>("<ValueEqualityDropdownFilter text='Beta' />");
+
+			Assert.Contains("Text=\"al\"", SerializationTests.ToXml(text));
+			Assert.Contains("<Item>&lt;#1#&gt;</Item>", SerializationTests.ToXml(items));
+			Assert.Contains("Text=\"10\" Condition=\"Greater\"", SerializationTests.ToXml(number));
+			Assert.Contains("text=\"Beta\"", SerializationTests.ToXml(choice));
+		}
+
+		[Fact]
+		public void CheckBoxFilterListsValuesShownAlikeOnce()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Value"));
+			var column = grid.Headers[0]["Value"];
+			var filter = new ValueEqualityCheckBoxFilter();
+			filter.EditValue(null, new DropDownService(control => { }), column);
+			var type = typeof(ValueEqualityCheckBoxFilter);
+			var values = new Dictionary<object, string>();
+			var texts = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(typeof(string), type.GetNestedType("ValueInfo", BindingFlags.NonPublic)));
+
+			foreach (var row in Rows(grid, 1, 1.0))
+				type.GetMethod("PopulateRecursively", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(filter, new object[] { column.Header.Level, row, values, texts });
+
+			Assert.Equal(2, values.Count);
+			Assert.Equal(new[] { "1" }, texts.Keys.Cast<string>());
 		}
 
 		/// <summary>

@@ -47,6 +47,7 @@ namespace Cysavan.Net.Tests.Library
 		[InlineData(null, null, null, 5, "5")]
 		[InlineData("0.00", "$", " USD", 1.5, "$1.50 USD")]
 		[InlineData("0.00", null, null, null, "")]
+		[InlineData("0", "{", "}", 5, "{5}")]
 		public void StringFormatWrapsTheFormattedValue(string format, string prefix, string suffix, object value, string expected)
 		{
 			var stringFormat = new StringFormat(format, prefix, suffix, Invariant);
