@@ -173,7 +173,7 @@ namespace Cysavan.Net.Internal {
             {
                 get
                 {
-                    if (this.field.DataAccessor == null)
+                    if (this.field == null || this.field.DataAccessor == null)
                     {
                         return null;
                     }

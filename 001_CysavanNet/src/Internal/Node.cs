@@ -84,7 +84,10 @@ namespace Cysavan.Net.Internal
             if ((state & NodeStates.Disposed) == 0)
             {
                 ObjectReferrer.Instance.RemoveObject(this);
-                dataAccessor.FieldChanged -= OnFieldChanged;
+                if (dataAccessor is not null)
+                {
+                    dataAccessor.FieldChanged -= OnFieldChanged;
+                }
                 state |= NodeStates.Disposed;
             }
         }

@@ -143,7 +143,7 @@ namespace Cysavan.Net.Internal
 				return 0;
 			}
 
-			if (ReindexTo(x))
+			if (ReindexTo(y))
 			{
 				if (yIndex != y.Index)
 				{
@@ -398,7 +398,7 @@ namespace Cysavan.Net.Internal
 		{
 			for (int i = 0; i < container.Count && i < container.lastValidIndex; i ++)
 			{
-				if (container[i].Index == i) return false;
+				if (container[i].Index != i) return false;
 			}
 			return true;
 		}

@@ -211,9 +211,11 @@ namespace Cysavan.Net.Internal {
             if (index <= bottomPartialVisibleIndex) {
                 RebuildCache();
                 Rectangle rect = bounds;
+                Rectangle itemRect;
                 RowItem item = context.Rows.Find(index - 1);
  
-                if (item != null && nodeCache.TryGetValue(item.Node, out rect)) {
+                if (item != null && nodeCache.TryGetValue(item.Node, out itemRect)) {
+                    rect = itemRect;
                     if (rect.X > 0) {
                         rect.Width += rect.X;
                         rect.X = 0;

@@ -58,7 +58,10 @@ namespace Cysavan.Net.Internal
         {
             if ((_state & State.Disposed) == 0)
             {
-                _dataAccessor.FieldChanged -= OnFieldChanged;
+                if (_dataAccessor != null)
+                {
+                    _dataAccessor.FieldChanged -= OnFieldChanged;
+                }
                 _state |= State.Disposed;
             }
         }

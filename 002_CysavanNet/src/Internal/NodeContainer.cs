@@ -242,7 +242,7 @@ namespace Cysavan.Net.Internal
                 return res == 0 ? 0 : res < 0 ? -1 : 1;
             }
 
-            if (ReindexTo(x))
+            if (ReindexTo(y))
             {
                 if (ypos != y._index)
                 {
@@ -344,7 +344,7 @@ namespace Cysavan.Net.Internal
         {
             for (var index = 0; index < container.Count && index < container._lastValidIndex; ++index)
             {
-                if (container[index]._index == index)
+                if (container[index]._index != index)
                 {
                     return false;
                 }

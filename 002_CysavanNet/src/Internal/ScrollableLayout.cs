@@ -204,10 +204,12 @@ namespace Cysavan.Net.Internal {
             if (index <= bottomPartialVisibleIndex) {
                 RebuildCache();
                 Rectangle r = bounds;
+                Rectangle prevR;
                 RowItem prev = context.Rows.Find(index - 1);
                 // Repaints from just under the previous row to the bottom. If there is no previous
-                // row, the whole view is used.
-                if (prev != null && nodeCache.TryGetValue(prev.Node, out r)) {
+                // row on view, the whole view is used.
+                if (prev != null && nodeCache.TryGetValue(prev.Node, out prevR)) {
+                    r = prevR;
                     if (r.X > 0) {
                         r.Width += r.X;
                         r.X = 0;

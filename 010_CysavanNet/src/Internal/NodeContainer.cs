@@ -306,7 +306,7 @@ namespace Cysavan.Net.Internal
             //
             // Try to remap y._index to valid value.
             //
-            if (ReindexTo(x))
+            if (ReindexTo(y))
             {
                 //
                 // y._index has changed, try to verify difference again.

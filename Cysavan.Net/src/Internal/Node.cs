@@ -108,7 +108,10 @@ namespace Cysavan.Net.Internal
 		{
 			if ((_state & StateFlags.Disposed) == 0)
 			{
-				_dataAccessor.FieldChanged -= OnFieldChanged;
+				if (_dataAccessor != null)
+				{
+					_dataAccessor.FieldChanged -= OnFieldChanged;
+				}
 				_state |= StateFlags.Disposed;
 			}
 		}

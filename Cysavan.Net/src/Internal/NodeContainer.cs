@@ -132,7 +132,7 @@ namespace Cysavan.Net.Internal
                 return 0;
             }
 
-            if (ReindexTo(x))
+            if (ReindexTo(y))
             {
                 if (yIndex != y._index)
                 {

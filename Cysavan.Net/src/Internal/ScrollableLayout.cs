@@ -152,8 +152,10 @@ namespace Cysavan.Net.Internal {
 			if(index <= _bottomPartialVisibleIndex) {
 				RebuildCache();
 				Rectangle bounds = _bounds;
+				Rectangle boundsBefore;
 				RowItem rowItemLeftBefore = _context.Rows.Find(index - 1);
-				if(rowItemLeftBefore != null && _nodeCache.TryGetValue(rowItemLeftBefore.Node, out bounds)) {
+				if(rowItemLeftBefore != null && _nodeCache.TryGetValue(rowItemLeftBefore.Node, out boundsBefore)) {
+					bounds = boundsBefore;
 					bounds.X = 0;
 					Rectangle rectangle = Bounds;
 					bounds.Width = rectangle.Width;

@@ -38,6 +38,9 @@ namespace Cysavan.Net.Tests.Library
 		/// <summary>What the grid does when a header's sort changes (Grid.Impl.FireSortChanged).</summary>
 		public void SortChanged() => _context.GetType().GetMethod("SortChanged").Invoke(_context, null);
 
+		/// <summary>What the context's owner calls when it lets the rows go (PrivateContext.Dispose).</summary>
+		public void Dispose() => _context.GetType().GetMethod("Dispose").Invoke(_context, null);
+
 		/// <summary>What Grid.CustomSort sets.</summary>
 		public ICustomSort CustomSort { set => _context.GetType().GetProperty("CustomSort").SetValue(_context, value); }
 
