@@ -78,6 +78,8 @@ namespace Cysavan.Net.Ui
 			private IFilter filter;
 
 			internal static readonly ConvertibleValueEditor defaultStringEditor = new ConvertibleValueEditor();
+			// Kept for the life of the process: the registered window class calls it.
+			private static readonly NativeUnsafeMethods.WndProc customWndProc = CustomWndProc;
 
 			private IRender render = GDIPlusRender.Instance;
 			private readonly PropertyAppearance cellAppearance = new PropertyAppearance();
@@ -132,7 +134,7 @@ namespace Cysavan.Net.Ui
 				if (!NativeUnsafeMethods.GetClassInfoEx(instance, BabelEncrypt.DecryptString("", 60193), ref windowClass))
 				{
 					windowClass.style = 11;
-					windowClass.lpfnWndProc = new NativeUnsafeMethods.WndProc(CustomWndProc);
+					windowClass.lpfnWndProc = customWndProc;
 					windowClass.cbClsExtra = 0;
 					windowClass.cbWndExtra = 0;
 					windowClass.hInstance = instance;

@@ -2067,7 +2067,11 @@ namespace Cysavan.Net.Ui
 				impl.groupingEnabled = groupingEnabled;
 				impl.fixedColumnCount = fixedColumnCount;
 				impl.headerLevel = headerLevel;
-				impl.spacing = spacing;
+				if (spacing != null)
+				{
+					impl.Spacing.Top = spacing.Top;
+					impl.Spacing.Bottom = spacing.Bottom;
+				}
 				impl.version = version + 1;
 				impl.visible = visible;
 				impl.visibleWidth = visibleWidth;

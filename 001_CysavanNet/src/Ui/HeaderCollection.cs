@@ -367,7 +367,8 @@ namespace Cysavan.Net.Ui
                {
                   this.version++;
 
-                  this.grid.impl.FireHeaderRemoving(header);
+                  if (grid != null)
+                     this.grid.impl.FireHeaderRemoving(header);
 
                   headers.Remove(header);
 
@@ -391,7 +392,8 @@ namespace Cysavan.Net.Ui
                      }
                   }
 
-                  this.grid.impl.FireHeaderRemoved(header);
+                  if (grid != null)
+                     this.grid.impl.FireHeaderRemoved(header);
 
                   UpdateHorizontalScroll();
                   UpdateHierarchicalLevels();

@@ -262,7 +262,7 @@ namespace Cysavan.Net.Ui {
 					rcText.X += textSettings.Padding.Left;
 					rcText.Y += textSettings.Padding.Top;
 					rcText.Height -= textSettings.Padding.Vertical;
-					format.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
+					format.FormatFlags |= StringFormatFlags.NoClip;
 					render.DrawText(text, font ?? SystemFonts.MenuFont, brush, rcText, format, graphics);
 				}
 			}

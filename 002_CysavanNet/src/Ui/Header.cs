@@ -3631,8 +3631,8 @@ namespace Cysavan.Net.Ui
             #region HeaderColumnCopy
 
             /// <summary>
-            /// This copies settings only, not columns, filters, sort or focus. The spacing object
-            /// is shared by reference between both headers. The copy's version is one higher than
+            /// This copies settings only, not columns, filters, sort or focus. The spacing values
+            /// go into the copy's own spacing object. The copy's version is one higher than
             /// the source's.
             /// </summary>
             internal void CopyTo(Header.Impl impl)
@@ -3644,7 +3644,11 @@ namespace Cysavan.Net.Ui
                 impl._groupingEnabled = this._groupingEnabled;
                 impl._fixedColumnCount = this._fixedColumnCount;
                 impl._headerLevel = this._headerLevel;
-                impl._spacing = this._spacing;
+                if (this._spacing != null)
+                {
+                    impl.Spacing.Top = this._spacing.Top;
+                    impl.Spacing.Bottom = this._spacing.Bottom;
+                }
                 impl._version = this._version + 1;
                 impl._visible = this._visible;
                 impl._visibleWidth = this._visibleWidth;

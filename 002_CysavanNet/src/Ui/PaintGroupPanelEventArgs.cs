@@ -117,9 +117,9 @@ namespace Cysavan.Net.Ui {
                     textBounds.X += textSettings.Padding.Left;
                     textBounds.Y += textSettings.Padding.Top;
                     textBounds.Height -= textSettings.Padding.Vertical;
-                    // This replaces the RTL, vertical and wrapping flags set above, so text is
-                    // always drawn on one line without clipping.
-                    format.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
+                    // This keeps the RTL, vertical and wrapping flags set above and draws the
+                    // text without clipping.
+                    format.FormatFlags |= StringFormatFlags.NoClip;
                     // Falls back to the system menu font when no font is given.
                     render.DrawText(text, font ?? SystemFonts.MenuFont, brush, textBounds, format, graphics);
                 }

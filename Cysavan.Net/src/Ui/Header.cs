@@ -2912,7 +2912,11 @@ namespace Cysavan.Net.Ui
         impl._groupingEnabled = _groupingEnabled;
         impl._fixedColumnCount = _fixedColumnCount;
         impl._headerLevel = _headerLevel;
-        impl._spacing = _spacing;
+        if (_spacing != null)
+        {
+          impl.Spacing.Top = _spacing.Top;
+          impl.Spacing.Bottom = _spacing.Bottom;
+        }
         impl._version = _version + 1;
         impl._visible = _visible;
         impl._visibleWidth = _visibleWidth;

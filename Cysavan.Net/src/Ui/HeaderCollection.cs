@@ -311,7 +311,8 @@ namespace Cysavan.Net.Ui
                 {
                     version++;
 
-                    _grid._impl.FireHeaderRemoving(header);
+                    if (_grid != null)
+                        _grid._impl.FireHeaderRemoving(header);
 
                     headers.Remove(header);
                     var grouping = header.GroupedColumns.Count > 0;
@@ -330,7 +331,8 @@ namespace Cysavan.Net.Ui
                             _grid._impl.FireSortChanged();
                     }
 
-                    _grid._impl.FireHeaderRemoved(header);
+                    if (_grid != null)
+                        _grid._impl.FireHeaderRemoved(header);
 
                     UpdateHorizontalScroll();
                     UpdateHierarchicalLevels();

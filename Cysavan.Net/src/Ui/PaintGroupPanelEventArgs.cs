@@ -323,7 +323,7 @@ namespace Cysavan.Net.Ui
 					textBounds.Y = textBounds.Y + _textSettings.Padding.Top;
 					textBounds.Height = textBounds.Height - _textSettings.Padding.Vertical;
 
-					stringFormat.FormatFlags = StringFormatFlags.NoWrap | StringFormatFlags.NoClip;
+					stringFormat.FormatFlags |= StringFormatFlags.NoClip;
 					
 					Render.DrawText(_text, _font ?? SystemFonts.MenuFont, foreBrush, textBounds, stringFormat, _graphics);
 				}

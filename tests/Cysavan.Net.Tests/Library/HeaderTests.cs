@@ -1,0 +1,33 @@
+namespace Cysavan.Net.Tests.Library
+{
+	using Cysavan.Net.Ui;
+	using Xunit;
+
+	public class HeaderTests
+	{
+		[Fact]
+		public void CloneHasItsOwnSpacing()
+		{
+			var header = new Header();
+			header.Spacing.Top = 3;
+
+			var clone = (Header)header.Clone();
+			clone.Spacing.Top = 7;
+
+			Assert.Equal(3, header.Spacing.Top);
+			Assert.Equal(7, clone.Spacing.Top);
+		}
+
+		[Fact]
+		public void HeadersLeaveACollectionWithoutGrid()
+		{
+			var first = GridContext.NewHeader("Ticker");
+			var grid = new GridContext(first, GridContext.NewHeader("Ticker"));
+
+			Assert.True(grid.Headers.Remove(first));
+			grid.Headers.Clear();
+
+			Assert.Empty(grid.Headers);
+		}
+	}
+}
