@@ -312,6 +312,7 @@ namespace Cysavan.Net.Ui
                 }
 
                 grid.impl.editorService = null;
+                grid.impl.editingCell = null;
             }
 
             // The end-edit event is raised after the editor service has been disposed and removed

@@ -141,6 +141,8 @@ namespace Cysavan.Net.Ui
                             _cell.Invalidate();
 
                         Boolean rightToLeft = _grid._impl.IsRightToLeft;
+                        duration = duration < TimeSpan.FromSeconds(1d) ? TimeSpan.FromSeconds(1d) : duration;
+                        _toolTip.AutoPopDelay = (Int32)duration.TotalMilliseconds;
                         _toolTip[_grid].Enabled = false;
                         _toolTip[_grid].Enabled = true;
                         _toolTip[_grid].Text = message;

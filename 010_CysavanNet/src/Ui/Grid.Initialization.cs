@@ -114,7 +114,7 @@ namespace Cysavan.Net.Ui
 					}
 					else if ((xVector!=null) && (args.ClipBounds.Right<xVector.X))
 					{
-						return;
+						break;
 					}
 					localColumn=((i+1)<columnsToPrint.Count) ? columnsToPrint[i+1] : null;
 					int num3=(localColumn!=null)?(localColumn.Width):(0);
@@ -123,15 +123,30 @@ namespace Cysavan.Net.Ui
 						case(false):
 							if (num+num3>args.Bounds.Right)
 							{
-								return;
+								localColumn=null;
 							}
 							break;
 						case(true):
 							if (num-num3<args.Bounds.Left)
 							{
-								return;
+								localColumn=null;
 							}
 							break;
+					}
+				}
+				if (localMergedColumn!=null)
+				{
+					PaintPart mergedPaintParts=PaintPart.All&~PaintPart.Borders&~PaintPart.Focus&~PaintPart.RowSelectorImages;
+					if (!_grid.PrintSettings.PrintSelection)
+					{
+						mergedPaintParts&=~PaintPart.Selection;
+					}
+					using (Region mergedRegion=new Region(localRectangle))
+					{
+						Region mergedClip=args.Graphics.Clip;
+						args.Graphics.Clip=mergedRegion;
+						_grid.OnPaintMergedColumn(new PaintMergedColumnEventArgs(_grid,localMergedColumn.Header,localMergedColumn,new ProxyAppearance(localMergedColumn.Appearance,(ProxyAppearance.AppearanceChangedCallback)null),new ProxyTextSettings(localMergedColumn.TextSettings,null),localMergedColumn.TextAlignment,new ProxyImageSettings(localMergedColumn.ImageSettings,null),localMergedColumn.Text,localMergedColumn.Image,localMergedColumn.Font,localRectangle,localRectangle,localRectangle,args.Graphics,mergedPaintParts,args.Render));
+						args.Graphics.Clip=mergedClip;
 					}
 				}
 			}

@@ -197,6 +197,7 @@ namespace Cysavan.Net.Ui
 					if (parent != null)
 						parent.Activated -= tempParentActivated;
 					_grid._impl.editorService = null;
+					_grid._impl._editingCell = null;
 				}
 
 				_grid.Tooltips.HideTooltip();

@@ -25,6 +25,8 @@ namespace Cysavan.Net.Ui
                             _cell.Invalidate ();
                         }
                         bool rightToLeft = _grid._impl.IsRightToLeft;
+                        duration = duration < TimeSpan.FromSeconds (1d) ? TimeSpan.FromSeconds (1d) : duration;
+                        _toolTip.AutoPopDelay = (int)duration.TotalMilliseconds;
                         _toolTip[_grid].Enabled = false;
                         _toolTip[_grid].Enabled = true;
                         _toolTip[_grid].Text = message;
@@ -485,6 +487,8 @@ namespace Cysavan.Net.Ui
             internal bool _multiSelectionEnabled = true;
             internal bool _selectionEnabled = true;
             private bool _sortSelection = true;
+            // Kept for the life of the process: the registered window class calls it.
+            private static readonly Cysavan.Net.Internal.NativeUnsafeMethods.WndProcDelegate _customWndProc = CustomWndProc;
 
             static Impl ()
             {
@@ -496,7 +500,7 @@ namespace Cysavan.Net.Ui
                 if (!Cysavan.Net.Internal.NativeUnsafeMethods.GetClassInfoEx (instance, BabelEncrypt.DecryptString ("", 60216), ref windowClass))
                 {
                     windowClass.style = 11;
-                    windowClass.lpfnWndProc = new Cysavan.Net.Internal.NativeUnsafeMethods.WndProcDelegate (CustomWndProc);
+                    windowClass.lpfnWndProc = _customWndProc;
                     windowClass.cbClsExtra = 0;
                     windowClass.cbWndExtra = 0;
                     windowClass.hInstance = instance;
