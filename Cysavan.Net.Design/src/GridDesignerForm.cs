@@ -117,6 +117,8 @@ namespace Cysavan.Net.Design
 				{
 					result = new Cysavan.Net.Ui.Header();
 					result.SerializationState = header.SerializationState;
+					result.CanResizeColumns = header.CanResizeColumns;
+					result.Configurable = header.Configurable;
 
 					_grid.Headers.Add( result );
 				}

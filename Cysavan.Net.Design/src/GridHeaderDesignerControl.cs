@@ -27,7 +27,8 @@ namespace Cysavan.Net.Design
       public HeaderInfo(Header header)
       {
         // The grid's header is copied through its SerializationState, so edits land on this copy
-        // until HeaderCollection hands it back.
+        // until HeaderCollection hands it back. Resizing and Configurable, which that state does not
+        // carry, are read from the grid's header.
         _header = new Header();
         _header.SerializationState = header.SerializationState;
         foreach (Column column in _header)
@@ -36,10 +37,10 @@ namespace Cysavan.Net.Design
         GroupPanelHeight = _header.GroupPanelHeight;
         ScrollType = _header.ScrollType;
         Visible = _header.Visible;
-        Resizing = _header.CanResizeColumns;
+        Resizing = header.CanResizeColumns;
         EnableGrouping = _header.GroupingEnabled;
         StretchColumns = Equals(_header.StretchMode, ColumnStretchMode.All);
-        Configurable = _header.Configurable;
+        Configurable = header.Configurable;
       }
 
       public string Name

@@ -256,6 +256,8 @@ namespace Cysavan.Net.Design {
 				foreach(Header header1 in _designHeaderControl.HeaderCollection) {
 					Header header2 = new Header();
 					header2.SerializationState = header1.SerializationState;
+					header2.CanResizeColumns = header1.CanResizeColumns;
+					header2.Configurable = header1.Configurable;
 					_grid.Headers.Add(header2);
 				}
 				this._designAppearanceControl.ApplyChangies();

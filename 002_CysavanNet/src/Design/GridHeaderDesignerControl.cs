@@ -223,6 +223,8 @@ namespace Cysavan.Net.Design {
 			public HeaderInfo(Header header) {
 				_header = new Header();
 				_header.SerializationState = header.SerializationState;
+				_header.CanResizeColumns = header.CanResizeColumns;
+				_header.Configurable = header.Configurable;
 				foreach (Column column in _header)
 					column._allowIdChangies = true;
 			}

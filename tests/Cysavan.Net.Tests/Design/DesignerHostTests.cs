@@ -127,6 +127,36 @@ namespace Cysavan.Net.Tests.Design
 		}
 
 		/// <summary>
+		/// The header page shows a header's Resizing and Configurable as the grid's header has them,
+		/// though the header's serialization state, which the page copies, does not carry them, and Ok
+		/// hands them back to the grid.
+		/// </summary>
+		[Fact]
+		public void HeaderPageKeepsResizingAndConfigurable()
+		{
+			using (var host = new DesignHost())
+			{
+				var grid = (Grid)host.Host.CreateComponent(typeof(Grid));
+				var designer = (GridDesigner)host.Host.GetDesigner(grid);
+				grid.Headers.Clear();
+				grid.Headers.Add(new Header { CanResizeColumns = false, Configurable = false });
+				bool? resizing = null, configurable = null;
+
+				DesignHost.Answer(((GridDesigner.EditHeaderActionList)designer.ActionLists[0]).ConfigureHeader, form =>
+				{
+					resizing = DesignHost.All(form).OfType<CheckBox>().First(c => c.Name == "cbHeaderResizing").Checked;
+					configurable = DesignHost.All(form).OfType<CheckBox>().First(c => c.Name == "cbHeaderConfigurable").Checked;
+					DesignHost.Click(form, "Ok");
+				});
+
+				Assert.False(resizing);
+				Assert.False(configurable);
+				Assert.False(grid.Headers[0].CanResizeColumns);
+				Assert.False(grid.Headers[0].Configurable);
+			}
+		}
+
+		/// <summary>
 		/// "Save .Net Grid layout..." writes the grid's headers to an XML file and "Load .Net Grid
 		/// layout..." brings them back.
 		/// </summary>

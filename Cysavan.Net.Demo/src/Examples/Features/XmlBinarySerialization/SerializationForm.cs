@@ -541,7 +541,7 @@ namespace Cysavan.Net.Demo.Examples.Features.XmlBinarySerialization
             {
                 using (FileStream fs = new FileStream(dialog.FileName, FileMode.Open))
                 {
-                    var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new StateBinder() };
                     grid.SerializationState = (Grid.GridSerializationState)binaryFormatter.Deserialize(fs);
                 }
                 RefreshColorButtons();
@@ -629,6 +629,29 @@ namespace Cysavan.Net.Demo.Examples.Features.XmlBinarySerialization
 
             #endregion
 
+        }
+
+        /// <summary>
+        /// Admits only the types the binary save writes: the grid's state, its headers' and columns'
+        /// states and the sort direction. Any other type in the file is refused before it is made.
+        /// </summary>
+        private class StateBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            private static readonly Type[] _types =
+            {
+                typeof(Grid.GridSerializationState), typeof(Header.HeaderSerializationState),
+                typeof(Column.ColumnSerializationState), typeof(SortDirection)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                foreach (Type type in _types)
+                {
+                    if (type.FullName == typeName && type.Assembly.GetName().Name == new System.Reflection.AssemblyName(assemblyName).Name)
+                        return type;
+                }
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type in the grid state file: " + typeName);
+            }
         }
         #endregion
     }
