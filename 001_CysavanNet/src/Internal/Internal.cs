@@ -44,6 +44,7 @@ namespace Cysavan.Net.Internal {
                 this.parentBounds = parentBounds;
                 this.centerHorizontally = centerHorizontally;
                 this.editingCell = cell;
+                this.field = cell != null ? cell.DataField : null;
                 this.allowNavigation = allowNavigation;
             }
 
@@ -1031,12 +1032,18 @@ namespace Cysavan.Net.Internal
             {
             }
             long key;
-            if (!dictionary.TryGetValue(id, out key))
+            try
             {
-                key = Interlocked.Increment(ref KeyBuilder.fieldKey);
-                dictionary.Add(id, key);
+                if (!dictionary.TryGetValue(id, out key))
+                {
+                    key = Interlocked.Increment(ref KeyBuilder.fieldKey);
+                    dictionary.Add(id, key);
+                }
             }
-            Interlocked.Exchange<Dictionary<string, long>>(ref keys, dictionary);
+            finally
+            {
+                Interlocked.Exchange<Dictionary<string, long>>(ref keys, dictionary);
+            }
             return key;
         }
 

@@ -71,6 +71,10 @@ namespace Cysavan.Net.Internal
 			{
 				lastValidIndex = where;
 			}
+			else if (lastValidIndex >= where)
+			{
+				lastValidIndex = where - 1;
+			}
 			item.Index = where;
 		}
 

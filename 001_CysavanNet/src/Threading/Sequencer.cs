@@ -57,7 +57,10 @@ namespace Cysavan.Net.Threading
 				}
 				catch
 				{
-					this.processing = false;
+					lock (this.synchro)
+					{
+						this.processing = false;
+					}
 					throw;
 				}
 			}

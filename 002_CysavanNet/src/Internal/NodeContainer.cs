@@ -149,8 +149,8 @@ namespace Cysavan.Net.Internal
 
         /// <summary>
         /// _lastValidIndex marks the end of the prefix whose cached _index values are known
-        /// correct; an unsorted insert at most one past it extends that prefix, otherwise the
-        /// prefix is left as it is.
+        /// correct; an unsorted insert at most one past it extends that prefix, any other insert
+        /// within it cuts the prefix short before the insert position.
         /// </summary>
         public void Insert(int where, Node item, bool sort)
         {
@@ -159,6 +159,7 @@ namespace Cysavan.Net.Internal
             _container.Insert(where, item);
 
             if (!sort && where - _lastValidIndex <= 1) _lastValidIndex = where;
+            else if (_lastValidIndex >= where) _lastValidIndex = where - 1;
 
             item._index = where;
         }

@@ -52,7 +52,10 @@ namespace Cysavan.Net.Threading
 				{
 					// A failed task releases the drain role and rethrows; any tasks still queued
 					// wait for the next ProcessTask call.
-					processing = false;
+					lock(this.synchro)
+					{
+						processing = false;
+					}
 					throw;
 				}
 			}

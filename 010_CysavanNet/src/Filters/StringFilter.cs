@@ -96,7 +96,7 @@ namespace Cysavan.Net.Filters {
           };
           control.Width = _column != null ? _column.Width : control.Width;
           if (_size != null) {
-            control.Size = new Size(_column.Width, _size.Value.Height);
+            control.Size = new Size(control.Width, _size.Value.Height);
           }
           service.DropDownControl(control);
           _size = control.Size;

@@ -12,12 +12,14 @@ namespace Cysavan.Net.Internal {
 			// lock free thread safety
 			while ((dic = Interlocked.Exchange(ref keys, null)) == null) ;
 			long result;
-			if (!dic.TryGetValue(id, out result)) {
-				result = Interlocked.Increment(ref fieldKey);
-				dic.Add(id, result);
+			try {
+				if (!dic.TryGetValue(id, out result)) {
+					result = Interlocked.Increment(ref fieldKey);
+					dic.Add(id, result);
+				}
+			} finally {
+				Interlocked.Exchange(ref keys, dic);
 			}
-
-			Interlocked.Exchange(ref keys, dic);
 
 			return result;
 		}

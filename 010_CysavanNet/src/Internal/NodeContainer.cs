@@ -168,6 +168,8 @@ namespace Cysavan.Net.Internal
                 if (where - _lastValidIndex <= 1)
                     _lastValidIndex = where;
             }
+            else if (_lastValidIndex >= where)
+                _lastValidIndex = where - 1;
 
             item._index = where;
         }

@@ -725,6 +725,10 @@ namespace Cysavan.Net.Ui
                 if (column != null && column.Header != null)
                 {
                     var ix = column.Header._impl.GetVisibleXVector(column);
+                    if (ix == null)
+                    {
+                        return false;
+                    }
                     ix = new Header.Impl.XVector(ix.X + headerBounds.X, ix.Width);
                     if (!IsRightToLeft && ix.X < headerBounds.Right && ix.X + ix.Width >= headerBounds.Left)
                     {

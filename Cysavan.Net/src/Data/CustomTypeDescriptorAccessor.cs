@@ -21,12 +21,6 @@ namespace Cysavan.Net.Data
 				throw new ArgumentNullException(Loc.Instance[LocKeys.N_DataObject]);
 			}
 			_dataObject = dataObject;
-
-			INotifyPropertyChanged propertyChanged = dataObject as INotifyPropertyChanged;
-			if (propertyChanged != null)
-			{
-				propertyChanged.PropertyChanged += OnPropertyChanged;
-			}
 		}
 
 		private readonly ICustomTypeDescriptor _dataObject;
@@ -56,9 +50,25 @@ namespace Cysavan.Net.Data
 		public event EventHandler<FieldChangedEventArgs> FieldChanged
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			add { _fieldChanged += value; }
+			add
+			{
+				INotifyPropertyChanged propertyChanged = _fieldChanged == null ? _dataObject as INotifyPropertyChanged : null;
+				_fieldChanged += value;
+				if (propertyChanged != null)
+				{
+					propertyChanged.PropertyChanged += OnPropertyChanged;
+				}
+			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove { _fieldChanged -= value; }
+			remove
+			{
+				_fieldChanged -= value;
+				INotifyPropertyChanged propertyChanged = _fieldChanged == null ? _dataObject as INotifyPropertyChanged : null;
+				if (propertyChanged != null)
+				{
+					propertyChanged.PropertyChanged -= OnPropertyChanged;
+				}
+			}
 		}
 
 	    public IDataField this[string id]

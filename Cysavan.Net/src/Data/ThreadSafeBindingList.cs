@@ -87,7 +87,7 @@ namespace Cysavan.Net.Data
         /// <summary>
         /// Gets an object that can be used to syncronize access to the collection. 
         /// </summary>
-        public object SyncRoot => this;
+        public object SyncRoot => _list;
         /// <summary>
         /// Gets a value indicating whether the collection is synchronized.
         /// </summary>

@@ -116,7 +116,7 @@ namespace Cysavan.Net.Editors
                     };
                     var dataField = EditingCell != null ? EditingCell.DataField : null;
                     var strAlign = PaintHelper.ContentToStringAlignment(
-                        dataField != null ? PaintHelper.AutoAlignment(alignment, dataField) : PaintHelper.AutoAlignment(value.GetType()),
+                        dataField != null ? PaintHelper.AutoAlignment(alignment, dataField) : PaintHelper.AutoAlignment(value != null ? value.GetType() : null),
                         isRtl);
                     listBox.DrawMode = DrawMode.OwnerDrawFixed;
                     listBox.DrawItem += (sender, e) =>

@@ -91,7 +91,7 @@ namespace Cysavan.Net.Filters
                     control.Width = _column != null ? _column.Width : control.Width;
                     if (_size.HasValue)
                     {
-                        control.Size = new Size(_column.Width, _size.Value.Height);
+                        control.Size = new Size(control.Width, _size.Value.Height);
                     }
                     service.DropDownControl(control);
                     _size = control.Size;

@@ -20,12 +20,18 @@ namespace Cysavan.Net.Internal
 			}
 
 			long key;
-			if( !map.TryGetValue( id, out key ) )
+			try
 			{
-				key = Interlocked.Increment( ref fieldKey );
-				map.Add( id, key );
+				if( !map.TryGetValue( id, out key ) )
+				{
+					key = Interlocked.Increment( ref fieldKey );
+					map.Add( id, key );
+				}
 			}
-			Interlocked.Exchange( ref keys, map );
+			finally
+			{
+				Interlocked.Exchange( ref keys, map );
+			}
 			return key;
 		}
 

@@ -21,6 +21,9 @@ namespace Cysavan.Net.Internal {
 			if(!sort && where - lastValidIndex <= 1) {
 				lastValidIndex = where;
 			}
+			else if(lastValidIndex >= where) {
+				lastValidIndex = where - 1;
+			}
 			item.Index = where;
 			if(RowsAdded != null) {
 				RowsAdded(this, new AddRowEventArgs(item));

@@ -120,7 +120,7 @@ namespace Cysavan.Net.Theming
 
 		public IGridRenderer Clone()
 		{
-			return new GridRenderer(new Grid.ThemeAppearance(Appearance));
+			return new GridXPRenderer(new Grid.ThemeAppearance(Appearance));
 		}
 
 		private readonly Grid.ThemeAppearance _appearance;

@@ -77,7 +77,10 @@ namespace Cysavan.Net.Threading
             }
             catch
             {
-               processing = false;
+               lock (synchro)
+               {
+                  processing = false;
+               }
                throw;
             }
          }

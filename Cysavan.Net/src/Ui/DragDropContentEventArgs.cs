@@ -161,6 +161,9 @@ namespace Cysavan.Net.Ui {
                 case DropRowPosition.End:
                 case DropRowPosition.BeforeTargetRow:
                 case DropRowPosition.AfterTargetRow:
+                    if( TargetRow != null && TargetRow.node.Parent != null && TargetRow.node.Parent.HasIndirectParent( sourceRow.node ) ) {
+                        break;
+                    }
                     sourceRow.node.Detach();
                     Node newDataParent = this.TargetRow != null ? this.TargetRow.node.Parent : null;
                     newDataParent = newDataParent ?? TargetGrid._impl.ScrollableContext.Root;

@@ -262,6 +262,8 @@ namespace Cysavan.Net.Ui
                 if (column != null && column.Header != null)
                 {
                     var xw = column.Header._impl.GetVisibleXVector(column);
+                    if (xw == null)
+                        return false;
                     xw = new Header.Impl.XVector(xw.X + headerBounds.X, xw.Width);
 
                     if (!IsRightToLeft && xw.X < headerBounds.Right && xw.X + xw.Width >= headerBounds.Left)

@@ -24,12 +24,18 @@ namespace Cysavan.Wpf.Internal
 			}
 
 			long key;
-			if (!map.TryGetValue(id, out key))
+			try
 			{
-				key = Interlocked.Increment(ref _fieldKey);
-				map.Add(id, key);
+				if (!map.TryGetValue(id, out key))
+				{
+					key = Interlocked.Increment(ref _fieldKey);
+					map.Add(id, key);
+				}
 			}
-			Interlocked.Exchange(ref _keys, map);
+			finally
+			{
+				Interlocked.Exchange(ref _keys, map);
+			}
 			return key;
 		}
 

@@ -9,6 +9,7 @@ namespace Cysavan.Net.Tests.Library
 	using System.Drawing;
 	using System.Linq;
 	using System.Reflection;
+	using System.Threading.Tasks;
 	using Cysavan.Net.Data;
 	using Cysavan.Net.Editors;
 	using Cysavan.Net.Formats;
@@ -34,6 +35,19 @@ namespace Cysavan.Net.Tests.Library
 		public event PropertyChangedEventHandler PropertyChanged;
 
 		public void Raise(string property) => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(property));
+	}
+
+	public class DescribedStock : CustomTypeDescriptor, INotifyPropertyChanged
+	{
+		private PropertyChangedEventHandler _propertyChanged;
+
+		public string Name { get; set; }
+
+		public event PropertyChangedEventHandler PropertyChanged { add => _propertyChanged += value; remove => _propertyChanged -= value; }
+
+		public int Listeners() => _propertyChanged?.GetInvocationList().Length ?? 0;
+
+		public override PropertyDescriptorCollection GetProperties() => TypeDescriptor.GetProperties(GetType());
 	}
 
 	public class DataBindingTests
@@ -179,6 +193,35 @@ namespace Cysavan.Net.Tests.Library
 			quiet.Add(new Stock());
 
 			Assert.Equal(new[] { ((object)quiet, ListChangedType.ItemAdded) }, events);
+		}
+
+		[Fact]
+		public void LockingSyncRootHoldsOffWritesFromOtherThreads()
+		{
+			var list = new ThreadSafeBindingList<Stock>();
+			Task add;
+
+			lock (list.SyncRoot)
+			{
+				add = Task.Run(() => list.Add(new Stock { Name = "A" }));
+				Assert.False(add.Wait(200));
+			}
+
+			Assert.True(add.Wait(5000));
+			Assert.Equal("A", Assert.Single(list).Name);
+		}
+
+		[Fact]
+		public void RemovedRowStopsListeningToItsCustomTypedObject()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Name"));
+			var stock = new DescribedStock { Name = "ABC" };
+			var row = grid.Rows.Add(stock);
+			Assert.Equal(1, stock.Listeners());
+
+			row.Remove();
+
+			Assert.Equal(0, stock.Listeners());
 		}
 	}
 }

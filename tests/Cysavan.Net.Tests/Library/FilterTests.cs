@@ -7,6 +7,7 @@ namespace Cysavan.Net.Tests.Library
 	using System.Reflection;
 	using System.Windows.Forms;
 	using Cysavan.Net.Data;
+	using Cysavan.Net.Editors;
 	using Cysavan.Net.Filters;
 	using Cysavan.Net.Ui;
 	using Xunit;
@@ -42,6 +43,24 @@ namespace Cysavan.Net.Tests.Library
 			Assert.Same(filter, result);
 			Assert.Equal(1, updates);
 			Assert.Equal(new[] { false, true, false }, Filtered(filter, rows));
+		}
+
+		[Fact]
+		public void StringFilterOpensAgainWithoutAColumn()
+		{
+			var filter = new StringFilter();
+			filter.EditValue(null, new DropDownService(box => box.Text = "al"), null);
+
+			Assert.Same(filter, filter.EditValue(null, new DropDownService(box => box.Text = "be"), null));
+		}
+
+		[Fact]
+		public void BoolEditorOutsideACellOffersBothValuesForNull()
+		{
+			object[] offered = null;
+
+			Assert.Null(new BoolEditor().EditValue(null, new DropDownService(list => offered = ((ListBox)list).Items.Cast<object>().ToArray()), null));
+			Assert.Equal(new object[] { "True", "False" }, offered);
 		}
 
 		[Fact]

@@ -1,5 +1,7 @@
 namespace Cysavan.Net.Tests.Library
 {
+	using System;
+	using System.Threading.Tasks;
 	using Cysavan.Net.Ui;
 	using Xunit;
 
@@ -28,6 +30,16 @@ namespace Cysavan.Net.Tests.Library
 			grid.Headers.Clear();
 
 			Assert.Empty(grid.Headers);
+		}
+
+		[Fact]
+		public void ColumnsGetKeysAfterANullId()
+		{
+			var column = new Column();
+
+			Assert.Throws<ArgumentNullException>(() => column.Id = null);
+
+			Assert.True(Task.Run(() => new Column("x")).Wait(5000));
 		}
 	}
 }

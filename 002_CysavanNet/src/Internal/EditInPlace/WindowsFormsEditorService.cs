@@ -54,6 +54,7 @@ namespace Cysavan.Net.Internal.EditInPlace
             this.parentBounds = parentBounds;
             this.centerHorizontally = centerHorizontally;
             this.editingCell = cell;
+            this.field = cell != null ? cell.DataField : null;
             this.allowNavigation = allowNavigation;
         }
 
@@ -121,7 +122,7 @@ namespace Cysavan.Net.Internal.EditInPlace
         }
 
         /// <summary>
-        /// Кэшированная ячейка. Вместо поля IDataField
+        /// Кэшированная ячейка.
         /// </summary>
         public Cell EditingCell
         {

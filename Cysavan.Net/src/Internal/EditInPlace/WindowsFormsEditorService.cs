@@ -66,6 +66,7 @@ namespace Cysavan.Net.Internal.EditInPlace {
                         _centerHorizontally = centerHorizontally;
 
                         _editingCell = cell;
+                        field = cell != null ? cell.DataField : null;
                         _allowNavigation = allowNavigation;
 
                         _theme = theme;

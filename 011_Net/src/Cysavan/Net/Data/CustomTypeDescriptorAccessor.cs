@@ -15,11 +15,6 @@ namespace Cysavan.Net.Data
 				throw new ArgumentNullException("testetest");
 			}
 			_dataObject = dataObject;
-			INotifyPropertyChanged notifyObject = dataObject as INotifyPropertyChanged;
-			if (notifyObject != null)
-			{
-				notifyObject.PropertyChanged += OnPropertyChanged;
-			}
 		}
 
 		#region IEnumerable<IDataField> Members
@@ -34,7 +29,37 @@ namespace Cysavan.Net.Data
 		}
 		#endregion
 		#region IDataAccessor Members
-		public event EventHandler<FieldChangedEventArgs> FieldChanged;
+		public event EventHandler<FieldChangedEventArgs> FieldChanged
+		{
+			add
+			{
+				INotifyPropertyChanged notifyObject;
+				lock (this)
+				{
+					notifyObject = _fieldChanged == null ? _dataObject as INotifyPropertyChanged : null;
+					_fieldChanged += value;
+				}
+				if (notifyObject != null)
+				{
+					notifyObject.PropertyChanged += OnPropertyChanged;
+				}
+			}
+			remove
+			{
+				INotifyPropertyChanged notifyObject;
+				lock (this)
+				{
+					_fieldChanged -= value;
+					notifyObject = _fieldChanged == null ? _dataObject as INotifyPropertyChanged : null;
+				}
+				if (notifyObject != null)
+				{
+					notifyObject.PropertyChanged -= OnPropertyChanged;
+				}
+			}
+		}
+
+		private event EventHandler<FieldChangedEventArgs> _fieldChanged;
 
 		public IDataField this[string id]
 		{
@@ -110,7 +135,7 @@ namespace Cysavan.Net.Data
 			EventHandler<FieldChangedEventArgs> handler;
 			lock (this)
 			{
-				handler = FieldChanged;
+				handler = _fieldChanged;
 			}
 			if (handler != null)
 			{
