@@ -450,10 +450,10 @@ internal sealed class Inflater {
 		internal void Write( byte[] source, int offset, int count ) {
 			TotalWritten += count;
 
-			// A write as large as the window replaces all of it with the first Size bytes of the
+			// A write as large as the window replaces all of it with the last Size bytes of the
 			// source and leaves position at 0.
 			if( count >= Size ) {
-				Array.Copy( source, offset, buffer, 0, Size );
+				Array.Copy( source, offset + count - Size, buffer, 0, Size );
 				position = 0;
 				return;
 			}

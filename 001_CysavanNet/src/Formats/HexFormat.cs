@@ -66,6 +66,11 @@ namespace Cysavan.Net.Formats
 			long r;
 			if (long.TryParse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out r))
 			{
+				int bits = dataField.FieldType == typeof(int) ? 32 : dataField.FieldType == typeof(short) ? 16 : dataField.FieldType == typeof(sbyte) ? 8 : 0;
+				if (bits > 0 && r >= (1L << (bits - 1)) && r < (1L << bits))
+				{
+					r -= 1L << bits;
+				}
 				dataField.Value = Convert.ChangeType(r, dataField.FieldType);
 			}
 		}

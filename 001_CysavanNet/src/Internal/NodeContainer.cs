@@ -155,7 +155,7 @@ namespace Cysavan.Net.Internal
 					if (result != 0) return result >= 0 ? 1 : -1;
 					return 0;
 				}
-				return -1;
+				return -2;
 			}
 			return -2;
 		}

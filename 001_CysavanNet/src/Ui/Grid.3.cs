@@ -426,7 +426,7 @@ namespace Cysavan.Net.Ui {
                 }
                 else {
                     IContextLayout scrollable = grid.impl.GridLayout.ScrollableLayout;
-                    if (scrollable.Bounds.Contains(pt)) {
+                    if (scrollable != null && scrollable.Bounds.Contains(pt)) {
                         Node node = grid.Rows.PrivateContext.Layout.HitTest(pt.Y);
                         Row row = (node != null ? node.Row : null);
                         if (row != null && pt.Y < row.Bounds.Top) {

@@ -1587,6 +1587,7 @@ namespace Cysavan.Net.Ui
 				}
 				if (sortChanged)
 				{
+					RebuildSort();
 					NotifySortChanged();
 				}
 

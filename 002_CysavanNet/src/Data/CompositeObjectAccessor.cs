@@ -608,6 +608,12 @@ namespace Cysavan.Net.Data
             }
             else if (id != null)
             {
+                for (CompositeObjectAccessor parent = _parentAccessor; parent != null; parent = parent._parentAccessor)
+                {
+                    var dataObject = parent._dataObject;
+                    if (dataObject != null && Equals(dataObject.GetType(), _dataObject.GetType()))
+                        return null;
+                }
                 IList<DataObjectPropertyDescriptor> compositeFields = descriptor.CompositeFields;
                 foreach (DataObjectPropertyDescriptor compositeField in compositeFields)
                 {
@@ -640,6 +646,12 @@ namespace Cysavan.Net.Data
                 }
                 else
                 {
+                    for (CompositeObjectAccessor parent = _parentAccessor; parent != null; parent = parent._parentAccessor)
+                    {
+                        var dataObject = parent._dataObject;
+                        if (dataObject != null && Equals(dataObject.GetType(), _dataObject.GetType()))
+                            return null;
+                    }
                     // Indexes past the flat fields are moved into each nested accessor's range in
                     // turn. For example, with 3 flat fields, index 5 asks the first nested
                     // accessor for index 2; if it has 2 fields, the next one is asked for index 0.
@@ -773,6 +785,12 @@ namespace Cysavan.Net.Data
                     if (notify != null)
                     {
                         notify.PropertyChanged += OnDataObjectPropertyChanged;
+                    }
+                    for (CompositeObjectAccessor parent = _parentAccessor; parent != null; parent = parent._parentAccessor)
+                    {
+                        var dataObject = parent._dataObject;
+                        if (dataObject != null && Equals(dataObject.GetType(), _dataObject.GetType()))
+                            return;
                     }
                     var dataDescriptor = DataObjectTypeDescriptor.GetDataTypeDescriptor(_dataObject.GetType());
                     IList<DataObjectPropertyDescriptor> compositeFields = dataDescriptor.CompositeFields;

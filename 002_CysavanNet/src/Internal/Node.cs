@@ -1058,6 +1058,7 @@ namespace Cysavan.Net.Internal
                 AddToChildrenTask task = new AddToChildrenTask(this, childDataAccessor, where);
                 Dispatcher.SyncDispatch(task);
                 result = task.Result;
+                fakeNode = task.FakeNode;
             }
             else
             {

@@ -229,7 +229,7 @@ namespace Cysavan.Net.Internal
         }
 
         /// <summary>
-        /// Returns -1, 0 or 1 for the order of x and y; -2 when x is not in this container; -1 when
+        /// Returns -1, 0 or 1 for the order of x and y; -2 when x is not in this container or when
         /// y has not been located.
         /// </summary>
         public int FastCompare(Node x, Node y)
@@ -250,7 +250,7 @@ namespace Cysavan.Net.Internal
                     var res = xpos - y._index;
                     return res == 0 ? 0 : res < 0 ? -1 : 1;
                 }
-                return -1;
+                return -2;
             }
             
             return -2;

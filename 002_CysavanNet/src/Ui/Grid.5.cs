@@ -96,7 +96,7 @@ namespace Cysavan.Net.Ui
 				}
 
 				IContextLayout layout = grid.impl.GridLayout.ScrollableLayout;
-				if ( layout.Bounds.Contains( pt ) )
+				if ( layout != null && layout.Bounds.Contains( pt ) )
 				{
 					// Layout hit testing is by Y only, so the containment check on the scrollable
 					// bounds must come first.

@@ -2973,6 +2973,7 @@ namespace Cysavan.Net.Ui
 				}
 				if (_suppressSortNotification)
 				{
+					RebuildSort();
 					NotifySortChanged();
 				}
 				if (_grid != null)

@@ -380,7 +380,7 @@ namespace Cysavan.Net.Filters {
         value = value.Replace(BabelEncrypt.DecryptString("", 59975), "");
         decimal? converted = null;
         decimal numeric;
-        if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out numeric)) {
+        if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.CurrentCulture, out numeric)) {
           converted = numeric;
         }
         if (converted != null && !Equals(Condition.None, condition)) {

@@ -324,7 +324,7 @@ namespace Cysavan.Net.Internal
                 //
                 // _index was not remapped so fail.
                 //
-                return -1;
+                return -2;
             }
 
             return -2;

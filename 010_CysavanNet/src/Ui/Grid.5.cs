@@ -122,7 +122,7 @@ namespace Cysavan.Net.Ui
                     return header;
 
                 IContextLayout layout = _grid._impl.GridLayout.ScrollableLayout;
-                Rectangle bounds = layout.Bounds;
+                Rectangle bounds = layout != null ? layout.Bounds : Rectangle.Empty;
                 if (bounds.Contains(pt))
                 {
                     // The row under the point is found by y only; x is not considered here.

@@ -74,6 +74,14 @@ namespace Cysavan.Net.Data
 			{
 				if (id != null)
 				{
+					for (CompositeObjectAccessor accessor = _parentAccessor; accessor != null; accessor = accessor._parentAccessor)
+					{
+						if (accessor._dataObject != null && Equals(accessor._dataObject.GetType(), _dataObject.GetType()))
+						{
+							return null;
+						}
+					}
+
 					foreach (DataObjectPropertyDescriptor compositeId in objDescriptor.CompositeFields)
 					{
 						object value = compositeId.GetValue(_dataObject);
@@ -106,6 +114,14 @@ namespace Cysavan.Net.Data
 				}
 				else
 				{
+					for (CompositeObjectAccessor accessor = _parentAccessor; accessor != null; accessor = accessor._parentAccessor)
+					{
+						if (accessor._dataObject != null && Equals(accessor._dataObject.GetType(), _dataObject.GetType()))
+						{
+							return null;
+						}
+					}
+
 					int i = -objDescriptor.Count;
 					foreach (DataObjectPropertyDescriptor compositeId in objDescriptor.CompositeFields)
 					{
@@ -263,6 +279,13 @@ namespace Cysavan.Net.Data
 					if (notify != null)
 					{
 						notify.PropertyChanged += OnDataObjectPropertyChanged;
+					}
+					for (CompositeObjectAccessor accessor = _parentAccessor; accessor != null; accessor = accessor._parentAccessor)
+					{
+						if (accessor._dataObject != null && Equals(accessor._dataObject.GetType(), _dataObject.GetType()))
+						{
+							return;
+						}
 					}
 					DataObjectTypeDescriptor descriptor = DataObjectTypeDescriptor.GetDataTypeDescriptor(_dataObject.GetType());
 

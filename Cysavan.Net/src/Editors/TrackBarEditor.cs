@@ -100,7 +100,10 @@ namespace Cysavan.Net.Editors
 					result = service.CellEditControl(trackBar, cell.VirtualBounds, reason);
 					// Converted back to the field's own type so the stored value keeps the field's
 					// type.
-					cell.Value = Convert.ChangeType(trackBar.Value, cell.DataField.FieldType);
+					if (result != StopEditReason.Escape)
+					{
+						cell.Value = Convert.ChangeType(trackBar.Value, cell.DataField.FieldType);
+					}
 				}
 			}
 			return result;

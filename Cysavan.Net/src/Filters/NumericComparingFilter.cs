@@ -360,7 +360,7 @@ namespace Cysavan.Net.Filters
                 decimal? value = default(decimal?);
                 decimal filterValue;
                 if (decimal.TryParse(textValue, NumberStyles.Number,
-                                     CultureInfo.InvariantCulture, out filterValue))
+                                     CultureInfo.CurrentCulture, out filterValue))
                 {
                     value = filterValue;
                 }

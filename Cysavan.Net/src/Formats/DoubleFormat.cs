@@ -186,7 +186,7 @@ namespace Cysavan.Net.Formats
             bool success = false;
             if(text != null)
             {
-                string trimmed = text.Replace(CultureInfo.CurrentCulture.NumberFormat.NumberGroupSeparator, ".");
+                string trimmed = text.Replace(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, ".");
                 long multiplier = 1;
                 if(trimmed.Contains("M"))
                 {

@@ -74,6 +74,11 @@ namespace Cysavan.Net.Formats
             long value;
             if(long.TryParse(text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
             {
+                int bits = (dataField.FieldType == typeof(int)) ? 32 : (dataField.FieldType == typeof(short)) ? 16 : (dataField.FieldType == typeof(sbyte)) ? 8 : 0;
+                if((bits > 0) && (value >= (1L << (bits - 1))) && (value < (1L << bits)))
+                {
+                    value -= 1L << bits;
+                }
                 dataField.Value = Convert.ChangeType(value, dataField.FieldType);
             }
         }

@@ -1090,6 +1090,7 @@ namespace Cysavan.Net.Internal
 			{
 				var task = new AddToChildrenTask(this, childDataAccessor, where);
 				Dispatcher.SyncDispatch(task);
+				fakeNode = task.FakeNode;
 				return task.Result;
 			}
 

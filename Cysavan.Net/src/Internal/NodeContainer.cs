@@ -144,7 +144,7 @@ namespace Cysavan.Net.Internal
                     return 0;
                 }
                 
-                return -1;
+                return -2;
             }
 
             return -2;

@@ -63,7 +63,7 @@ namespace Cysavan.Net.Theming
 			Rectangle bounds, Graphics graphics)
 		{
 			CreateRenderers();
-			if (_rowSelectorRenderer != null && VisualStyleRenderer.IsSupported)
+			if (_rowSelectorRenderer != null && VisualStyleRenderer.IsSupported && bounds.Width > 0 && bounds.Height > 0)
 			{
 				VisualStyleRenderer destRenderer;
 				switch (state)

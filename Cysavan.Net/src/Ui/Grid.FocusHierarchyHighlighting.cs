@@ -724,8 +724,7 @@ namespace Cysavan.Net.Ui
                 }
 
                 var layout = _grid._impl.GridLayout.ScrollableLayout;
-                // Here ScrollableLayout is dereferenced without a null check, unlike in RowTest.
-                if (layout.Bounds.Contains(pt))
+                if (layout != null && layout.Bounds.Contains(pt))
                 {
                     var node = _grid.Rows.PrivateContext.Layout.HitTest(pt.Y);
                     var row = node != null ? node.Row : null;

@@ -2364,6 +2364,7 @@ namespace Cysavan.Net.Ui
 
           if (sorted)
           {
+            RebuildSort();
             NotifySortChanged();
           }
 

@@ -298,7 +298,7 @@ namespace Cysavan.Net.Ui
                 if (_image != null)
                     if (_image.Width > 0 && _image.Height > 0)
                     {
-                        Rectangle imageRect = PaintHelper.MeasureHeaderCaptionIconBounds(_image, _cell.VirtualBounds, this.ImageSettings);
+                        Rectangle imageRect = PaintHelper.MeasureHeaderCaptionIconBounds(_image, _cell.VirtualBounds, PaintHelper.RtlTranslateSettings(this.ImageSettings, _grid));
                         if (imageRect.Width > 0 && imageRect.Height > 0)
                         {
                             _render.DrawImage(_image, PaintHelper.RtlTranslateSettings(this.ImageSettings, _grid), imageRect, _graphics);

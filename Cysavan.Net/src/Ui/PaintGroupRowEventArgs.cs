@@ -131,7 +131,7 @@ namespace Cysavan.Net.Ui
             {
                 if (_image != null && _image.Width > 0 && _image.Height > 0)
                 {
-                    Rectangle bounds = PaintHelper.MeasureHeaderCaptionIconBounds(_image, Bounds, ImageSettings);
+                    Rectangle bounds = PaintHelper.MeasureHeaderCaptionIconBounds(_image, Bounds, PaintHelper.RtlTranslateSettings(ImageSettings, _grid));
                     if (bounds.Width > 0 && bounds.Height > 0)
                     {
                         _render.DrawImage(_image, PaintHelper.RtlTranslateSettings(ImageSettings, _grid), bounds, _graphics);

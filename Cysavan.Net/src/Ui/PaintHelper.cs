@@ -302,7 +302,8 @@ namespace Cysavan.Net.Ui
 					(rtl) ? RtlTranslateContent(imageSettings.Alignment)
 								: imageSettings.Alignment;
 
-				var icoBounds = MeasureHeaderCaptionIconBounds(image, rect, imageSettings);
+				var icoBounds = MeasureHeaderCaptionIconBounds(image, rect,
+					(rtl) ? new ProxyImageSettings(imageSettings) { Alignment = align } : imageSettings);
 
 				// horizontal text
 				if (!ImageStretch.Horizontal.Equals(imageSettings.Stretch)

@@ -69,6 +69,7 @@ namespace Cysavan.Wpf.Controls {
 			if (val != null) {
 				val.PropertyChanged += grid.OnFocusSettingsChanged;
 				grid._impl.SetFocusMode(val.Mode);
+				grid._impl.SetFocusEnabled(val.Enabled);
 			}
 		}
 

@@ -214,15 +214,15 @@ namespace Cysavan.Wpf.Data
         /// <summary>
         /// Gets or sets a value indicating whether new items can be added to the list using AddNew method.
         /// </summary>
-        public bool AllowNew { get { lock (_list) return _list.AllowNew; } set { lock (_list) ((BindingList<T>)_list).AllowNew = value; } }
+        public bool AllowNew { get { lock (_list) return _list.AllowNew; } set { using (new NotificationHelper(this)) ((BindingList<T>)_list).AllowNew = value; } }
         /// <summary>
         /// Gets or sets a value indicating whether items can be edited.
         /// </summary>
-        public bool AllowEdit { get { lock (_list) return _list.AllowEdit; } set { lock (_list) ((BindingList<T>)_list).AllowEdit = value; } }
+        public bool AllowEdit { get { lock (_list) return _list.AllowEdit; } set { using (new NotificationHelper(this)) ((BindingList<T>)_list).AllowEdit = value; } }
         /// <summary>
         /// Gets or sets a value indicating whether items can be removed using the Remove or RemoveAt method.
         /// </summary>
-        public bool AllowRemove { get { lock (_list) return _list.AllowRemove; } set { lock (_list) ((BindingList<T>)_list).AllowRemove = value; } }
+        public bool AllowRemove { get { lock (_list) return _list.AllowRemove; } set { using (new NotificationHelper(this)) ((BindingList<T>)_list).AllowRemove = value; } }
         /// <summary>
         /// Gets a value indicating whether the list supports notifications.
         /// </summary>
@@ -275,7 +275,7 @@ namespace Cysavan.Wpf.Data
             public Enumerator(ThreadSafeBindingList<T> owner)
             {
                 _owner = owner;
-                _enumerator = ((BindingList<T>)owner._list).GetEnumerator();
+                lock (owner._list) _enumerator = new List<T>((BindingList<T>)owner._list).GetEnumerator();
             }
 
             public void Dispose() { lock (_owner._list) _enumerator.Dispose(); }

@@ -50,6 +50,31 @@ namespace Cysavan.Net.Tests.Library
 		public override PropertyDescriptorCollection GetProperties() => TypeDescriptor.GetProperties(GetType());
 	}
 
+	public class Owner
+	{
+		private Holding _holding;
+		private int _holdingReads;
+
+		[CompositeField]
+		public Holding Holding
+		{
+			get
+			{
+				if (++_holdingReads > 50) throw new InvalidOperationException("Holding read more than 50 times");
+				return _holding;
+			}
+			set => _holding = value;
+		}
+	}
+
+	public class Holding
+	{
+		public string Account { get; set; }
+
+		[CompositeField]
+		public Owner Owner { get; set; }
+	}
+
 	public class DataBindingTests
 	{
 		[Fact]
@@ -193,6 +218,61 @@ namespace Cysavan.Net.Tests.Library
 			quiet.Add(new Stock());
 
 			Assert.Equal(new[] { ((object)quiet, ListChangedType.ItemAdded) }, events);
+		}
+
+		[Fact]
+		public void ThreadSafeListCanBeEnumeratedWhileItemsAreAdded()
+		{
+			var list = new ThreadSafeBindingList<Stock> { new Stock { Name = "A" }, new Stock { Name = "B" } };
+			var seen = new List<string>();
+
+			foreach (var stock in list)
+			{
+				seen.Add(stock.Name);
+				list.Add(new Stock { Name = stock.Name + "2" });
+			}
+
+			Assert.Equal(new[] { "A", "B" }, seen);
+			Assert.Equal(4, list.Count);
+		}
+
+		[Fact]
+		public void ThreadSafeListRaisesAllowEditResetOutsideItsLock()
+		{
+			var list = new ThreadSafeBindingList<Stock>();
+			var readerFinished = false;
+			list.ListChanged += (sender, e) =>
+			{
+				var reader = Task.Run(() => list.Count);
+				readerFinished = reader.Wait(TimeSpan.FromSeconds(2));
+			};
+
+			list.AllowEdit = false;
+
+			Assert.True(readerFinished, "the list stayed locked while its Reset event ran");
+		}
+
+		[Fact]
+		public void UnknownFieldOfObjectsWhoseCompositesReferToEachOtherIsNull()
+		{
+			var owner = new Owner();
+			owner.Holding = new Holding { Account = "123", Owner = owner };
+			var accessor = (IDataAccessor)typeof(Grid).Assembly.GetType("Cysavan.Net.Internal.DataHelper").GetMethod("SelectAccessor", new[] { typeof(object) }).Invoke(null, new object[] { owner });
+
+			Assert.Equal("123", accessor["Account"].Value);
+			Assert.Null(accessor["Missing"]);
+			Assert.Null(accessor[99]);
+		}
+
+		[Fact]
+		public void RowBoundToObjectsWhoseCompositesReferToEachOtherShowsTheNestedField()
+		{
+			var owner = new Owner();
+			owner.Holding = new Holding { Account = "123", Owner = owner };
+
+			var row = new GridContext(GridContext.NewHeader("Account")).Rows.Add(owner);
+
+			Assert.Equal("123", row["Account"].Text);
 		}
 
 		[Fact]

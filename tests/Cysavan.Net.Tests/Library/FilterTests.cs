@@ -3,6 +3,7 @@ namespace Cysavan.Net.Tests.Library
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
+	using System.Globalization;
 	using System.Linq;
 	using System.Reflection;
 	using System.Windows.Forms;
@@ -160,6 +161,30 @@ namespace Cysavan.Net.Tests.Library
 			var editor = SerializationTests.FromXml<NumericComparingFilter>($"<NumericComparingFilter Text='{text}' Condition='{condition}' />");
 
 			Assert.Null(editor.EditValue(null, null, new Column("Value")));
+		}
+
+		[Fact]
+		public void NumericFilterReadsTheTypedNumberInTheUsersCulture()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Value"));
+			var rows = Rows(grid, 1.2, 2);
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				var filter = (IFilter)new NumericComparingFilter().EditValue(null, new DropDownService(editor =>
+				{
+					editor.Controls.OfType<TextBox>().Single().Text = "1,5";
+					editor.Controls.OfType<RadioButton>().Single(radio => radio.Text == ">").Checked = true;
+					editor.Controls.OfType<Button>().OrderBy(button => button.Left).First().PerformClick();
+				}), grid.Headers[0]["Value"]);
+
+				Assert.Equal(new[] { true, false }, Filtered(filter, rows));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

@@ -3,6 +3,7 @@ namespace Cysavan.Net.Tests.Library
 	using System;
 	using System.ComponentModel;
 	using System.Globalization;
+	using System.Threading;
 	using Cysavan.Net.Data;
 	using Cysavan.Net.Formats;
 	using Cysavan.Net.Ui;
@@ -141,6 +142,39 @@ namespace Cysavan.Net.Tests.Library
 			format.Parse(text, field);
 			Assert.Equal(expected, field.Value);
 			Assert.False(format.CanParse("xyz", field));
+		}
+
+		[Fact]
+		public void HexFormatParsesItsOwnTextOfANegativeInt()
+		{
+			var field = Field(-255);
+			var format = new HexFormat(true, true);
+
+			format.Parse(format.Format(field), field);
+
+			Assert.Equal(-255, field.Value);
+		}
+
+		[Fact]
+		public void DoubleAndDecimalFormatsParseTheCurrentCulturesDecimalSeparator()
+		{
+			var culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				var number = Field(9.0);
+				var money = Field(9m);
+
+				new DoubleFormat().Parse("1,5", number);
+				new DecimalFormat().Parse("1,5", money);
+
+				Assert.Equal(1.5, number.Value);
+				Assert.Equal(1.5m, money.Value);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 namespace Cysavan.Net.Tests.Library
 {
 	using System;
+	using System.Drawing;
 	using System.Threading.Tasks;
 	using Cysavan.Net.Ui;
 	using Xunit;
@@ -30,6 +31,17 @@ namespace Cysavan.Net.Tests.Library
 			grid.Headers.Clear();
 
 			Assert.Empty(grid.Headers);
+		}
+
+		[Fact]
+		public void RightToLeftCaptionTextLeavesRoomBesideTheMirroredIcon()
+		{
+			using (var icon = new Bitmap(16, 16))
+			{
+				var text = PaintHelper.MeasureHeaderCaptionTextBounds(new ImageSettings { Alignment = ContentAlignment.MiddleLeft }, icon, new Rectangle(0, 0, 100, 20), true);
+
+				Assert.Equal(new Rectangle(0, 0, 84, 20), text);
+			}
 		}
 
 		[Fact]

@@ -43,6 +43,21 @@ namespace Cysavan.Net.Tests.Library
 		}
 
 		[Fact]
+		public void RemovedSortColumnNoLongerOrdersTheRows()
+		{
+			var grid = Grid(("A", 1), ("B", 2));
+			var header = grid.Headers[0];
+			header["Volume"].SortDirection = SortDirection.Descending;
+			header["Ticker"].SortDirection = SortDirection.Ascending;
+			grid.SortChanged();
+
+			header.Remove(header["Volume"]);
+			grid.SortChanged();
+
+			Assert.Equal(new[] { "A", "B" }, Tickers(grid));
+		}
+
+		[Fact]
 		public void CustomSortDecidesOverTheGridsComparison()
 		{
 			var grid = Grid(("A", 1), ("B", 2), ("C", 3));

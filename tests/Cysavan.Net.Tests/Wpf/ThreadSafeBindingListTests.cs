@@ -76,6 +76,22 @@ namespace Cysavan.Net.Tests.Wpf
 		}
 
 		[Fact]
+		public void TheListCanBeEnumeratedWhileItemsAreAdded()
+		{
+			var list = new ThreadSafeBindingList<int> { 1, 2 };
+			var seen = new List<int>();
+
+			foreach (var item in list)
+			{
+				seen.Add(item);
+				list.Add(item + 10);
+			}
+
+			Assert.Equal(new[] { 1, 2 }, seen);
+			Assert.Equal(4, list.Count);
+		}
+
+		[Fact]
 		public void AnItemsOwnPropertyChangesAreNotRepeatedAsListEvents()
 		{
 			// The grid's rows follow their items' PropertyChanged themselves; an ItemChanged from

@@ -25,8 +25,8 @@ namespace Cysavan.Wpf.Controls.Primitives
             if (!(grid == this._grid))
             {
                 this._grid = grid;
-                base.OnVisualParentChanged(oldParent);
             }
+            base.OnVisualParentChanged(oldParent);
         }
 
         protected override int VisualChildrenCount { get { return 0; } }

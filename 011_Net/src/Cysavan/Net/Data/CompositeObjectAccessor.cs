@@ -92,6 +92,17 @@ namespace Cysavan.Net.Data
 			}
 			else if (id != null)
 			{
+				// Prevent infinite recursion caused by composite fields that are referencing each other
+				for (CompositeObjectAccessor parentAccessor = _parentAccessor;
+					parentAccessor != null;
+					parentAccessor = parentAccessor._parentAccessor)
+				{
+					if (parentAccessor._dataObject != null
+						&& parentAccessor._dataObject.GetType().Equals(_dataObject.GetType()))
+					{
+						return null;
+					}
+				}
 				IList<DataObjectPropertyDescriptor> compositeFields = typeDescriptor.CompositeFields;
 				foreach (DataObjectPropertyDescriptor compositeField in compositeFields)
 				{
@@ -125,6 +136,17 @@ namespace Cysavan.Net.Data
 				}
 				else
 				{
+					// Prevent infinite recursion caused by composite fields that are referencing each other
+					for (CompositeObjectAccessor parentAccessor = _parentAccessor;
+						parentAccessor != null;
+						parentAccessor = parentAccessor._parentAccessor)
+					{
+						if (parentAccessor._dataObject != null
+							&& parentAccessor._dataObject.GetType().Equals(_dataObject.GetType()))
+						{
+							return null;
+						}
+					}
 					int adjustedIndex = -typeDescriptor.Count;
 					IList<DataObjectPropertyDescriptor> compositeFields = typeDescriptor.CompositeFields;
 					foreach (DataObjectPropertyDescriptor compositeField in compositeFields)
@@ -247,6 +269,17 @@ namespace Cysavan.Net.Data
 					if (scopedDataObject != null)
 					{
 						scopedDataObject.PropertyChanged += OnDataObjectPropertyChanged;
+					}
+					// Prevent infinite recursion caused by composite fields that are referencing each other
+					for (CompositeObjectAccessor parentAccessor = _parentAccessor;
+						parentAccessor != null;
+						parentAccessor = parentAccessor._parentAccessor)
+					{
+						if (parentAccessor._dataObject != null
+							&& parentAccessor._dataObject.GetType().Equals(_dataObject.GetType()))
+						{
+							return;
+						}
 					}
 					// Ensure that composites are listening
 					var descriptor = DataObjectTypeDescriptor.GetDataTypeDescriptor(_dataObject.GetType());

@@ -466,6 +466,10 @@ namespace Cysavan.Net.Demo.Examples.Features.RealTimeGrouping
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                _timer.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
