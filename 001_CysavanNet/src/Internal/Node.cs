@@ -1157,14 +1157,14 @@ namespace Cysavan.Net.Internal
                 &&
                 parent.children[childIndex - 1].DockState == NodeDockState.DockedUp)
             {
-                for (var i = childIndex + 1; i < parent.children.Count; i++)
+                for (var i = childIndex; i < parent.children.Count; i++)
                 {
                     if (parent.children[i].DockState != NodeDockState.DockedUp)
                     {
                         break;
                     }
 
-                    childIndex = i;
+                    childIndex = i + 1;
                 }
             }
 
@@ -1194,9 +1194,9 @@ namespace Cysavan.Net.Internal
                 &&
                 childIndex > 0
                 &&
-                childIndex <= parent.children.Count
+                childIndex < parent.children.Count
                 &&
-                this.parent.children[childIndex].IsAddDataRow)
+                parent.children[childIndex].IsAddDataRow)
             {
                 for (var i = childIndex - 1; i >= 0; i--)
                 {
@@ -1661,7 +1661,7 @@ namespace Cysavan.Net.Internal
                     &&
                     parent.children[position].DockState == NodeDockState.DockedUp)
                 {
-                    for (var i = (position + 1); i < ChildIndex; i++)
+                    for (var i = (position + 1); i <= ChildIndex; i++)
                     {
                         if (parent.children[i].DockState != NodeDockState.DockedUp)
                         {

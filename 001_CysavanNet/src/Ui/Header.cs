@@ -2015,6 +2015,10 @@ namespace Cysavan.Net.Ui
 				{
 					XVector visibleBounds = GetVisibleXVector(column);
 					XVector virtualBounds = GetVirtualXVector(column);
+					if (visibleBounds == null || virtualBounds == null)
+					{
+						return;
+					}
 					if (virtualBounds.X < visibleBounds.X)
 					{
 						scrollManager.HorizontalPosition -= (visibleBounds.X - virtualBounds.X);

@@ -1235,13 +1235,13 @@ namespace Cysavan.Net.Internal
             {
                 if (newParent._children[index - 1].DockState == NodeDockState.DockedUp)
                 {
-                    for (int i = index + 1; i < newParent._children.Count; i++)
+                    for (int i = index; i < newParent._children.Count; i++)
                     {
                         if (newParent._children[i].DockState != NodeDockState.DockedUp)
                         {
                             break;
                         }
-                        index = i;
+                        index = i + 1;
                     }
                 }
             }
@@ -1265,9 +1265,9 @@ namespace Cysavan.Net.Internal
             }
 
             // add data row
-            if (IsAddDataRow && index > 0 && index <= newParent._children.Count)
+            if (IsAddDataRow && index > 0 && index < newParent._children.Count)
             {
-                if (_parent._children[index].IsAddDataRow)
+                if (newParent._children[index].IsAddDataRow)
                 {
                     for (int i = index - 1; i >= 0; i--)
                     {
@@ -1855,10 +1855,10 @@ namespace Cysavan.Net.Internal
                 if (position >= 0 && position < _parent._children.Count)
                 {
                     // An undocked row dropped onto the top block lands on the first non-docked-up
-                    // child between the target and its current place.
+                    // child from the target up to its current place.
                     if (_parent._children[position].DockState == NodeDockState.DockedUp)
                     {
-                        for (int i = position + 1; i < ChildIndex; i++)
+                        for (int i = position + 1; i <= ChildIndex; i++)
                         {
                             if (_parent._children[i].DockState != NodeDockState.DockedUp)
                             {

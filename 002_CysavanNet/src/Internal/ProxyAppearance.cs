@@ -82,10 +82,10 @@ namespace Cysavan.Net.Internal
 			}
 			set
 			{
-				// The bit is set before Update is called, so Update never overwrites the new value
-				// here. The callback fires only when the value actually changes.
-				_flag |= State.ForeColor;
+				// Update is called before the bit is set, so the first setter refreshes the local
+				// copies from the base. The callback fires only when the value actually changes.
 				Update();
+				_flag |= State.ForeColor;
 				if(base.ForeColor != value)
 				{
 					base.ForeColor = value;
@@ -110,8 +110,8 @@ namespace Cysavan.Net.Internal
 			}
 			set
 			{
-				_flag |= State.BackColor;
 				Update();
+				_flag |= State.BackColor;
 				if(base.BackColor != value)
 				{
 					base.BackColor = value;
@@ -136,8 +136,8 @@ namespace Cysavan.Net.Internal
 			}
 			set
 			{
-				_flag |= State.GradientEnabled;
 				Update();
+				_flag |= State.GradientEnabled;
 				if(base.GradientEnabled != value)
 				{
 					base.GradientEnabled = value;
@@ -162,8 +162,8 @@ namespace Cysavan.Net.Internal
 			}
 			set
 			{
-				_flag |= State.GradientDirection;
 				Update();
+				_flag |= State.GradientDirection;
 				if(base.GradientDirection != value)
 				{
 					base.GradientDirection = value;
@@ -188,8 +188,8 @@ namespace Cysavan.Net.Internal
 			}
 			set
 			{
-				_flag |= State.GradientEndBackColor;
 				Update();
+				_flag |= State.GradientEndBackColor;
 				if(base.GradientEndBackColor != value)
 				{
 					base.GradientEndBackColor = value;

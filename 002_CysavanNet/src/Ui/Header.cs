@@ -3566,6 +3566,10 @@ namespace Cysavan.Net.Ui
                 {
                     XVector visibleVector = GetVisibleXVector(column);
                     XVector virtualVector = GetVirtualXVector(column);
+                    if (visibleVector == null || virtualVector == null)
+                    {
+                        return;
+                    }
                     // A virtual start left of the visible start means the column is clipped on the
                     // left, behind the fixed columns or off screen. The scroll position is reduced
                     // by the hidden amount.

@@ -176,6 +176,8 @@ namespace Cysavan.Net.Data
             {
                 _dataAccessor = dataAccessor;
                 _index = index;
+                if (index >= 0 && index < dataObject.Table.Columns.Count)
+                    _id = dataObject.Table.Columns[index].ColumnName;
                 _dataObject = dataObject;
             }
 

@@ -68,7 +68,7 @@ namespace Cysavan.Net.Diagnostics
                     result = ((ICollection)value).Count > 0;
 
                 if (result)
-                    result = !value.GetType().Namespace.Contains("Cysavan.Net.Ui.");
+                    result = !(value.GetType().Namespace + ".").Contains("Cysavan.Net.Ui.");
 
                 if (this.field is CompositeField)
                     result = true;

@@ -17,7 +17,7 @@ namespace Cysavan.Net.Formats
         private readonly DecimalFormat _format;
         public DecimalFormatAttribute()
         {
-            _format = DecimalFormat.DefaultFormat;
+            _format = new DecimalFormat(DecimalFormat.DefaultFormat);
         }
 
         public DecimalFormatAttribute(int precision)

@@ -17,7 +17,7 @@ namespace Cysavan.Net.Formats
 
         public DoubleFormatAttribute()
         {
-            format = DoubleFormat.DefaultFormat;
+            format = new DoubleFormat(DoubleFormat.DefaultFormat);
         }
 
         public DoubleFormatAttribute(int precision) : this(precision, false, true)

@@ -1225,13 +1225,13 @@ namespace Cysavan.Net.Internal
 
 			if (index > 0 && index <= parent._children.Count && parent._children[index - 1].DockState == DockingState.DockedUp)
 			{
-                for (int i = index + 1; i < parent._children.Count; i++)
+                for (int i = index; i < parent._children.Count; i++)
                 {
                     if (parent._children[i].DockState != DockingState.DockedUp)
                     {
                         break;
                     }
-                    index = i;
+                    index = i + 1;
                 }
 			}
 
@@ -1248,7 +1248,7 @@ namespace Cysavan.Net.Internal
 			    }
 			}
 
-			if (this.IsAddDataRow && index > 0 && index <= parent._children.Count && _parent._children[index].IsAddDataRow)
+			if (this.IsAddDataRow && index > 0 && index < parent._children.Count && parent._children[index].IsAddDataRow)
 			{
 				for (int i = index - 1; i >= 0; i--)
 				{
@@ -1811,7 +1811,7 @@ namespace Cysavan.Net.Internal
 
 				if (position >= 0 && position < _parent._children.Count && _parent._children[position].DockState == DockingState.DockedUp)
 				{
-					for (int i = position + 1; i < ChildIndex; i++)
+					for (int i = position + 1; i <= ChildIndex; i++)
 					{
 						if (_parent._children[i].DockState != DockingState.DockedUp)
 						{

@@ -68,8 +68,8 @@ internal sealed class ProxyAppearance : Appearance {
       return base.ForeColor;
     }
     set {
-      _flag |= State.ForeColor;
       Update();
+      _flag |= State.ForeColor;
       if (base.ForeColor != value) {
         base.ForeColor = value;
         if (_callBack != null) _callBack();
@@ -86,8 +86,8 @@ internal sealed class ProxyAppearance : Appearance {
       return base.BackColor;
     }
     set {
-      _flag |= State.BackColor;
       Update();
+      _flag |= State.BackColor;
       if (base.BackColor != value) {
         base.BackColor = value;
         if (_callBack != null) _callBack();
@@ -104,8 +104,8 @@ internal sealed class ProxyAppearance : Appearance {
       return base.GradientEnabled;
     }
     set {
-      _flag |= State.GradientEnabled;
       Update();
+      _flag |= State.GradientEnabled;
       if (base.GradientEnabled != value) {
         base.GradientEnabled = value;
         if (_callBack != null) _callBack();
@@ -122,8 +122,8 @@ internal sealed class ProxyAppearance : Appearance {
       return base.GradientDirection;
     }
     set {
-      _flag |= State.GradientDirection;
       Update();
+      _flag |= State.GradientDirection;
       if (base.GradientDirection != value) {
         base.GradientDirection = value;
         if (_callBack != null) _callBack();
@@ -140,8 +140,8 @@ internal sealed class ProxyAppearance : Appearance {
       return base.GradientEndBackColor;
     }
     set {
-      _flag |= State.GradientEndBackColor;
       Update();
+      _flag |= State.GradientEndBackColor;
       if (base.GradientEndBackColor != value) {
         base.GradientEndBackColor = value;
         if (_callBack != null) _callBack();

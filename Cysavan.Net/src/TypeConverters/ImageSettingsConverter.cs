@@ -71,6 +71,8 @@ namespace Cysavan.Net.TypeConverters
          {
             string str = (string)value;
             string[] splitted = str.Trim().Split(';');
+            if (splitted.Length > 3)
+               splitted = new string[] { string.Join(";", splitted, 0, splitted.Length - 2), splitted[splitted.Length - 2], splitted[splitted.Length - 1] };
 
             if (splitted.Length == 3)
             {

@@ -2867,6 +2867,10 @@ namespace Cysavan.Net.Ui
         {
           XVector xv = GetVisibleXVector(column);
           XVector txv = GetVirtualXVector(column);
+          if (xv == null || txv == null)
+          {
+            return;
+          }
           if (txv.X < xv.X)
           {
             _scrollManager.HorizontalPosition -= xv.X - txv.X;

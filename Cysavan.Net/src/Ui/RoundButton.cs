@@ -897,7 +897,6 @@ namespace Cysavan.Net.Ui
         {
             if (this._pushed && this.ClientRectangle.Contains(e.Location))
             {
-                OnMouseClick(e);
                 if (this.Style == ButtonStyle.CheckButton)
                 {
                     _checked = !_checked;

@@ -124,6 +124,22 @@ namespace Cysavan.Net.Tests.Library
 		}
 
 		[Fact]
+		public void HeaderFromDataRowTakesTheTableColumnNames()
+		{
+			var table = new DataTable();
+			table.Columns.Add("Ticker", typeof(string));
+			table.Columns.Add("Volume", typeof(int));
+			var dataRow = table.Rows.Add("ABC", 7);
+
+			var header = Header.FromDataAccessor(new DataRowAccessor(dataRow));
+			var row = new GridContext(header).Rows.Add(dataRow);
+
+			Assert.Equal(new[] { "Ticker", "Volume" }, header.Select(column => column.Id));
+			Assert.Equal(new[] { "Ticker", "Volume" }, header.Select(column => column.Name));
+			Assert.Equal("ABC", row["Ticker"].Text);
+		}
+
+		[Fact]
 		public void ListFieldsAreReachedByIndexOnly()
 		{
 			var grid = new GridContext(GridContext.NewHeader("First", "Second"));

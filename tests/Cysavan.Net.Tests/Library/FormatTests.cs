@@ -178,6 +178,19 @@ namespace Cysavan.Net.Tests.Library
 		}
 
 		[Fact]
+		public void ParameterlessFormatAttributesLeaveTheDefaultFormatsAlone()
+		{
+			int decimalPrecision = DecimalFormat.DefaultFormat.Precision;
+			int doublePrecision = DoubleFormat.DefaultFormat.Precision;
+
+			new DecimalFormatAttribute { Precision = decimalPrecision + 1 };
+			new DoubleFormatAttribute { Precision = doublePrecision + 1 };
+
+			Assert.Equal(decimalPrecision, DecimalFormat.DefaultFormat.Precision);
+			Assert.Equal(doublePrecision, DoubleFormat.DefaultFormat.Precision);
+		}
+
+		[Fact]
 		public void TypeConverterAttributeGivesTheFieldAFormatUnlessAFormatAttributeIsThere()
 		{
 			IDataAccessor accessor = new DataObjectAccessor(new Quote { Day = DayOfWeek.Monday, Numbered = DayOfWeek.Friday });

@@ -34,6 +34,14 @@ namespace Cysavan.Net.Tests.Library
 		}
 
 		[Fact]
+		public void ColumnEnsuresVisibleBeforeTheHeaderHasAWidth()
+		{
+			var grid = new GridContext(GridContext.NewHeader("Ticker"));
+
+			Assert.Null(Record.Exception(() => grid.Headers[0]["Ticker"].EnsureVisible()));
+		}
+
+		[Fact]
 		public void RightToLeftCaptionTextLeavesRoomBesideTheMirroredIcon()
 		{
 			using (var icon = new Bitmap(16, 16))
